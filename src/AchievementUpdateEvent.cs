@@ -1,0 +1,9 @@
+using UnityEngine;
+using CitrusFramework;
+
+/// <summary>
+/// Marker event with no data, raised through CitrusEventManager.
+/// </summary>
+public class AchievementUpdateEvent : CitrusGameEvent {
+
+}

@@ -1,0 +1,7 @@
+using CitrusFramework;
+
+public class FacebookLogInEvent : CitrusGameEvent {
+	public FacebookLogInEvent()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using DG.Tweening;
+using CitrusFramework;
+
+public class GamePuzzleMagicBall : GamePuzzleNode 
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Blocker that behaves exactly like GamePuzzleNodeCake.
+/// </summary>
+public class GamePuzzleNodePropBlocker : GamePuzzleNodeCake
+{
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GamePuzzleStateSkillRecover : GamePuzzleStateSkill {
+
+	protected override void Update()
+	{
+		base.Update ();
+	}
+
+}

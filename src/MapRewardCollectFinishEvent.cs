@@ -1,0 +1,6 @@
+/// <summary>
+/// Event with no payload.
+/// </summary>
+public class MapRewardCollectFinishEvent : CitrusFramework.CitrusGameEvent {
+
+}

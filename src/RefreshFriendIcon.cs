@@ -1,0 +1,6 @@
+/// <summary>
+/// Tells map nodes to reload their friend avatar.
+/// </summary>
+public class RefreshFriendIcon : CitrusFramework.CitrusGameEvent {
+
+}
