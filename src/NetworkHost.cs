@@ -17,7 +17,7 @@ using CitrusFramework;
 public class NetworkHost : Singleton<NetworkHost>
 {
 	public const int LevelsPerField = 10;
-	private const string Url = "http://192.168.3.83:8686/";
+	private static readonly string Url = ServerSettings.Get("http://192.168.3.83:8686/");
 	private const string ShareContentUrl = "https://developers.facebook.com/";
 	private const string SharePhotoUrlLevel = "level_pass";
 	private const string SharePhotoUrlChar = "char_{0}";
@@ -366,7 +366,7 @@ public class NetworkHost : Singleton<NetworkHost>
 	IEnumerator crFetchFriendsProgress()
 	{
 		++currentProcesses;
-		string Url = "https://game.example:8443/get_friend_brief";
+		string Url = ServerSettings.Get("https://game.example:8443/get_friend_brief");
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		string udid = GetUDID();
 		string projectName = "Kepler";
@@ -1243,7 +1243,7 @@ public class NetworkHost : Singleton<NetworkHost>
 
 	public IEnumerator crFeedback(string content)
 	{
-		string Url = "https://feedback.example:8443/add_feedback";
+		string Url = ServerSettings.Get("https://feedback.example:8443/add_feedback");
 
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		string udid = GetUDID();
@@ -1509,7 +1509,7 @@ public class NetworkHost : Singleton<NetworkHost>
 	IEnumerator crUpdateAllUserData(string data)
 	{
 		GameDebug.Log("User data is " + data);
-		string Url = "https://game.example:8443/save_user_data";
+		string Url = ServerSettings.Get("https://game.example:8443/save_user_data");
 
 		WWW www = new WWW(Url, UTF8Encoding.UTF8.GetBytes(data));
 

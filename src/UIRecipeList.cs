@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CitrusFramework;
-using GameDataManager;
+using static GameDataManager;
 
 using UnityEngine.UI;
 

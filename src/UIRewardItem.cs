@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataManager;
+using static GameDataManager;
 using CitrusFramework;
 
 public class UIRewardItem : MonoBehaviour

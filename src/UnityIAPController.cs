@@ -27,6 +27,8 @@ public class UnityIAPController : IStoreListener {
 	
 	public const int DavinciPackDiamond = 135;
 
+	public enum SpecialPackType { StarterPack, DavinciPack, HotDealPack }
+
     List<string> unknownError = new List<string>();
 
 	public string currentPurchase = string.Empty;		

@@ -299,7 +299,7 @@ public class UserSocialManager  {
         dic.Add("sign", signature);
         var jsonStr = Json.Serialize(dic);
         GameDebug.Log(jsonStr);
-        WWW www = new WWW("https://kepler-pay.example:8443/check_google_receipt", System.Text.Encoding.UTF8.GetBytes(jsonStr));
+        WWW www = new WWW(ServerSettings.Get("https://kepler-pay.example:8443/check_google_receipt"), System.Text.Encoding.UTF8.GetBytes(jsonStr));
         Instance.SocialSave.SetIAPState(Singleton<NetworkHost>.Instance.currentReceiptID, IAPData.IAPState.BeginVerify);
         float timer = 0f;
         float timeOut = 5f;

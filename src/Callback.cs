@@ -1,0 +1,6 @@
+namespace CitrusFramework
+{
+	public delegate void Callback();
+	public delegate void Callback<T>(T arg);
+	public delegate void Callback<T, U>(T arg1, U arg2);
+}

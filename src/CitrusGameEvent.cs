@@ -1,0 +1,12 @@
+namespace CitrusFramework
+{
+	/// <summary>
+	/// Base of every game event sent through CitrusEventManager.
+	/// </summary>
+	public class CitrusGameEvent
+	{
+		public CitrusGameEvent()
+		{
+		}
+	}
+}

@@ -1,0 +1,35 @@
+/// <summary>
+/// Commands of the game server. NetworkHost enables the values 0..33; the last five are unused.
+/// </summary>
+public enum CmdType
+{
+	FetchUDID = 0,
+	FetchDID = 1,
+	FetchUserInfo = 2,
+	FetchServerTime = 3,
+	ChangePortrait = 4,
+	ChangeName = 5,
+	LinkToSocial = 6,
+	LinkFromSocial = 7,
+	UploadData = 8,
+	FetchData = 9,
+	AddFriend = 10,
+	ConfirmAddFriend = 11,
+	AddFacebookFriend = 12,
+	DelFriend = 13,
+	FetchFriends = 14,
+	FetchUserDetails = 15,
+	FetchRecommendFriends = 16,
+	FetchSocialInfos = 17,
+	DelSocialInfos = 18,
+	RequestStamina = 19,
+	ConfirmRequestStamina = 20,
+	IgnoreRequestStamina = 21,
+	UnlockLevel = 22,
+	ConfirmUnlockLevel = 23,
+	FetchNotice = 24,
+	UpdateScore = 25,
+	FetchFriendsScore = 26,
+	FetchRank = 27,
+	PurchaseItem = 28,
+}

@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// The map's video offer changed.
+/// </summary>
+public class MapAdsUpdateEvent : CitrusGameEvent
+{
+}

@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// Raised by AdsUtility when its rewarded video ends.
+/// </summary>
+public class MapVideoEvent : CitrusGameEvent
+{
+}

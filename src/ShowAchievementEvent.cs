@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// Opens the achievement view.
+/// </summary>
+public class ShowAchievementEvent : CitrusGameEvent
+{
+}

@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// Opens the free skin view.
+/// </summary>
+public class ShowFreeSkinEvent : CitrusGameEvent
+{
+}

@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// Opens the gold view.
+/// </summary>
+public class ShowGoldEvent : CitrusGameEvent
+{
+}

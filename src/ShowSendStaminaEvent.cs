@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// Opens the friend view sending lives.
+/// </summary>
+public class ShowSendStaminaEvent : CitrusGameEvent
+{
+}

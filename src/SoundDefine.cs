@@ -1,0 +1,9 @@
+namespace SoundDefine
+{
+	/// <summary>
+	/// Sound names shared by the scenes.
+	/// </summary>
+	public static class SoundNames
+	{
+	}
+}

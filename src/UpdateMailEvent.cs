@@ -1,0 +1,8 @@
+using CitrusFramework;
+
+/// <summary>
+/// The Facebook requests were read again.
+/// </summary>
+public class UpdateMailEvent : CitrusGameEvent
+{
+}

@@ -1,0 +1,126 @@
+// Stand-in for the Game Data Editor runtime: GDEDataManager, which reads the JSON data file into rows keyed by row key.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace GameDataEditor
+{
+    public static class GDEDataManager
+    {
+        public const string SchemaKey = "_gdeSchema";
+
+        static Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
+        // Row keys per schema, in file order.
+        static Dictionary<string, List<string>> keysBySchema = new Dictionary<string, List<string>>();
+
+        // Row key -> row (Dictionary<string, object>, with a "_gdeSchema" entry).
+        public static Dictionary<string, object> DataDictionary
+        {
+            get { return dataDictionary; }
+        }
+
+        public static bool IsInitialized { get; private set; }
+
+        // Reads the data file (a JSON object of rows). Returns false when the file is missing or not valid JSON.
+        public static bool Init(string filePath)
+        {
+            if (!File.Exists(filePath))
+            {
+                Console.Error.WriteLine("GDEDataManager: data file not found: " + filePath);
+                return false;
+            }
+            return InitFromText(File.ReadAllText(filePath));
+        }
+
+        // Same as Init, from the file's text.
+        public static bool InitFromText(string json)
+        {
+            Dictionary<string, object> root;
+            try
+            {
+                using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+                {
+                    root = ToObject(doc.RootElement) as Dictionary<string, object>;
+                }
+            }
+            catch (JsonException ex)
+            {
+                Console.Error.WriteLine("GDEDataManager: bad data file: " + ex.Message);
+                return false;
+            }
+            if (root == null)
+            {
+                Console.Error.WriteLine("GDEDataManager: the data file is not a JSON object");
+                return false;
+            }
+
+            dataDictionary = root;
+            keysBySchema = new Dictionary<string, List<string>>();
+            foreach (KeyValuePair<string, object> pair in root)
+            {
+                Dictionary<string, object> row = pair.Value as Dictionary<string, object>;
+                object schema;
+                if (row == null || !row.TryGetValue(SchemaKey, out schema) || schema == null)
+                    continue;
+                List<string> keys;
+                if (!keysBySchema.TryGetValue(schema.ToString(), out keys))
+                {
+                    keys = new List<string>();
+                    keysBySchema.Add(schema.ToString(), keys);
+                }
+                keys.Add(pair.Key);
+            }
+            IsInitialized = true;
+            return true;
+        }
+
+        // Keys of every row of the schema, in file order; an unknown schema gives an empty list and false.
+        public static bool GetAllDataKeysBySchema(string schema, out List<string> dataKeys)
+        {
+            List<string> keys;
+            if (schema != null && keysBySchema.TryGetValue(schema, out keys))
+            {
+                dataKeys = new List<string>(keys);
+                return true;
+            }
+            dataKeys = new List<string>();
+            return false;
+        }
+
+        // JSON -> plain objects: integral numbers int (long if too big), other numbers float,
+        // arrays List<object>, objects Dictionary<string, object>.
+        static object ToObject(JsonElement e)
+        {
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    Dictionary<string, object> dict = new Dictionary<string, object>();
+                    foreach (JsonProperty p in e.EnumerateObject())
+                        dict[p.Name] = ToObject(p.Value);
+                    return dict;
+                case JsonValueKind.Array:
+                    List<object> list = new List<object>();
+                    foreach (JsonElement item in e.EnumerateArray())
+                        list.Add(ToObject(item));
+                    return list;
+                case JsonValueKind.String:
+                    return e.GetString();
+                case JsonValueKind.Number:
+                    int i;
+                    if (e.TryGetInt32(out i))
+                        return i;
+                    long l;
+                    if (e.TryGetInt64(out l))
+                        return l;
+                    return (float)e.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for the Unity engine: ParticleSystem, Rigidbody, Canvas, CanvasGroup.
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    // Play makes it playing for Duration seconds of game time, then isPlaying turns false.
+    public class ParticleSystem : Component
+    {
+        public float Duration = 0.5f;
+        float playUntil = -1f;
+        bool paused;
+        public int PlayCount;
+        public bool isPlaying { get { return !paused && playUntil >= 0 && Time.time < playUntil; } }
+        public bool isStopped { get { return !isPlaying && !paused; } }
+        public bool isPaused { get { return paused; } }
+        public int particleCount { get { return isPlaying ? 1 : 0; } }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren)
+        {
+            paused = false; playUntil = Time.time + Duration; PlayCount++;
+            if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this) { p.paused = false; p.playUntil = Time.time + p.Duration; }
+        }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren)
+        {
+            paused = false; playUntil = -1f;
+            if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) { p.paused = false; p.playUntil = -1f; }
+        }
+        public void Pause() { paused = true; }
+        public void Pause(bool withChildren) { paused = true; }
+        public void Clear() { }
+        public void Clear(bool withChildren) { }
+        public void Simulate(float t) { }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public float mass { get; set; } = 1f;
+        public Vector3 LastForce;
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode) { LastForce = force; }
+        public void AddForceAtPosition(Vector3 force, Vector3 position) { LastForce = force; }
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { LastForce = force; }
+    }
+
+    public class Canvas : Behaviour
+    {
+        public bool overrideSorting { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingOrder { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+}
