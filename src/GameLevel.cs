@@ -146,6 +146,7 @@ public class GameLevel : MonoBehaviourEx {
 	public void Refresh(int levelId)
 	{
         Id = levelId;
+        rewardData = GameMapRewardManager.Instance.MapRewardDic.ContainsKey(levelId) ? GameMapRewardManager.Instance.MapRewardDic[levelId] as GameDataMapReward : null;
 
 		int clearLevelId = UserStatusManager.Instance.GetClearedLevel ();
 		bool bShowMapLockImage = GameMenuMain.Instance.NeedUnlockEnteringMap (clearLevelId);

@@ -166,7 +166,7 @@ public class PuzzleItemItem : PuzzleItemPicker
 
         if (bSucceed)
         {
-            if (Prop.Type == PuzzleNodeInstance.ItemType.Basic)
+            if (Prop.Item == PuzzleNodeInstance.ItemType.Basic)
             {
                 PuzzleNodeInstance effnode = node.GetEffectiveNode();
                 //at value or below ?

@@ -26,7 +26,7 @@ public static class TransformUtility
 	/// <summary>
 	/// Stretches the rect over its grid cell.
 	/// </summary>
-	public static void FullInGridCell(RectTransform rt)
+	public static void FullInGridCell(this RectTransform rt)
 	{
 		if (rt == null)
 			return;

@@ -1,0 +1,9 @@
+/// <summary>
+/// Tells the server the portrait changed.
+/// </summary>
+public class ChangePortraitCmd : UploadCmd
+{
+	public ChangePortraitCmd() : base(CmdType.ChangePortrait)
+	{
+	}
+}

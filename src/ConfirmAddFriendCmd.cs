@@ -1,0 +1,11 @@
+/// <summary>
+/// Accepts a friend request.
+/// </summary>
+public class ConfirmAddFriendCmd : UploadCmd
+{
+	public string FriendUDID;
+
+	public ConfirmAddFriendCmd() : base(CmdType.ConfirmAddFriend)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Clears the requests friends sent to the user.
+/// </summary>
+public class DelSocialInfosCmd : UploadCmd
+{
+	public DelSocialInfosCmd() : base(CmdType.DelSocialInfos)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Asks for the device id kept with the user id.
+/// </summary>
+public class FetchDIDCmd : FetchCmd
+{
+	public FetchDIDCmd() : base(CmdType.FetchDID)
+	{
+	}
+}

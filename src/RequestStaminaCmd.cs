@@ -1,0 +1,11 @@
+/// <summary>
+/// Asks a friend for stamina.
+/// </summary>
+public class RequestStaminaCmd : UploadCmd
+{
+	public string FriendUDID;
+
+	public RequestStaminaCmd() : base(CmdType.RequestStamina)
+	{
+	}
+}

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The host's part for the tests: a new device (own save folder) or a restart of the game.
+/// </summary>
+public static class TestGame
+{
+	static TestGame()
+	{
+		// The game talks to the local server stand-in, never to the address written in the code.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:8686/");
+	}
+
+	public static string NewDevice()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		Restart();
+		return dir;
+	}
+
+	/// <summary>
+	/// As if the process started again: no objects, and every static manager built anew.
+	/// </summary>
+	public static void Restart()
+	{
+		Host.Reset();
+		foreach (Type type in typeof(GameInitLoading).Assembly.GetTypes())
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters)
+					field.SetValue(null, null);
+			}
+		}
+		Facebook.Unity.FB.ResetSession();
+		Facebook.Unity.FB.SettingsPath = null;
+		UnbiasedTime.ResetNow();
+		Host.ThrowOnError = true;
+	}
+}
