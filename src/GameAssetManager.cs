@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 using CitrusFramework;
 
@@ -25,10 +27,17 @@ public class GameAssetManager : Singleton<GameAssetManager>
 	//! Folder that holds the data bundles
 	public static string DataRoot = AppContext.BaseDirectory;
 
+	// Serialized classes are filled field by field, as the engine's serializer does; a class with
+	// no parameterless constructor is created without one.
 	private static JsonSerializerOptions smJsonOptions = new JsonSerializerOptions
 	{
 		IncludeFields = true,
-		Converters = { new JsonStringEnumConverter() }
+		Converters = { new JsonStringEnumConverter() },
+		TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { info =>
+		{
+			if (info.Kind == JsonTypeInfoKind.Object && info.Type.GetConstructor(Type.EmptyTypes) == null)
+				info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(info.Type);
+		} } }
 	};
 
 	private BundleLoadingState mState = BundleLoadingState.None;
