@@ -27,6 +27,16 @@ public class UILottory : MonoBehaviour
         CitrusEventManager.instance.AddListener<ClawMachineVideoEvent>(OnClawMachineVideoEvent, false);
         CitrusEventManager.instance.AddListener<ResetLottoryEvent>(OnResetLottoryEvent, false);
         UpdateButtons();
+
+        // A claw stopped before its reward was shown (its items are already given) is finished
+        // now from the stored id.
+        int unfinished = UserStatusManager.Instance.GetUnfinishedClawRewardId();
+        if (!mClawing && unfinished >= 0 && GameLottoryManager.Instance.LottoryDic.ContainsKey(unfinished))
+        {
+            GameDataLottory reward = GameLottoryManager.Instance.LottoryDic[unfinished] as GameDataLottory;
+            GameDataItem item = reward.RewardContent.Count > 0 ? GameItemManager.Instance.GetItem(reward.RewardContent[0]) : null;
+            PlayResult(item != null && item.Type == SkinItemType);
+        }
     }
 
     void OnDisable()
@@ -120,7 +130,6 @@ public class UILottory : MonoBehaviour
         GameDataLottory reward = GameLottoryManager.Instance.StartLottory(type);
         if (reward == null)
             return;
-        mClawing = true;
 
         bool bNewSkin = false;
         int exchange = 0;
@@ -151,8 +160,14 @@ public class UILottory : MonoBehaviour
 
         CitrusEventManager.instance.Raise(new ResourceUpdateEvent());
         Singleton<NetworkHost>.Instance.UploadAllUserData(false);
-        UpdateButtons();
+        PlayResult(bNewSkin);
+    }
 
+    // The scene shows the stored claw reward; ResetLottoryEvent frees the buttons after.
+    void PlayResult(bool bNewSkin)
+    {
+        mClawing = true;
+        UpdateButtons();
         UnitySceneWithCommonPopups scene = UnityScene.GetCurrentSceneWithCommonPopups();
         scene.StartCoroutine(bNewSkin ? scene.crBigClaw() : scene.crSmallClaw());
     }
