@@ -568,6 +568,7 @@ public class UserStatusManager
 	
 	public void CheckLogin()
 	{
+		if (IsANewDay()) { UpdateCurrentDay(); UpdateStatusHistory(); return; }
 		DateTime current = UnbiasedTime.Instance.Now ();
 		
 		bool consecutive = CheckConsecutiveLogin (current);
