@@ -22,6 +22,7 @@ public class GameMenuMain : UnitySceneWithCommonPopups
     public UILottory LottoryView;                           // claw machine screen
     public UIMapHud mapHud;                                 // resource bar above the map
     public UILoadLevelView LoadLevelView;                   // panel before a level starts
+    public UISyncView SyncView;                             // cloud save against device save
 
     //! Map worlds, indexed by world number (0 is the tutorial world)
     public List<UIMapWorld> Worlds = new List<UIMapWorld>();
@@ -124,6 +125,13 @@ public class GameMenuMain : UnitySceneWithCommonPopups
 
         if (BGMClip != null)
             Singleton<GameSoundManager>.Instance.PlayBGM(BGMClip);
+
+        // A cloud save that differs from the device's asks which one to keep.
+        if (SyncView != null && Singleton<NetworkHost>.Instance.HaveRemoteData())
+        {
+            SyncView.UpdateInformation();
+            SyncView.Show();
+        }
 
         StartCoroutine(crProcessWindowPostClose(true));
     }
