@@ -10,6 +10,8 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        // Requests in flight: while there are any, a frame takes its real time (see Engine.Frame).
+        internal static int pending;
         readonly object gate = new object();
         volatile bool done;
         string err;
@@ -24,6 +26,7 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            System.Threading.Interlocked.Increment(ref pending);
             Task.Run(() => Send(url, postData, headers));
         }
 
@@ -64,6 +67,7 @@ namespace UnityEngine
                 lock (gate) err = e is TaskCanceledException ? "Request timeout" : e.Message;
             }
             done = true;
+            System.Threading.Interlocked.Decrement(ref pending);
         }
 
         public bool isDone { get { return done; } }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Text.Json.Nodes;
-using System.Threading;
 using CitrusFramework;
 using DG.Tweening;
 using Facebook.Unity;
@@ -64,7 +63,7 @@ public class SaveTests
 		UserItemManager.Instance.AddItem(UserItemManager.diamondId, 4);
 		LoadingScene scene = LoginOnLoadingScene(dir, fbId);
 		// Frames keep pace with the clock, so the game's 5 s wait for the answer is real time.
-		Assert.True(Host.RunUntil(() => { Thread.Sleep(20); return Singleton<NetworkHost>.Instance.HaveRemoteData(); }, 300));
+		Assert.True(Host.RunUntil(() => Singleton<NetworkHost>.Instance.HaveRemoteData(), 300));
 		scene.Play.onClick.Invoke();
 		Assert.Equal(UILoadLevelManager.MainMenuScene, SceneManager.LastLoadedScene);
 

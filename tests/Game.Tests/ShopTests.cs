@@ -67,7 +67,7 @@ public class ShopTests
 		map.Bar.AddDiamond();
 		Dictionary<string, string> tokens = PayNext(pack.PurchaseId);
 		map.Pack(1).onClick.Invoke();
-		Assert.True(WaitForServer(() => UserItemManager.Instance.GetCount(UserItemManager.diamondId) != diamonds));
+		Assert.True(Host.RunUntil(() => UserItemManager.Instance.GetCount(UserItemManager.diamondId) != diamonds, 500));
 
 		Assert.Equal(diamonds + pack.Diamond, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
 		Assert.Equal((diamonds + pack.Diamond).ToString(), map.Diamonds.text);
@@ -94,7 +94,7 @@ public class ShopTests
 		Assert.Equal("$0.01", view.transform.Find("Price").GetComponent<Text>().text);
 		PayNext(UnityIAPController.StarterPack);
 		buy.onClick.Invoke();
-		Assert.True(WaitForServer(() => !button.gameObject.activeSelf));
+		Assert.True(Host.RunUntil(() => !button.gameObject.activeSelf, 500));
 
 		Assert.Equal(diamonds + 125, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
 		Assert.True(UserStatusManager.Instance.HaveUnlimitedStamina());
@@ -125,17 +125,6 @@ public class ShopTests
 		var allow = sServer.PostAsync(ServerSettings.Get("http://127.0.0.1:8686/test/allow_receipt"), new StringContent(json)).Result;
 		Assert.True(allow.IsSuccessStatusCode);
 		return new Dictionary<string, string> { { "signature", "sig" }, { "originalJson", json } };
-	}
-
-	// Frames with real time between them, so the check's 5 s of frame time outlast the request.
-	static bool WaitForServer(Func<bool> done)
-	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			System.Threading.Thread.Sleep(10);
-			Host.Step();
-		}
-		return done();
 	}
 }
 
