@@ -77,8 +77,9 @@ public class RankUtility : Singleton<RankUtility>
 				mDefeatedFriendScore = friend;
 		}
 
+		// UIRankUser knows the player's row by the Facebook id.
 		FriendScore self = new FriendScore();
-		self.UDID = selfId;
+		self.UDID = UserStatusManager.Instance.GetCurrentUserFBId();
 		self.Name = UserStatusManager.Instance.GetName();
 		self.Score = Mathf.Max(score, oldScore).ToString();
 		self.Image = UserStatusManager.Instance.GetIconUrl();

@@ -31,9 +31,13 @@ public class UIMailItem : MonoBehaviour
             fromName.text = from != null && from.ContainsKey("name") ? from["name"] as string : string.Empty;
         if (message != null)
             message.text = mRequest.ContainsKey("message") ? mRequest["message"] as string : string.Empty;
-        if (image != null && from != null && from.ContainsKey("id"))
+        // The sender's picture comes from the Facebook friend list, as on the map.
+        object friend = null;
+        if (image != null && from != null && from.ContainsKey("id")
+            && UserSocialManager.Instance.SocialSave.CurrentFriendDictionary.TryGetValue(from["id"] as string, out friend))
         {
-            string url = "https://graph.facebook.com/" + (from["id"] as string) + "/picture";
+            var picture = (friend as Dictionary<string, object>)["picture"] as Dictionary<string, object>;
+            string url = (picture["data"] as Dictionary<string, object>)["url"] as string;
             Singleton<NetworkHost>.Instance.StartCoroutine(Singleton<NetworkHost>.Instance.UpdateImage(url, image, false, string.Empty));
         }
     }
