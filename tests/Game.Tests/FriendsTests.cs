@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Text.Json.Nodes;
 using CitrusFramework;
 using DG.Tweening;
@@ -65,17 +64,6 @@ public class FriendsTests
 		Http.PostAsync(url, new StringContent(body.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
 	}
 
-	// Frames with a little real time between them, for the server's answers.
-	static bool Wait(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			Host.Step();
-			Thread.Sleep(5);
-		}
-		return done();
-	}
-
 	static JsonObject Get(string path)
 	{
 		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/" + path;
@@ -86,7 +74,7 @@ public class FriendsTests
 	{
 		NetworkHost.Instance.Init();
 		NetworkHost.Instance.LoginWithFB();
-		Assert.True(Wait(() => NetworkHost.Instance.currentProcesses == 0));
+		Assert.True(Host.RunUntil(() => NetworkHost.Instance.currentProcesses == 0));
 	}
 
 	// A popup's enter animation: a CanvasGroup and the two tweens (enter, close).
@@ -113,7 +101,7 @@ public class FriendsTests
 		Assert.Equal(1, UserStatusManager.Instance.GetFacebookReward());
 		Assert.Equal("Player " + me, UserStatusManager.Instance.GetName());
 		Assert.Equal(2, UserSocialManager.Instance.SocialSave.CurrentFriendList.Count);
-		Assert.True(Wait(() => Get("test/saves").ContainsKey(me)));
+		Assert.True(Host.RunUntil(() => Get("test/saves").ContainsKey(me)));
 
 		TestGame.NewDevice();
 		CitrusEventManager.instance.AddListener<FacebookLogInEvent>(e => ++logins);
@@ -273,7 +261,7 @@ public class FriendsTests
 		// An earlier play of the level sent its score and fetched the friends'.
 		Singleton<RankUtility>.Instance.StartCoroutine(Singleton<RankUtility>.Instance.crSetScore(7, 300));
 		List<FriendScore> fetched;
-		Assert.True(Wait(() => UserSocialManager.Instance.SocialSave.TrytoGetFriendScores("7", out fetched)));
+		Assert.True(Host.RunUntil(() => UserSocialManager.Instance.SocialSave.TrytoGetFriendScores("7", out fetched)));
 
 		GameObject prefab = Host.CreatePrefab("RankUser");
 		UIRankUser user = prefab.AddComponent<UIRankUser>();
