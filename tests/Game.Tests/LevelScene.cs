@@ -1,0 +1,462 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine's part of the puzzle scene ("GameMain"): GameMain's object with the objects its fields
+/// reference, the prefabs the game spawns by name, and the animation events its clips would send.
+/// Start(level) = Load(level) (builds it; more node prefabs may be added then with AddNode) + Begin()
+/// (GameMain.Start and the target intro, until the board takes taps). Then Tap(x, y) and Settle();
+/// Node, Group, MovesLeft, TargetLeft and Counter read the board; the views are fields. Reload() is
+/// the scene loaded again after the game asked for it (a retry). (0, 0) is the top left cell.
+/// </summary>
+public class LevelScene
+{
+	public GameMain Main;
+	public GameObject Root;
+	public UIFailView Fail;
+	public UIPlusStepView PlusStep;
+	public UIPuzzleGameEnd End;
+	public UIPuzzleGamePause Pause;
+	public UILoadLevelView LoadLevel;
+	public UIGameTargeting Targeting;
+	public UIPuzzleHub Hub;
+
+	static readonly string[] Colours = { "Blue", "Red", "Yellow", "Green", "Purple", "Orange" };
+
+	public static LevelScene Start(int level)
+	{
+		LevelScene scene = Load(level);
+		scene.Begin();
+		return scene;
+	}
+
+	/// <summary>
+	/// The scene as loaded for a level: the player's last visited level is the one GameMain plays.
+	/// </summary>
+	public static LevelScene Load(int level)
+	{
+		UserStatusManager.Instance.SetLastVisitedLevel(level);
+		UnityEngine.SceneManagement.SceneManager.SetActiveSceneName(UILoadLevelManager.PuzzleScene);
+		// Kept from the earlier scenes (DontDestroyOnLoad): the ads object, started before a view asks it.
+		if (UnityEngine.Object.FindObjectOfType<AdsUtility>() == null)
+			new GameObject("AdsUtility").AddComponent<AdsUtility>();
+		var scene = new LevelScene();
+		scene.Build();
+		return scene;
+	}
+
+	/// <summary>
+	/// Activates the scene and runs GameMain.Start and the target intro until taps are taken.
+	/// </summary>
+	public void Begin()
+	{
+		Root.SetActive(true);
+		Settle();
+	}
+
+	/// <summary>
+	/// The game loaded the puzzle scene again (a retry): the old scene goes, a new one starts.
+	/// </summary>
+	public LevelScene Reload()
+	{
+		UnityEngine.Object.Destroy(Root);
+		return Start(UserStatusManager.Instance.GetLastVisitedLevel());
+	}
+
+	// ---- play ----
+
+	public PuzzleSceneInstance Board { get { return Main.GetScene(); } }
+
+	public PuzzleNodeInstance Node(int x, int y)
+	{
+		return Board.GetBlock(x, y).StayingNode;
+	}
+
+	public int MovesLeft { get { return Main.Level.GetLimitCounter(GameMain.LimitType.Move); } }
+
+	/// <summary>
+	/// Pieces still needed for the level's target i (what its counter shows).
+	/// </summary>
+	public int TargetLeft(int i)
+	{
+		return Main.Level.GetTargetCounter(i);
+	}
+
+	/// <summary>
+	/// The number target i's counter at the top of the screen shows.
+	/// </summary>
+	public string Counter(int i)
+	{
+		return Main.PuzzleCounterRoot.GetChild(i).GetComponentInChildren<Text>().text;
+	}
+
+	/// <summary>
+	/// The nodes a tap at (x, y) would pop, or an empty list when it pops nothing.
+	/// </summary>
+	public List<PuzzleNodeInstance> Group(int x, int y)
+	{
+		PuzzleNodeInstance node = Node(x, y);
+		if (node == null || node.StayingBlock == null)
+			return new List<PuzzleNodeInstance>();
+		var group = new PuzzlePopGroupClick(node);
+		return group.CanPop() ? group.PopList : new List<PuzzleNodeInstance>();
+	}
+
+	/// <summary>
+	/// A finger down and up on the node at (x, y), through the node view's pointer handlers.
+	/// </summary>
+	public void Tap(int x, int y)
+	{
+		GamePuzzleNode view = Node(x, y).SceneNode;
+		var e = new PointerEventData(EventSystem.current) { position = view.transform.position, pointerEnter = view.gameObject };
+		view.OnPointerDown(e);
+		view.OnPointerUp(e);
+	}
+
+	/// <summary>
+	/// Runs frames until the board is idle and takes taps, or the game has left play.
+	/// </summary>
+	public void Settle()
+	{
+		Host.Step();
+		bool done = Host.RunUntil(() =>
+		{
+			if (Main.IsGameRunning())
+				mPlayed = true;
+			return Main.CanPlayerClick() || (mPlayed && !Main.IsGameRunning());
+		}, 3000);
+		if (!done)
+			throw new TimeoutException("The board did not settle (state " + Main.State + ").");
+	}
+
+	bool mPlayed;
+
+	// ---- the scene ----
+
+	void Build()
+	{
+		Root = new GameObject("GameMain");
+		Root.SetActive(false);
+		Transform root = Root.transform;
+		Main = Root.AddComponent<GameMain>();
+		Main.CurrentSceneType = UnityScene.SceneType.GamePuzzleMain;
+		// The scene plays the player's last visited level.
+		Main.ForceLevel = 0;
+		Main.petPrefabName = "Character_cat";
+		Main.FaderLayer = Child(root, "FaderLayer", false).transform;
+		Host.SetField(Main, "HiliteLayer", Child(root, "HiliteLayer").transform);
+		Host.SetField(Main, "Pools", new List<GameObject>());
+		Host.SetField(Main, "BGDarker", Child(root, "BGDarker", false).AddComponent<Image>());
+		Host.SetField(Main, "BGDarkerPan", Child(root, "BGDarkerPan", false).AddComponent<Image>());
+		Host.SetField(Main, "BG", Child(root, "BG").AddComponent<RawImage>());
+		Host.SetField(Main, "RainbowGift", Child(root, "RainbowGift", false));
+		Host.SetField(Main, "ShuffleIndicate", Child(root, "ShuffleIndicate", false));
+		for (int i = 0; i < 15; ++i)
+			Main.BlockEdgeArray.Add(Resources.Load<Sprite>("Puzzle/BlockEdge" + i));
+		Main.SFXCombo = new[] { Resources.Load<AudioClip>("Sound/Combo") };
+
+		// Layers
+		Main.PanBelowLayer = Child(root, "PanBelowLayer").transform;
+		Main.OverLay = Child(root, "OverLay").transform;
+		Main.NodeLayer = Child(root, "NodeLayer").transform;
+		Main.NodeMoveRoot = Child(Main.NodeLayer, "NodeMoveRoot").transform;
+		Main.NodeMoveRoot.gameObject.AddComponent<Animator>();
+		Main.PanLayer = Child(Main.NodeMoveRoot, "PanLayer").transform;
+		Main.PuzzleSceneRoot = Child(Main.NodeMoveRoot, "PuzzleSceneRoot").transform;
+		Main.PuzzleSceneRoot.gameObject.AddComponent<GamePuzzleScene>();
+		Main.NodeMask = Child(Main.NodeMoveRoot, "NodeMask").AddComponent<Image>();
+		// One row object per board row, for the largest board.
+		for (int y = 0; y < 11; ++y)
+			Child(Main.NodeMask.transform, "Row" + y);
+		Main.NodeUpperLayer = Child(root, "NodeUpperLayer").transform;
+		Main.PanUpperLayer = Child(root, "PanUpperLayer").transform;
+		Main.OverlayUpperLayer = Child(root, "OverlayUpperLayer").transform;
+		Main.TopLayer = Child(root, "TopLayer").transform;
+		Child(Main.TopLayer, "Effects");
+		Child(Main.TopLayer, "ScoreText");
+		Main.MenuPopUpLayer = Child(root, "MenuPopUpLayer").transform;
+		Main.UltraTopLayer = Child(root, "UltraTopLayer").transform;
+		Main.TopGenerationRoot = Child(root, "TopGenerationRoot").transform;
+		Main.PuzzleItems = Child(root, "PuzzleItems").transform;
+		Main.CharacterRoot = Child(root, "CharacterRoot").transform;
+		Main.LastBounsEffStartPoint = Child(root, "LastBounsEffStartPoint").transform;
+		Main.PuzzleCounterRoot = Child(root, "PuzzleCounterRoot").transform;
+		Main.PuzzleCounterTopPrefeb = Main.PuzzleCounterPrefeb = CounterPrefab();
+		Main.AllyCD = Child(root, "AllyCD").AddComponent<UIAllyCD>();
+
+		// Hub: the bottom bar's hide clip ends with BottomHideFinish.
+		Hub = Child(root, "PuzzleHub").AddComponent<UIPuzzleHub>();
+		Hub.gameObject.AddComponent<Animator>();
+		Hub.puzzleBottom = Child(Hub.transform, "Bottom");
+		Hub.pauseButton = Child(Hub.transform, "PauseButton");
+		ClipEvents.On(Hub.gameObject, "HideBottom", true, 0.5f, Hub.BottomHideFinish);
+		Main.puzzleHub = Hub;
+
+		// Target intro: its show clip ends with OnTargetInComplete, its hide clip with OnTargetOutComplete.
+		Targeting = Child(root, "GameTargeting").AddComponent<UIGameTargeting>();
+		Targeting.gameObject.AddComponent<Animator>();
+		Host.SetField(Targeting, "Mask", Child(Targeting.transform, "Mask").AddComponent<Image>());
+		Child(Targeting.transform, "Grid").AddComponent<GridLayoutGroup>();
+		ClipEvents.On(Targeting.gameObject, "bShow", true, 0.5f, Targeting.OnTargetInComplete);
+		ClipEvents.On(Targeting.gameObject, "bShow", false, 0.5f, Targeting.OnTargetOutComplete);
+		Main.GameTargeting = Targeting;
+
+		// Popup views
+		Transform menu = Main.MenuPopUpLayer;
+		Fail = View<UIFailView>(menu, "FailView");
+		Host.SetField(Fail, "tips", new List<GameObject> { Child(Fail.transform, "TipSkin"), Child(Fail.transform, "TipPlusFive"), Child(Fail.transform, "TipItem") });
+		Main.PuzzleGameFail = Fail;
+		PlusStep = View<UIPlusStepView>(menu, "PlusStepView");
+		Host.SetField(PlusStep, "price", Child(PlusStep.transform, "Price").AddComponent<Text>());
+		Host.SetField(PlusStep, "adGroup", Child(PlusStep.transform, "AdGroup"));
+		Main.PlusStepView = PlusStep;
+		LoadLevel = View<UILoadLevelView>(menu, "LoadLevelView");
+		LoadLevel.startLevleBtn = Child(LoadLevel.transform, "Start").AddComponent<Button>();
+		Host.SetField(LoadLevel, "levelText", Child(LoadLevel.transform, "Level").AddComponent<Text>());
+		Main.LoadLevelView = LoadLevel;
+		End = BuildEndView(menu);
+		Main.PuzzleGameEndUI = End;
+		Pause = BuildPauseView(menu);
+		Main.pauselView = Pause;
+
+		Child(root, "TutorialMain").AddComponent<GameTutorialMain>();
+
+		RegisterPrefabs();
+	}
+
+	UIPuzzleGameEnd BuildEndView(Transform parent)
+	{
+		UIPuzzleGameEnd end = View<UIPuzzleGameEnd>(parent, "PuzzleGameEnd");
+		Transform t = end.transform;
+		Host.SetField(end, "Win", Child(t, "Win"));
+		Host.SetField(end, "Quit", Child(t, "Quit"));
+		GameObject next = Child(t, "Next");
+		next.AddComponent<DOTweenAnimation>();
+		Host.SetField(end, "Next", next.AddComponent<Button>());
+		GameObject stars = Child(t, "StarAnimator");
+		stars.AddComponent<UIStarSound>();
+		Host.SetField(end, "StarAnimator", stars.AddComponent<Animator>());
+		end.levelNum = Child(t, "LevelNum").AddComponent<Text>();
+		GameObject score = Child(t, "FinalScore");
+		Host.SetField(score.AddComponent<PoppingScore>(), "scoreText", score.AddComponent<Text>());
+		end.finalScore = score.GetComponent<PoppingScore>();
+		end.rankGrid = (RectTransform)Child(t, "RankGrid").transform;
+		end.userRankPrefab = RankRowPrefab();
+		end.facebookGroup = Child(t, "FacebookGroup");
+		end.nonFacebookGroup = Child(t, "NonFacebookGroup");
+		end.rankTitle = Child(t, "RankTitle");
+		end.poppingDuration = new List<float> { 1f, 1.5f, 2f };
+		end.earning = Child(t, "Earning").AddComponent<Text>();
+		end.Stars = new List<Image>();
+		for (int i = 0; i < 3; ++i)
+		{
+			Image star = Child(stars.transform, "Star" + i).AddComponent<Image>();
+			Child(star.transform, "Shine");
+			end.Stars.Add(star);
+		}
+		return end;
+	}
+
+	UIPuzzleGamePause BuildPauseView(Transform parent)
+	{
+		UIPuzzleGamePause pause = View<UIPuzzleGamePause>(parent, "PauseView");
+		pause.gameObject.AddComponent<Animator>();
+		pause.Mask.AddComponent<Button>();
+		pause.Musics = new List<Button> { Child(pause.transform, "MusicOn").AddComponent<Button>(), Child(pause.transform, "MusicOff").AddComponent<Button>() };
+		pause.Sounds = new List<Button> { Child(pause.transform, "SoundOn").AddComponent<Button>(), Child(pause.transform, "SoundOff").AddComponent<Button>() };
+		// The pause clips: shown ends with PostShow, hidden with HideMask.
+		ClipEvents.On(pause.gameObject, "bShow", true, 0.3f, pause.PostShow);
+		ClipEvents.On(pause.gameObject, "bShow", false, 0.3f, pause.HideMask);
+		// The view object is active in the scene; its panel shows through the animator.
+		pause.gameObject.SetActive(true);
+		return pause;
+	}
+
+	/// <summary>
+	/// A popup view as its prefab holds it: a CanvasGroup, the enter and close tweens (which end in
+	/// PostShow and PostClose) and a mask.
+	/// </summary>
+	static T View<T>(Transform parent, string name, bool scene = true) where T : UIMoveAnimationView
+	{
+		GameObject go = scene ? Child(parent, name, false) : Host.CreatePrefab(name);
+		go.AddComponent<CanvasGroup>();
+		T view = go.AddComponent<T>();
+		GameObject content = Child(go.transform, "Content");
+		DOTweenAnimation enter = content.AddComponent<DOTweenAnimation>();
+		DOTweenAnimation close = content.AddComponent<DOTweenAnimation>();
+		if (scene)
+		{
+			enter.onComplete.AddListener(view.PostShow);
+			close.onComplete.AddListener(view.PostClose);
+		}
+		view.enterAnimation = enter;
+		view.Mask = Child(go.transform, "Mask", false);
+		view.Mask.AddComponent<Image>();
+		return view;
+	}
+
+	// ---- prefabs ----
+
+	void RegisterPrefabs()
+	{
+		foreach (string c in Colours)
+		{
+			AddNode<GamePuzzleNode>("PuzzleNodeNormal" + c);
+			AddNode<GamePuzzleNode>("PuzzleNodeCombo" + c);
+			Host.SetField(AddNode<GamePuzzleNode>("PuzzleNodeItemAll" + c), "GeneratingEffName", "FX_ItemGenerating");
+			Pooled("FX_AllTriggeredPop_" + c.ToLower());
+			Pooled("FX_ProducePop_" + c.ToLower());
+		}
+		// Items made from a group play their prefab's own creation effect.
+		Pooled("FX_ItemGenerating");
+		foreach (string item in new[] { "Line1", "Area3", "HV", "AHV", "AA", "AllAll" })
+			Host.SetField(AddNode<GamePuzzleNode>("PuzzleNodeItem" + item), "GeneratingEffName", "FX_ItemGenerating");
+		AddNode<GamePuzzleNode>("PuzzleNode");
+
+		Pooled("PuzzleBlock").AddComponent<GamePuzzleBlock>();
+		GameObject pan = Pooled("PuzzlePanBlock");
+		pan.AddComponent<Image>();
+		pan.AddComponent<GamePuzzlePanBlock>();
+		GameObject popup = Pooled("PopupScore");
+		popup.AddComponent<Text>();
+		popup.AddComponent<PuzzlePopupText>();
+		GameObject pet = Pooled("Character_cat");
+		pet.AddComponent<CharacterAnimControll>().AllyId = 1;
+		foreach (string fx in new[] { "FX_Hint", "FX_PromptExchange", "FX_Combodisappear", "FX_RemoveCloud", "FX_Cake2", "FX_CrosslineBreak",
+			"FX_ExchangeCombo", "FX_LastBouns_Target", "FX_LastBouns_Number", "FX_PuzzlenodeplantH", "FX_PuzzlenodeplantV" })
+			Pooled(fx);
+
+		PoolBoss.AddPrefab(View<UIConfirmation>(null, "ConfirmationView", false).gameObject);
+		PoolBoss.AddPrefab(View<UIConfirmation>(null, "LeaveConfirmation", false).gameObject);
+		UICommonPopup common = View<UICommonPopup>(null, "CommonPopUpView", false);
+		Host.SetField(common, "messageText", Child(common.transform, "Message").AddComponent<Text>());
+		Host.SetField(common, "rewardGroup", Child(common.transform, "RewardGroup"));
+		Host.SetField(common, "rewardGrid", Child(common.transform, "RewardGrid").transform);
+		PoolBoss.AddPrefab(common.gameObject);
+
+		// Target pictures the counters load.
+		foreach (GameMain.TargetType type in Enum.GetValues(typeof(GameMain.TargetType)))
+		{
+			string path = UIUtilityManager.GetPicPath(type, 0);
+			GameObject pic = Host.CreatePrefab(path);
+			pic.AddComponent<Image>().sprite = Resources.Load<Sprite>(path + "Sprite");
+			Host.RegisterPrefab(path, pic);
+		}
+	}
+
+	/// <summary>
+	/// A pooled node prefab of that name, with the view T and an Image.
+	/// </summary>
+	public T AddNode<T>(string name) where T : GamePuzzleNode
+	{
+		GameObject node = Pooled(name);
+		node.AddComponent<Image>();
+		return node.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// An empty pooled prefab of that name.
+	/// </summary>
+	public static GameObject Pooled(string name)
+	{
+		GameObject prefab = Host.CreatePrefab(name);
+		PoolBoss.AddPrefab(prefab);
+		return prefab;
+	}
+
+	/// <summary>
+	/// A target counter: child 0 the picture pieces fly to, the count text node with the number as
+	/// its first child, and the hit effect.
+	/// </summary>
+	static GameObject CounterPrefab()
+	{
+		GameObject counter = Host.CreatePrefab("PuzzleCounter");
+		counter.AddComponent<Animator>();
+		PuzzleCounter pc = counter.AddComponent<PuzzleCounter>();
+		Child(counter.transform, "Picture").AddComponent<Image>();
+		GameObject text = Child(counter.transform, "Counter");
+		text.AddComponent<Image>();
+		Child(text.transform, "Number").AddComponent<Text>();
+		Host.SetField(pc, "CounterTextNode", text.transform);
+		Host.SetField(pc, "HitTargetFX", Child(counter.transform, "HitFX").AddComponent<ParticleSystem>());
+		return counter;
+	}
+
+	static GameObject RankRowPrefab()
+	{
+		GameObject row = Host.CreatePrefab("UserRank");
+		UIRankUser user = row.AddComponent<UIRankUser>();
+		user.scoreText = Child(row.transform, "Score").AddComponent<Text>();
+		user.userImage = Child(row.transform, "User").AddComponent<Image>();
+		user.mask = Child(row.transform, "Mask").AddComponent<Image>();
+		user.nameText = Child(row.transform, "Name").AddComponent<Text>();
+		user.rankText = Child(row.transform, "Rank").AddComponent<Text>();
+		user.background = Child(row.transform, "Background").AddComponent<Image>();
+		user.rankImage = Child(row.transform, "RankImage").AddComponent<Image>();
+		user.rankSprite = new List<Sprite> { Resources.Load<Sprite>("UI/Rank1"), Resources.Load<Sprite>("UI/Rank2"), Resources.Load<Sprite>("UI/Rank3") };
+		return row;
+	}
+
+	static GameObject Child(Transform parent, string name, bool active = true)
+	{
+		var go = new GameObject(name);
+		if (parent != null)
+			go.transform.SetParent(parent, false);
+		go.SetActive(active);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name, bool active = true)
+	{
+		return Child(parent.transform, name, active);
+	}
+}
+
+/// <summary>
+/// Animation events of an object's clips: when one of its Animator's bool parameters is set to a
+/// value, the clip it starts plays for a while and then sends its event.
+/// </summary>
+public class ClipEvents : MonoBehaviour
+{
+	class Clip
+	{
+		public string Param;
+		public bool Value;
+		public float Length;
+		public Action Event;
+		public bool Last;
+		public float Time = -1f;
+	}
+
+	readonly List<Clip> mClips = new List<Clip>();
+
+	public static void On(GameObject go, string param, bool value, float length, Action e)
+	{
+		ClipEvents events = go.GetComponent<ClipEvents>() ?? go.AddComponent<ClipEvents>();
+		events.mClips.Add(new Clip { Param = param, Value = value, Length = length, Event = e });
+	}
+
+	void Update()
+	{
+		Animator anim = GetComponent<Animator>();
+		foreach (Clip clip in mClips)
+		{
+			bool v = anim.GetBool(clip.Param);
+			if (v != clip.Last)
+				clip.Time = v == clip.Value ? 0f : -1f;
+			clip.Last = v;
+			if (clip.Time < 0f)
+				continue;
+			clip.Time += UnityEngine.Time.deltaTime;
+			if (clip.Time >= clip.Length)
+			{
+				clip.Time = -1f;
+				clip.Event();
+			}
+		}
+	}
+}
