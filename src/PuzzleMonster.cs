@@ -29,7 +29,7 @@ public class PuzzleMonster
 
 	public bool CanCastSkill()
 	{
-		return mMP >= MaxMP && mAct == null;
+		return mMP >= MaxMP;
 	}
 
 	/// <summary>
@@ -53,7 +53,7 @@ public class PuzzleMonster
 	/// </summary>
 	public void CastSkill()
 	{
-		if (!CanCastSkill())
+		if (!CanCastSkill() || mAct != null)
 			return;
 		mAct = new PuzzleSkillActBeecketing(GetSkill().ActData());
 		GameMain.Instance.StartPicking(mAct);

@@ -24,6 +24,7 @@ public class LevelScene
 	public UILoadLevelView LoadLevel;
 	public UIGameTargeting Targeting;
 	public UIPuzzleHub Hub;
+	public UIBattleItemView BattleItem;
 
 	static readonly string[] Colours = { "Blue", "Red", "Yellow", "Green", "Purple", "Orange" };
 
@@ -214,6 +215,8 @@ public class LevelScene
 		Host.SetField(PlusStep, "price", Child(PlusStep.transform, "Price").AddComponent<Text>());
 		Host.SetField(PlusStep, "adGroup", Child(PlusStep.transform, "AdGroup"));
 		Main.PlusStepView = PlusStep;
+		BattleItem = View<UIBattleItemView>(menu, "BattleItemView");
+		Main.battleItemView = BattleItem;
 		LoadLevel = View<UILoadLevelView>(menu, "LoadLevelView");
 		LoadLevel.startLevleBtn = Child(LoadLevel.transform, "Start").AddComponent<Button>();
 		Host.SetField(LoadLevel, "levelText", Child(LoadLevel.transform, "Level").AddComponent<Text>());
@@ -325,7 +328,19 @@ public class LevelScene
 		popup.AddComponent<Text>();
 		popup.AddComponent<PuzzlePopupText>();
 		GameObject pet = Pooled("Character_cat");
-		pet.AddComponent<CharacterAnimControll>().AllyId = 1;
+		CharacterAnimControll cat = pet.AddComponent<CharacterAnimControll>();
+		cat.AllyId = 1;
+		// The pet's controller: charged, aiming and cast states; the cast lands with its hit effect.
+		Animator petAnim = pet.GetComponent<Animator>();
+		petAnim.AddTransition("ReadyCast", "SkillChargedIdle");
+		petAnim.AddTransition("CastSkill1", "ReadySkill2");
+		petAnim.AddTransition("SkillCancel", "SkillChargedIdle");
+		petAnim.AddTransition("DoCast", "Cast");
+		petAnim.AddState("SkillChargedIdle", float.PositiveInfinity);
+		petAnim.AddState("ReadySkill2", float.PositiveInfinity);
+		petAnim.AddState("Cast", 1f);
+		Host.SetField(cat, "AttackingEff", "FX_SkillHit");
+		Pooled("FX_SkillHit");
 		foreach (string fx in new[] { "FX_Hint", "FX_PromptExchange", "FX_Combodisappear", "FX_RemoveCloud", "FX_Cake2", "FX_CrosslineBreak",
 			"FX_ExchangeCombo", "FX_LastBouns_Target", "FX_LastBouns_Number", "FX_PuzzlenodeplantH", "FX_PuzzlenodeplantV" })
 			Pooled(fx);
