@@ -48,10 +48,17 @@ public class UISkinChooseView : UIMoveAnimationView
         GameDataCharacterAlly ally = GameSkillManager.Instance.LoadAlly(mSelection);
         if (ally == null)
             return;
-        if (!GameSkillManager.Instance.AllyAvailable(mSelection))
+        // A locked pet is bought with its gold cost, or lent for free after the free-skin video.
+        if (!mFree && !GameSkillManager.Instance.AllyAvailable(mSelection))
         {
-            CitrusEventManager.instance.Raise(new ShowMessageEvent(ally.Warning));
-            return;
+            if (!UserItemManager.Instance.TryRemoveItem(UserItemManager.goldId, ally.Cost))
+            {
+                CitrusEventManager.instance.Raise(new ShowMessageEvent(ally.Warning));
+                return;
+            }
+            GameSkillManager.Instance.GrantSkinForChar(mSelection);
+            Singleton<BIUtility>.Instance.PurchaseCharacter(ally.Cost, mSelection);
+            CitrusEventManager.instance.Raise(new ResourceUpdateEvent());
         }
 
         GameLevelManager.Instance.PetPrefeb = ally.Info;

@@ -11,7 +11,7 @@ public class ClawMachineTests
 	/// <summary>
 	/// The map scene's part the claw machine needs, as the scene and its prefabs would hold it.
 	/// </summary>
-	class ClawScene
+	internal class ClawScene
 	{
 		public GameMenuMain Main;
 		public UILottory View;
@@ -122,7 +122,7 @@ public class ClawMachineTests
 		return counts;
 	}
 
-	static ClawScene NewPlayerOnTheMap()
+	internal static ClawScene NewPlayerOnTheMap()
 	{
 		TestGame.NewDevice();
 		UserStatusManager.Instance.SetTutorLottoryUsed(1);
