@@ -12,7 +12,8 @@ public class PuzzleCharacterNodeMole : PuzzleNodeInstance
 
 	public override bool Popable(PuzzlePoppingMethod popMethod)
 	{
-		return popMethod.PoppingType != PuzzlePoppingMethod.ElimitateType.PlayerClick;
+		// Not by a tap on it; a tapped group's pop still reaches it as a neighbour.
+		return popMethod.PoppingType != PuzzlePoppingMethod.ElimitateType.PlayerClick || popMethod.NeighbourPopNode != null;
 	}
 
 	public override bool PoppableByNeighbour(PuzzlePoppingMethod popMethod)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A locker (cake, ice, calabash): it holds its block, cannot be tapped or linked, and loses a hit
 /// point to every neighbour or item pop; the view drops it out at zero. With a colour, only
-/// neighbour pops of that colour (or none) reach it.
+/// neighbour pops of that colour (or none) reach it, except ice, which any pop breaks.
 /// </summary>
 public class PuzzleLockerNodeNoneColor : PuzzleNodeInstance
 {
@@ -15,12 +15,13 @@ public class PuzzleLockerNodeNoneColor : PuzzleNodeInstance
 
 	public override bool Popable(PuzzlePoppingMethod popMethod)
 	{
-		return popMethod.PoppingType != PuzzlePoppingMethod.ElimitateType.PlayerClick;
+		// Not by a tap on it; a tapped group's pop still reaches it as a neighbour.
+		return popMethod.PoppingType != PuzzlePoppingMethod.ElimitateType.PlayerClick || popMethod.NeighbourPopNode != null;
 	}
 
 	public override bool PoppableByNeighbour(PuzzlePoppingMethod popMethod)
 	{
-		if (Value != NodeValue.None && popMethod.Value != NodeValue.None && popMethod.Value != Value)
+		if (Type != NodeType.LockedNormal && Value != NodeValue.None && popMethod.Value != NodeValue.None && popMethod.Value != Value)
 			return false;
 		return Popable(popMethod);
 	}
@@ -30,6 +31,17 @@ public class PuzzleLockerNodeNoneColor : PuzzleNodeInstance
 		DoDamage(method.Damage);
 		if (HitPoint < 0)
 			HitPoint = 0;
+		// Coloured ice breaks off: it counts, and a free node of its colour stays on the block.
+		if (HitPoint == 0 && Type == NodeType.LockedNormal && Value != NodeValue.None && StayingBlock != null && GameMain.Instance != null)
+		{
+			GameMain.Instance.PreNodeDropOut(this);
+			GameMain.Instance.OnNodeDropOut(this);
+			var key = new NodeKey();
+			key.Prop.Value = Value;
+			key.Force = true;
+			StayingBlock.ExecuteKey(key);
+			return;
+		}
 		base.DoPop(method);
 	}
 

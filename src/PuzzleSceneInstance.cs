@@ -197,7 +197,8 @@ public class PuzzleSceneInstance : PuzzleScene
 	{
 		if (b == null || !b.ValidBlock() || b.SceneBlock.TransDir == PuzzleDir.None)
 			return null;
-		var t = GetBlock((int)b.SceneBlock.TransTarget.x, (int)b.SceneBlock.TransTarget.y);
+		// A zero TransTarget names no target: the belt goes on in TransDir.
+		var t = b.SceneBlock.TransTarget == Vector2.zero ? null : GetBlock((int)b.SceneBlock.TransTarget.x, (int)b.SceneBlock.TransTarget.y);
 		if (t == null || t == b)
 			t = b.GetCoordNeighbour(b.SceneBlock.TransDir) as PuzzleBlockInstance;
 		return t != null && t.ValidBlock() ? t : null;
@@ -764,7 +765,8 @@ public class PuzzleSceneInstance : PuzzleScene
 				if (nodes[i] != null)
 					nodes[i].QuitBlock();
 			}
-			for (int i = 0; i < blocks.Count; ++i)
+			// From the belt's end back, so a node stopped at the end holds the ones behind it.
+			for (int i = blocks.Count - 1; i >= 0; --i)
 			{
 				var n = nodes[i];
 				if (n == null)

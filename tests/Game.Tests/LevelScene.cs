@@ -316,6 +316,7 @@ public class LevelScene
 		foreach (string item in new[] { "Line1", "Area3", "HV", "AHV", "AA", "AllAll" })
 			Host.SetField(AddNode<GamePuzzleNode>("PuzzleNodeItem" + item), "GeneratingEffName", "FX_ItemGenerating");
 		AddNode<GamePuzzleNode>("PuzzleNode");
+		RegisterSpecialPrefabs();
 
 		Pooled("PuzzleBlock").AddComponent<GamePuzzleBlock>();
 		GameObject pan = Pooled("PuzzlePanBlock");
@@ -345,6 +346,58 @@ public class LevelScene
 			GameObject pic = Host.CreatePrefab(path);
 			pic.AddComponent<Image>().sprite = Resources.Load<Sprite>(path + "Sprite");
 			Host.RegisterPrefab(path, pic);
+		}
+	}
+
+	/// <summary>
+	/// The special nodes' prefabs and the block overlays (dirt, teleport, belt arrows) levels 4-11 use.
+	/// </summary>
+	void RegisterSpecialPrefabs()
+	{
+		foreach (string c in Colours)
+		{
+			AddNode<GamePuzzleNode>("PuzzleNodeBalloon" + c);
+			AddNode<GamePuzzleNode>("PuzzleNodeIce" + c);
+			AddNode<GamePuzzleNode>("PuzzleNodeCake" + c);
+			AddNode<GamePuzzleNodeToCombo>("PuzzleNodePopToCombo" + c);
+			AddNode<GamePuzzleMagicBall>("PuzzleNodeMagicBall" + c);
+			AddNode<GamePuzzleNode>("PuzzleNodeCalabash" + c);
+		}
+		AddNode<GamePuzzleNodeEgg>("PuzzleNodeEgg");
+		AddNode<GamePuzzleMagicBall>("PuzzleNodeMagicBall");
+		AddNode<GamePuzzleNode>("PuzzleNodeIce");
+		var sprites = new Sprite[5];
+		for (int i = 0; i < sprites.Length; ++i)
+			sprites[i] = Resources.Load<Sprite>("Puzzle/Cake" + i);
+		AddNode<GamePuzzleNodeCake>("PuzzleNodeCake").HPTextures = sprites;
+		AddNode<GamePuzzleNodeChocolate>("PuzzleNodeChocolate");
+		AddNode<GamePuzzleNodeUniversal>("PuzzleNodeUniversal");
+		GamePuzzleNodeSpice spice = AddNode<GamePuzzleNodeSpice>("PuzzleNodeSpice");
+		Child(spice.transform, "Spice").AddComponent<Animator>();
+
+		// Mole holes and the mole: the hole's and the mole's animators.
+		GameObject hole = Host.CreatePrefab("Puzzle/PuzzleBlockMoleHole");
+		GamePuzzleBlockMoleHole holeView = hole.AddComponent<GamePuzzleBlockMoleHole>();
+		Host.SetField(holeView, "HoleAnimator", Child(hole.transform, "Hole").AddComponent<Animator>());
+		Host.SetField(holeView, "LightAnimator", Child(hole.transform, "Light").AddComponent<Animator>());
+		Host.RegisterPrefab("Puzzle/PuzzleBlockMoleHole", hole);
+		foreach (string character in new[] { "CharacterMole", "CharacterElephant" })
+		{
+			GamePuzzleNodeMole mole = AddNode<GamePuzzleNodeMole>(character);
+			Child(mole.transform, "Body").AddComponent<Animator>();
+			Host.SetField(mole, "Faint", Child(mole.transform, "Faint", false));
+		}
+
+		GameObject dirt = Host.CreatePrefab("Puzzle/PuzzleObstacleDirty");
+		dirt.AddComponent<GamePuzzleDirty>();
+		Host.RegisterPrefab("Puzzle/PuzzleObstacleDirty", dirt);
+		foreach (string overlay in new[] { "Puzzle/BeltDir", "Puzzle/PanConnector", "Puzzle/GeneratorMask" })
+		{
+			GameObject go = Host.CreatePrefab(overlay);
+			// The belt arrow: child 0 lit, child 1 unlit.
+			Child(go.transform, "On");
+			Child(go.transform, "Off");
+			Host.RegisterPrefab(overlay, go);
 		}
 	}
 

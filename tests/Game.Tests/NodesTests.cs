@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 3: special nodes, obstacles and board features in levels 4-11, played through GameMain.
+public class NodesTests
+{
+	/// <summary>
+	/// Taps the node's current cell and waits for the board to settle.
+	/// </summary>
+	static void Tap(LevelScene scene, PuzzleNodeInstance node)
+	{
+		scene.Tap(node.StayingBlock.Coord.x, node.StayingBlock.Coord.y);
+		scene.Settle();
+	}
+
+	/// <summary>
+	/// A poppable group on the board with no node among the given ones or next to them.
+	/// </summary>
+	static PuzzleNodeInstance GroupAwayFrom(LevelScene scene, params PuzzleNodeInstance[] nodes)
+	{
+		for (int y = 0; y < scene.Board.Height; ++y)
+			for (int x = 0; x < scene.Board.Width; ++x)
+			{
+				List<PuzzleNodeInstance> group = scene.Group(x, y);
+				if (group.Count > 0 && !group.Any(n => nodes.Contains(n) || n.GetNeighbourNodes().Any(nodes.Contains)))
+					return scene.Node(x, y);
+			}
+		return null;
+	}
+
+	static int TargetIndex(LevelScene scene, GameMain.TargetType type)
+	{
+		return scene.Main.Level.GetTargetIdx(type);
+	}
+
+	[Fact]
+	public void AnEggPopsOnlyWhenANeighbourGroupPops()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(4);
+		PuzzleNodeInstance egg = scene.Node(0, 1);
+		Assert.Equal(PuzzleNodeInstance.NodeType.PopByNeighbour, egg.Type);
+		int eggs = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Egg));
+		Assert.Empty(scene.Group(0, 1));
+
+		Tap(scene, GroupAwayFrom(scene, egg));
+		Assert.NotNull(egg.SceneNode);
+		Assert.Same(egg, egg.StayingBlock.StayingNode);
+
+		// The red pair above and beside it.
+		PuzzleNodeInstance red = egg.GetNeighbourNodes().First(n => n.Value == PuzzleNodeInstance.NodeValue.Red && scene.Group(n.StayingBlock.Coord.x, n.StayingBlock.Coord.y).Count > 0);
+		Tap(scene, red);
+		Assert.Null(egg.SceneNode);
+		Assert.Equal(eggs - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Egg)));
+	}
+
+	[Fact]
+	public void AnIceNodeNeedsAPopBeforeItJoinsAGroup_ACakeLosesAHitPointPerNeighbourPop()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(5);
+		// Red ice at (0,1) beside a red node that has no other partner.
+		Assert.Equal(PuzzleNodeInstance.NodeType.LockedNormal, scene.Node(0, 1).Type);
+		Assert.Empty(scene.Group(1, 1));
+		int ice = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Ice));
+
+		scene.Tap(0, 0);
+		scene.Settle();
+		PuzzleNodeInstance freed = scene.Node(0, 1);
+		Assert.Equal(PuzzleNodeInstance.NodeType.Normal, freed.Type);
+		Assert.Equal(PuzzleNodeInstance.NodeValue.Red, freed.Value);
+		Assert.Contains(scene.Node(1, 1), scene.Group(0, 1));
+		Assert.Equal(ice - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Ice)));
+
+		// The cake at (4,4) with 2 hit points; the yellows at (3,3),(3,4) touch it, then the greens fall there.
+		PuzzleNodeInstance cake = scene.Node(4, 4);
+		Assert.Equal(2, cake.HitPoint);
+		scene.Tap(3, 4);
+		scene.Settle();
+		Assert.Same(cake, scene.Node(4, 4));
+		Assert.Equal(1, cake.HitPoint);
+		Assert.Equal(PuzzleNodeInstance.NodeValue.Green, scene.Node(3, 4).Value);
+		scene.Tap(3, 4);
+		scene.Settle();
+		Assert.Null(cake.SceneNode);
+		Assert.Equal(0, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Cake)));
+	}
+
+	[Fact]
+	public void ChocolateSpreadsToANeighbourOnATurnWithNoChocolatePopped()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(6);
+		PuzzleNodeInstance chocolate = scene.Node(4, 4);
+		Assert.Equal(PuzzleNodeInstance.NodeType.LockedExpanding, chocolate.Type);
+		Tap(scene, GroupAwayFrom(scene, chocolate));
+		var neighbours = chocolate.GetNeighbourNodes();
+		Assert.Single(neighbours, n => n.Type == PuzzleNodeInstance.NodeType.LockedExpanding);
+		Assert.NotNull(neighbours.First(n => n.Type == PuzzleNodeInstance.NodeType.LockedExpanding).SceneNode);
+	}
+
+	[Fact]
+	public void ABombEndsTheLevelWhenItsLifeRunsOut()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(8);
+		PuzzleNodeInstance bomb = scene.Node(4, 4);
+		Assert.Contains(bomb.PuzzleStatus, s => s.State == PuzzleNodeInstance.NodeState.Bomb);
+		Tap(scene, GroupAwayFrom(scene, bomb));
+		Assert.True(scene.Main.IsGameRunning());
+		Tap(scene, GroupAwayFrom(scene, bomb));
+		Assert.False(scene.Main.IsGameRunning());
+		Assert.False(scene.Main.Level.TrueForWin);
+		Assert.Equal(18, scene.MovesLeft);
+		Assert.True(Host.RunUntil(() => scene.PlusStep.gameObject.activeSelf, 300));
+	}
+
+	[Fact]
+	public void ACollectibleReachingTheBottomCountsTowardsItsTarget()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(9);
+		PuzzleNodeInstance spice = scene.Node(0, 2);
+		Assert.Equal(PuzzleNodeInstance.NodeType.DropCollect, spice.Type);
+		int spices = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Spice));
+		// The blue pair under it; the spice falls onto the bottom row and leaves there.
+		scene.Tap(0, 4);
+		scene.Settle();
+		Assert.Null(spice.SceneNode);
+		Assert.Equal(spices - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Spice)));
+	}
+
+	[Fact]
+	public void ABeltMovesItsNodesAtTheEndOfATurn()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(10);
+		// A loop (0,3) → (1,3) → (1,4) → (0,4) → (0,3); the tapped greens at (3,0),(3,1) are off it.
+		PuzzleNodeInstance[] onBelt = { scene.Node(0, 3), scene.Node(1, 3), scene.Node(1, 4), scene.Node(0, 4) };
+		scene.Tap(3, 0);
+		scene.Settle();
+		Assert.Same(onBelt[0], scene.Node(1, 3));
+		Assert.Same(onBelt[1], scene.Node(1, 4));
+		Assert.Same(onBelt[2], scene.Node(0, 4));
+		Assert.Same(onBelt[3], scene.Node(0, 3));
+		Assert.True(Host.RunUntil(() => onBelt.All(n => n.IsInState(GamePuzzleNodeFSM.StateUniqueId.Idle)), 300));
+		Assert.Equal(onBelt[0].StayingBlock.GetNodePosition() + onBelt[0].SceneNode.GetStayingOffset(), onBelt[0].SceneNode.transform.position);
+	}
+
+	[Fact]
+	public void ABoardWithNoPoppableGroupIsFoundDead_TheLastMoveEndsWithoutAnOffer()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(11);
+		Assert.Equal(PuzzleSceneInstance.PanNodeState.Alive, scene.Board.CheckPanNodeState(false));
+		// The reds leave a green/blue checkerboard and nothing falls in.
+		scene.Tap(0, 0);
+		scene.Settle();
+		Assert.Equal(PuzzleSceneInstance.PanNodeState.Dead, scene.Board.CheckPanNodeState(false));
+		Assert.True(Host.RunUntil(() => scene.Fail.gameObject.activeSelf, 600));
+		Assert.False(scene.PlusStep.gameObject.activeSelf);
+	}
+}
