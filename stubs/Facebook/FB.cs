@@ -137,7 +137,7 @@ namespace Facebook.Unity
 				return new JsonObject { ["data"] = people, ["summary"] = new JsonObject { ["total_count"] = people.Count } };
 			}
 			if (method == HttpMethod.GET && path == "me/apprequests")
-				return new JsonObject { ["data"] = requests.DeepClone() };
+				return new JsonObject { ["data"] = new JsonArray(requests.Where(r => FacebookSettings.Text(r["from"], "id") != FacebookSettings.Text(user, "id")).Select(r => r.DeepClone()).ToArray()) };
 			if (method == HttpMethod.GET && path == "me/permissions")
 				return new JsonObject { ["data"] = new JsonArray(Permissions(s).Select(p => (JsonNode)new JsonObject { ["permission"] = p, ["status"] = "granted" }).ToArray()) };
 			if (method == HttpMethod.POST && path == "me/feed")
