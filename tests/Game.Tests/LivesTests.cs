@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Job 8: lives, their recovery, the level start's cost and the restore-life popup on the map.
-public class LivesTests : IDisposable
+public class LivesTests
 {
 	// The map scene as its scene file would hold it: GameMenuMain, its HUD and load-level panel,
 	// the pooled popups, and the ads object that an earlier scene leaves alive.
@@ -21,7 +21,6 @@ public class LivesTests : IDisposable
 		public static MapScene Build()
 		{
 			var scene = new MapScene();
-			RewardBasedVideoAd.ResetInstance();
 			new GameObject("AdsUtility").AddComponent<AdsUtility>();
 
 			Popup<UIRestoreLifeView>("RestoreLifeView", (go, v) =>
@@ -100,12 +99,6 @@ public class LivesTests : IDisposable
 	static void SetLives(int n)
 	{
 		UserItemManager.Instance.AddItem(UserItemManager.staminaId, n - Lives);
-	}
-
-	public void Dispose()
-	{
-		RewardBasedVideoAd.FailToLoad = false;
-		UnbiasedTime.ResetNow();
 	}
 
 	[Fact]

@@ -43,6 +43,8 @@ public static class TestGame
 		Facebook.Unity.FB.ResetSession();
 		Facebook.Unity.FB.SettingsPath = null;
 		UnbiasedTime.ResetNow();
+		GoogleMobileAds.Api.RewardBasedVideoAd.ResetInstance();
+		GoogleMobileAds.Api.RewardBasedVideoAd.FailToLoad = false;
 		Host.ThrowOnError = true;
 	}
 }
