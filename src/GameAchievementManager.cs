@@ -31,14 +31,4 @@ public class GameAchievementManager
 		GameDataManager.Instance.AddDataMap<GDEAchievementData, GameDataAchievement>(SchemaAchievement);
 		AchievementDic = GameDataManager.Instance.GetDataMap(SchemaAchievement);
 	}
-
-	/// <summary>
-	/// Returns null for an unknown id.
-	/// </summary>
-	public GameDataAchievement GetAchievement(int id)
-	{
-		if (AchievementDic.ContainsKey(id))
-			return AchievementDic[id] as GameDataAchievement;
-		return null;
-	}
 }

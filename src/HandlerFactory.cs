@@ -64,7 +64,9 @@ public class HandlerFactory
 			case CmdType.FetchFriends:
 			case CmdType.FetchUserDetails:
 			case CmdType.FetchRecommendFriends:
-				UserSocialManager.Instance.SetWaitingFriendInfoIds(GetFriends(answer));
+				List<FriendInfo> friends = GetFriends(answer);
+				UserSocialManager.Instance.SocialSave.SetFriendInfos(friends);
+				UserSocialManager.Instance.SetWaitingFriendInfoIds(friends);
 				break;
 			case CmdType.FetchFriendsScore:
 				UserSocialManager.Instance.SocialSave.SetFriendScores(GetString(answer, "LevelId"), GetScores(answer));

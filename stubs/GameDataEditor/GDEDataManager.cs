@@ -20,8 +20,6 @@ namespace GameDataEditor
             get { return dataDictionary; }
         }
 
-        public static bool IsInitialized { get; private set; }
-
         // Reads the data file (a JSON object of rows). Returns false when the file is missing or not valid JSON.
         public static bool Init(string filePath)
         {
@@ -30,16 +28,10 @@ namespace GameDataEditor
                 Console.Error.WriteLine("GDEDataManager: data file not found: " + filePath);
                 return false;
             }
-            return InitFromText(File.ReadAllText(filePath));
-        }
-
-        // Same as Init, from the file's text.
-        public static bool InitFromText(string json)
-        {
             Dictionary<string, object> root;
             try
             {
-                using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(filePath), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
                 {
                     root = ToObject(doc.RootElement) as Dictionary<string, object>;
                 }
@@ -71,7 +63,6 @@ namespace GameDataEditor
                 }
                 keys.Add(pair.Key);
             }
-            IsInitialized = true;
             return true;
         }
 
