@@ -27,16 +27,4 @@ public class PuzzleScene
 			case PuzzleDir.Right: dx = 1; break;
 		}
 	}
-
-	public static PuzzleDir Opposite(PuzzleDir dir)
-	{
-		switch (dir)
-		{
-			case PuzzleDir.Up: return PuzzleDir.Down;
-			case PuzzleDir.Down: return PuzzleDir.Up;
-			case PuzzleDir.Left: return PuzzleDir.Right;
-			case PuzzleDir.Right: return PuzzleDir.Left;
-		}
-		return PuzzleDir.None;
-	}
 }

@@ -199,10 +199,6 @@ public class UserSocial : UserData {
 		return mNoticeID;
 	}
 
-	public void SetNoticeID( int id ) {
-		mNoticeID = id;
-		Save();
-	}
 	#endregion
 
 	#region IAP
