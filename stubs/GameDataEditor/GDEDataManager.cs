@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 
 namespace GameDataEditor
 {
@@ -28,22 +27,11 @@ namespace GameDataEditor
                 Console.Error.WriteLine("GDEDataManager: data file not found: " + filePath);
                 return false;
             }
-            Dictionary<string, object> root;
-            try
-            {
-                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(filePath), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
-                {
-                    root = ToObject(doc.RootElement) as Dictionary<string, object>;
-                }
-            }
-            catch (JsonException ex)
-            {
-                Console.Error.WriteLine("GDEDataManager: bad data file: " + ex.Message);
-                return false;
-            }
+            // Numbers come as long or double; the row readers convert them.
+            Dictionary<string, object> root = MiniJSON.Json.Deserialize(File.ReadAllText(filePath)) as Dictionary<string, object>;
             if (root == null)
             {
-                Console.Error.WriteLine("GDEDataManager: the data file is not a JSON object");
+                Console.Error.WriteLine("GDEDataManager: the data file is not a JSON object: " + filePath);
                 return false;
             }
 
@@ -77,41 +65,6 @@ namespace GameDataEditor
             }
             dataKeys = new List<string>();
             return false;
-        }
-
-        // JSON -> plain objects: integral numbers int (long if too big), other numbers float,
-        // arrays List<object>, objects Dictionary<string, object>.
-        static object ToObject(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> dict = new Dictionary<string, object>();
-                    foreach (JsonProperty p in e.EnumerateObject())
-                        dict[p.Name] = ToObject(p.Value);
-                    return dict;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in e.EnumerateArray())
-                        list.Add(ToObject(item));
-                    return list;
-                case JsonValueKind.String:
-                    return e.GetString();
-                case JsonValueKind.Number:
-                    int i;
-                    if (e.TryGetInt32(out i))
-                        return i;
-                    long l;
-                    if (e.TryGetInt64(out l))
-                        return l;
-                    return (float)e.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
         }
     }
 }
