@@ -1444,7 +1444,7 @@ public class GameMain : UnitySceneWithCommonPopups
 	}
 
 	public void ResetPuzzle()
-	{ }
+	{ GetScene().Shuffle(); }
 
 	public bool IsGameRunning()
 	{

@@ -73,9 +73,25 @@ public class PuzzleItemNodeInstance : PuzzleNodeInstance
 				break;
 			case ItemType.All:
 			case ItemType.Merged_All_Changing:
-				group = new PuzzlePatternGroup(b, PuzzlePatternGroup.Pattern.NodeColor, PuzzlePatternGroup.Offset1, PuzzlePatternGroup.RangeArea1, Value);
+				group = new PuzzlePatternGroup(b, PuzzlePatternGroup.Pattern.NodeColor, PuzzlePatternGroup.Offset1, PuzzlePatternGroup.RangeArea1, BlastColour());
 				break;
 		}
 		return group != null ? group.BlockList : new List<PuzzleBlockInstance>();
+	}
+
+	/// <summary>
+	/// An All merged with another item (its sources then hold that item) takes the other's colour.
+	/// </summary>
+	NodeValue BlastColour()
+	{
+		if (SourceBlocks != null)
+		{
+			foreach (var n in SourceBlocks)
+			{
+				if (n != this && n.IsItemNode() && n.Item != ItemType.All)
+					return n.Value;
+			}
+		}
+		return Value;
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -98,6 +99,10 @@ public class PuzzleNodeInstance : PuzzleNode
 		public bool Combo;
 		public int HitPoint;
 		public int BombLife;
+		/// <summary>
+		/// States the level data puts on the node (skill marks: Skill, Helmet, WaterGun).
+		/// </summary>
+		public List<StateKey> States;
 
 		public void Reset()
 		{
@@ -107,6 +112,7 @@ public class PuzzleNodeInstance : PuzzleNode
 			Combo = false;
 			HitPoint = 0;
 			BombLife = 0;
+			States = null;
 		}
 
 		public void Copy(NodeInitProp prop)
@@ -119,6 +125,7 @@ public class PuzzleNodeInstance : PuzzleNode
 			Combo = prop.Combo;
 			HitPoint = prop.HitPoint;
 			BombLife = prop.BombLife;
+			States = prop.States;
 		}
 
 		/// <summary>
@@ -199,7 +206,8 @@ public class PuzzleNodeInstance : PuzzleNode
 		StayingBlock = block as PuzzleBlockInstance;
 		mSubBlocks = subBlocks;
 
-		foreach (var sk in key.States)
+		var keys = key.Prop.States != null ? key.States.Concat(key.Prop.States) : key.States;
+		foreach (var sk in keys)
 		{
 			var state = CreateState(sk);
 			if (state != null)
@@ -272,9 +280,9 @@ public class PuzzleNodeInstance : PuzzleNode
 			case NodeState.Jam: return new PuzzleStateJam(this, sk.State, sk.Life);
 			case NodeState.Bomb: return new PuzzleStateBomb(this, sk.State, sk.Life);
 			case NodeState.AutoChain: return new PuzzleStateAutoChain(this, sk.State, sk.Life);
-			case NodeState.Helmet: return new PuzzleStateHelmet(this, sk.State, sk.Life, new PuzzleSkill(sk.SkillId));
-			case NodeState.WaterGun: return new PuzzleStateWaterGun(this, sk.State, sk.Life, new PuzzleSkill(sk.SkillId));
-			case NodeState.Skill: return new PuzzleStateSkill(this, sk.State, sk.Life, new PuzzleSkill(sk.SkillId));
+			case NodeState.Helmet: return new PuzzleStateHelmet(this, sk.State, sk.Life, new PuzzleSkill(sk.SkillId, sk.Life > 0 ? sk.Life : -1));
+			case NodeState.WaterGun: return new PuzzleStateWaterGun(this, sk.State, sk.Life, new PuzzleSkill(sk.SkillId, sk.Life > 0 ? sk.Life : -1));
+			case NodeState.Skill: return new PuzzleStateSkill(this, sk.State, sk.Life, new PuzzleSkill(sk.SkillId, sk.Life > 0 ? sk.Life : -1));
 		}
 		return null;
 	}

@@ -641,7 +641,7 @@ public class PuzzleSceneInstance : PuzzleScene
 	/// <summary>
 	/// Deals the colours of the plain normal nodes again until a move exists (a few tries).
 	/// </summary>
-	bool Shuffle()
+	public bool Shuffle()
 	{
 		var blocks = GetNormalBlocks();
 		if (blocks.Count < 2)

@@ -170,4 +170,109 @@ public class ItemsAndSkillTests
 		Assert.Same(item, scene.Node(0, 0));
 		Assert.Equal(ItemType.V1, item.Item);
 	}
+
+	static List<PuzzleNodeInstance> Nodes(LevelScene scene, System.Func<int, int, bool> where)
+	{
+		var list = new List<PuzzleNodeInstance>();
+		for (int y = 0; y < scene.Board.Height; ++y)
+			for (int x = 0; x < scene.Board.Width; ++x)
+				if (where(x, y))
+					list.Add(scene.Node(x, y));
+		return list;
+	}
+
+	[Fact]
+	public void MergedAreasBlastFiveByFive_TwoAllsClearTheBoard_AnAllWithAnItemTakesItsColour()
+	{
+		TestGame.NewDevice();
+		// Level 44: two area items side by side at (3, 3) and (4, 3) on a 7x7 board.
+		LevelScene scene = LevelScene.Start(44);
+		List<PuzzleNodeInstance> inside = Nodes(scene, (x, y) => x >= 1 && x <= 5 && y >= 1 && y <= 5);
+		List<PuzzleNodeInstance> outside = Nodes(scene, (x, y) => x == 0 || x == 6 || y == 0 || y == 6);
+		scene.Tap(3, 3);
+		scene.Settle();
+		Assert.All(inside, n => Assert.Null(n.SceneNode));
+		Assert.All(outside, n => Assert.NotNull(n.SceneNode));
+		Assert.Equal(ItemType.Merged_Area5, inside[0].PopMethod.PoppingGroup.Trigger.Item);
+
+		// Level 45: two Alls at the top left.
+		UnityEngine.Object.Destroy(scene.Root);
+		scene = LevelScene.Start(45);
+		List<PuzzleNodeInstance> all = Nodes(scene, (x, y) => true);
+		scene.Tap(0, 0);
+		scene.Settle();
+		Assert.All(all, n => Assert.Null(n.SceneNode));
+
+		// Level 46: a red All beside a blue line item; the blue nodes go, a red one stays.
+		UnityEngine.Object.Destroy(scene.Root);
+		scene = LevelScene.Start(46);
+		List<PuzzleNodeInstance> blues = Nodes(scene, (x, y) => y > 0 && scene.Node(x, y).Value == PuzzleNodeInstance.NodeValue.Blue);
+		PuzzleNodeInstance red = scene.Node(5, 5);
+		scene.Tap(0, 0);
+		scene.Settle();
+		Assert.All(blues, n => Assert.Null(n.SceneNode));
+		Assert.NotNull(red.SceneNode);
+	}
+
+	static T PickerButton<T>(LevelScene scene) where T : PuzzleItemPicker
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.SetParent(scene.Main.PuzzleItems, false);
+		go.AddComponent<Button>();
+		new GameObject("Particle").AddComponent<ParticleSystem>().transform.SetParent(go.transform, false);
+		T item = go.AddComponent<T>();
+		go.SetActive(true);
+		return item;
+	}
+
+	[Fact]
+	public void StepItemAddsFiveMoves_ResetItemDealsTheColoursAgain()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(1);
+		int moves = scene.MovesLeft;
+		PickerButton<PuzzleItemStep>(scene).GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(moves + 5, scene.MovesLeft);
+
+		UnityEngine.Object.Destroy(scene.Root);
+		scene = LevelScene.Start(1);
+		List<PuzzleNodeInstance.NodeValue> before = Nodes(scene, (x, y) => true).Select(n => n.Value).ToList();
+		PickerButton<PuzzleItemResetPuzzle>(scene).GetComponent<Button>().onClick.Invoke();
+		scene.Settle();
+		List<PuzzleNodeInstance.NodeValue> after = Nodes(scene, (x, y) => true).Select(n => n.Value).ToList();
+		Assert.NotEqual(before, after);
+		Assert.Equal(before.OrderBy(v => v), after.OrderBy(v => v));
+	}
+
+	[Fact]
+	public void SkillTilesAndMarksInPlay()
+	{
+		TestGame.NewDevice();
+		// Level 47: a freeze beside a red pair, a row of ash, blocker, water gun and a helmeted red
+		// behind a line item, a fire mark and a poison mark that lasts one turn.
+		LevelScene scene = LevelScene.Start(47);
+		PuzzleNodeInstance frozen = scene.Node(1, 1);
+		PuzzleNodeInstance poisoned = scene.Node(5, 5);
+		List<PuzzleNodeInstance> tiles = new[] { 1, 2, 3 }.Select(x => scene.Node(x, 3)).ToList();
+		PuzzleNodeInstance helmeted = scene.Node(4, 3);
+
+		// The pair's pop hits the freeze, which clears itself at the turn's end; the fire spreads
+		// and the poison's turn runs out.
+		scene.Tap(0, 1);
+		scene.Settle();
+		Assert.Null(frozen.SceneNode);
+		Assert.Equal(PuzzlePoppingMethod.ElimitateType.SelfPop, frozen.PopMethod.PoppingType);
+		Assert.Equal(2, Nodes(scene, (x, y) => scene.Node(x, y) != null && scene.Node(x, y).Type == PuzzleNodeInstance.NodeType.Fire).Count);
+		Assert.Null(poisoned.SceneNode);
+
+		// The line item's row: the tiles stand, the helmet takes the hit and holds.
+		PuzzleNodeInstance last = scene.Node(5, 3);
+		scene.Tap(0, 3);
+		scene.Settle();
+		Assert.Null(last.SceneNode);
+		Assert.Equal(tiles, new[] { 1, 2, 3 }.Select(x => scene.Node(x, 3)));
+		Assert.Same(helmeted, scene.Node(4, 3));
+		Assert.Equal(1, ((PuzzleStateHelmet)helmeted.PuzzleStatus[0]).Hp);
+	}
 }

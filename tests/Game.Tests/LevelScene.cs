@@ -379,6 +379,12 @@ public class LevelScene
 			AddNode<GamePuzzleNode>("PuzzleNodeCalabash" + c);
 		}
 		AddNode<GamePuzzleNodeEgg>("PuzzleNodeEgg");
+		// Skill tiles.
+		AddNode<GamePuzzleSkillNodeFrozen>("PuzzleSkillNodeFrozen1");
+		AddNode<GamePuzzleSkillNodeAsh>("PuzzleSkillNodeAsh1");
+		AddNode<GamePuzzleSkillNodeFire>("PuzzleSkillNodeFire1");
+		AddNode<GamePuzzleSkillNodeBlocker>("PuzzleSkillNodeBlocker1");
+		AddNode<GamePuzzleSkillNodeWaterGun>("PuzzleSkillNodeWaterGun1");
 		AddNode<GamePuzzleMagicBall>("PuzzleNodeMagicBall");
 		AddNode<GamePuzzleNode>("PuzzleNodeIce");
 		var sprites = new Sprite[5];
