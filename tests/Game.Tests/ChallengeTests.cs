@@ -2,15 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 14: challenge mode and the quest board.
 public class ChallengeTests
 {
-	static GameObject Child(GameObject parent, string name)
-	{
-		return KitchenTests.Child(parent, name);
-	}
-
 	static Transform Label(GameObject parent, string name)
 	{
 		GameObject go = Child(parent, name);

@@ -1,7 +1,7 @@
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 15: characters (pets) and their skins.
 public class CharacterTests
@@ -16,19 +16,7 @@ public class CharacterTests
 	static LevelScene LevelWithSkinChoice(int level, out UISkinChooseView choose)
 	{
 		LevelScene scene = LevelScene.Load(level);
-		GameObject go = new GameObject("SkinChooseView");
-		go.SetActive(false);
-		go.transform.SetParent(scene.Main.MenuPopUpLayer, false);
-		go.AddComponent<CanvasGroup>();
-		choose = go.AddComponent<UISkinChooseView>();
-		GameObject content = new GameObject("Content");
-		content.transform.SetParent(go.transform, false);
-		choose.enterAnimation = content.AddComponent<DOTweenAnimation>();
-		choose.enterAnimation.onComplete.AddListener(choose.PostShow);
-		content.AddComponent<DOTweenAnimation>().onComplete.AddListener(choose.PostClose);
-		choose.Mask = new GameObject("Mask");
-		choose.Mask.transform.SetParent(go.transform, false);
-		choose.Mask.AddComponent<Image>();
+		choose = Popup<UISkinChooseView>(Child(scene.Main.MenuPopUpLayer, "SkinChooseView", false));
 		PetName = new GameObject("PetName").AddComponent<Text>();
 		Host.SetField(choose, "petName", PetName);
 		scene.Main.SkinChooseView = choose;
@@ -111,13 +99,13 @@ public class CharacterTests
 	[Fact]
 	public void ASkinWonAgainFromTheClawTurnsIntoSkinCoins()
 	{
-		ClawMachineTests.ClawScene claw = ClawMachineTests.NewPlayerOnTheMap();
+		MenuScene claw = ClawMachineTests.NewPlayerOnTheMap();
 		GameSkillManager.Instance.GrantSkinForChar(Dog);
 		int skin = GameSkillManager.Instance.GetSkinItemId(Dog);
 		int coins = UserItemManager.Instance.GetCount(UserItemManager.skinCoinId);
 		// A draw that gives the dog skin.
 		Random.InitState(SkinSeed);
-		claw.Open();
+		claw.OpenClaw();
 		claw.Free.onClick.Invoke();
 		Assert.True(Host.RunUntil(() => UserStatusManager.Instance.GetUnfinishedClawRewardId() >= 0, 60));
 		var reward = (GameDataLottory)GameLottoryManager.Instance.LottoryDic[UserStatusManager.Instance.GetUnfinishedClawRewardId()];

@@ -11,6 +11,7 @@ using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 17: friends through Facebook.
 public class FriendsTests
@@ -20,11 +21,6 @@ public class FriendsTests
 	static string Unique(string name)
 	{
 		return name + Guid.NewGuid().ToString("N").Substring(0, 10);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		return KitchenTests.Child(parent, name);
 	}
 
 	static T Labeled<T>(GameObject parent, string name) where T : Component

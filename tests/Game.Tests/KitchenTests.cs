@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 13: the kitchen's recipe book and cooking.
 public class KitchenTests
@@ -84,13 +85,6 @@ public class KitchenTests
 		cell.BottomInfo = bottom.transform;
 		go.SetActive(active);
 		return cell;
-	}
-
-	internal static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 
 	[Fact]

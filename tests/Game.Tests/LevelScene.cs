@@ -4,6 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static SceneObjects;
 
 /// <summary>
 /// The engine's part of the puzzle scene ("GameMain"): GameMain's object with the objects its fields
@@ -208,16 +209,16 @@ public class LevelScene
 
 		// Popup views
 		Transform menu = Main.MenuPopUpLayer;
-		Fail = View<UIFailView>(menu, "FailView");
+		Fail = Popup<UIFailView>(Child(menu, "FailView", false));
 		Host.SetField(Fail, "tips", new List<GameObject> { Child(Fail.transform, "TipSkin"), Child(Fail.transform, "TipPlusFive"), Child(Fail.transform, "TipItem") });
 		Main.PuzzleGameFail = Fail;
-		PlusStep = View<UIPlusStepView>(menu, "PlusStepView");
+		PlusStep = Popup<UIPlusStepView>(Child(menu, "PlusStepView", false));
 		Host.SetField(PlusStep, "price", Child(PlusStep.transform, "Price").AddComponent<Text>());
 		Host.SetField(PlusStep, "adGroup", Child(PlusStep.transform, "AdGroup"));
 		Main.PlusStepView = PlusStep;
-		BattleItem = View<UIBattleItemView>(menu, "BattleItemView");
+		BattleItem = Popup<UIBattleItemView>(Child(menu, "BattleItemView", false));
 		Main.battleItemView = BattleItem;
-		LoadLevel = View<UILoadLevelView>(menu, "LoadLevelView");
+		LoadLevel = Popup<UILoadLevelView>(Child(menu, "LoadLevelView", false));
 		LoadLevel.startLevleBtn = Child(LoadLevel.transform, "Start").AddComponent<Button>();
 		Host.SetField(LoadLevel, "levelText", Child(LoadLevel.transform, "Level").AddComponent<Text>());
 		Main.LoadLevelView = LoadLevel;
@@ -233,7 +234,7 @@ public class LevelScene
 
 	UIPuzzleGameEnd BuildEndView(Transform parent)
 	{
-		UIPuzzleGameEnd end = View<UIPuzzleGameEnd>(parent, "PuzzleGameEnd");
+		UIPuzzleGameEnd end = Popup<UIPuzzleGameEnd>(Child(parent, "PuzzleGameEnd", false));
 		Transform t = end.transform;
 		Host.SetField(end, "Win", Child(t, "Win"));
 		Host.SetField(end, "Quit", Child(t, "Quit"));
@@ -266,7 +267,7 @@ public class LevelScene
 
 	UIPuzzleGamePause BuildPauseView(Transform parent)
 	{
-		UIPuzzleGamePause pause = View<UIPuzzleGamePause>(parent, "PauseView");
+		UIPuzzleGamePause pause = Popup<UIPuzzleGamePause>(Child(parent, "PauseView", false));
 		pause.gameObject.AddComponent<Animator>();
 		pause.Mask.AddComponent<Button>();
 		pause.Musics = new List<Button> { Child(pause.transform, "MusicOn").AddComponent<Button>(), Child(pause.transform, "MusicOff").AddComponent<Button>() };
@@ -277,29 +278,6 @@ public class LevelScene
 		// The view object is active in the scene; its panel shows through the animator.
 		pause.gameObject.SetActive(true);
 		return pause;
-	}
-
-	/// <summary>
-	/// A popup view as its prefab holds it: a CanvasGroup, the enter and close tweens (which end in
-	/// PostShow and PostClose) and a mask.
-	/// </summary>
-	static T View<T>(Transform parent, string name, bool scene = true) where T : UIMoveAnimationView
-	{
-		GameObject go = scene ? Child(parent, name, false) : Host.CreatePrefab(name);
-		go.AddComponent<CanvasGroup>();
-		T view = go.AddComponent<T>();
-		GameObject content = Child(go.transform, "Content");
-		DOTweenAnimation enter = content.AddComponent<DOTweenAnimation>();
-		DOTweenAnimation close = content.AddComponent<DOTweenAnimation>();
-		if (scene)
-		{
-			enter.onComplete.AddListener(view.PostShow);
-			close.onComplete.AddListener(view.PostClose);
-		}
-		view.enterAnimation = enter;
-		view.Mask = Child(go.transform, "Mask", false);
-		view.Mask.AddComponent<Image>();
-		return view;
 	}
 
 	// ---- prefabs ----
@@ -346,9 +324,9 @@ public class LevelScene
 			"FX_ExchangeCombo", "FX_LastBouns_Target", "FX_LastBouns_Number", "FX_PuzzlenodeplantH", "FX_PuzzlenodeplantV" })
 			Pooled(fx);
 
-		PoolBoss.AddPrefab(View<UIConfirmation>(null, "ConfirmationView", false).gameObject);
-		PoolBoss.AddPrefab(View<UIConfirmation>(null, "LeaveConfirmation", false).gameObject);
-		UICommonPopup common = View<UICommonPopup>(null, "CommonPopUpView", false);
+		PoolBoss.AddPrefab(Popup<UIConfirmation>(Host.CreatePrefab("ConfirmationView")).gameObject);
+		PoolBoss.AddPrefab(Popup<UIConfirmation>(Host.CreatePrefab("LeaveConfirmation")).gameObject);
+		UICommonPopup common = Popup<UICommonPopup>(Host.CreatePrefab("CommonPopUpView"));
 		Host.SetField(common, "messageText", Child(common.transform, "Message").AddComponent<Text>());
 		Host.SetField(common, "rewardGroup", Child(common.transform, "RewardGroup"));
 		Host.SetField(common, "rewardGrid", Child(common.transform, "RewardGrid").transform);
@@ -467,20 +445,6 @@ public class LevelScene
 		user.rankImage = Child(row.transform, "RankImage").AddComponent<Image>();
 		user.rankSprite = new List<Sprite> { Resources.Load<Sprite>("UI/Rank1"), Resources.Load<Sprite>("UI/Rank2"), Resources.Load<Sprite>("UI/Rank3") };
 		return row;
-	}
-
-	static GameObject Child(Transform parent, string name, bool active = true)
-	{
-		var go = new GameObject(name);
-		if (parent != null)
-			go.transform.SetParent(parent, false);
-		go.SetActive(active);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		return Child(parent.transform, name, active);
 	}
 }
 

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using CitrusFramework;
-using DG.Tweening;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,86 +9,12 @@ using Xunit;
 // Job 8: lives, their recovery, the level start's cost and the restore-life popup on the map.
 public class LivesTests
 {
-	// The map scene as its scene file would hold it: GameMenuMain, its HUD and load-level panel,
-	// the pooled popups, and the ads object that an earlier scene leaves alive.
-	class MapScene
+	// The map with its HUD, which counts the lives up while the map is up.
+	static MenuScene Map()
 	{
-		public GameMenuMain Main;
-		public UILoadLevelView LoadLevelView;
-
-		public static MapScene Build()
-		{
-			var scene = new MapScene();
-			new GameObject("AdsUtility").AddComponent<AdsUtility>();
-
-			Popup<UIRestoreLifeView>("RestoreLifeView", (go, v) =>
-			{
-				v.price = Child(go, "Price", true).AddComponent<Text>();
-				v.adGroup = Child(go, "AdGroup", true);
-				v.particleGroup = Child(go, "Particles", false);
-			});
-			Popup<UIDiamondView>("DiamondView", null);
-			Popup<UIConfirmation>("ConfirmationView", null);
-			Popup<UICommonPopup>("CommonPopUpView", (go, v) => Host.SetField(v, "messageText", Child(go, "Message", true).AddComponent<Text>()));
-
-			var root = new GameObject("GameMenuMain");
-			root.SetActive(false);
-			scene.Main = root.AddComponent<GameMenuMain>();
-			scene.Main.FaderRoot = Child(root, "FaderRoot", false).transform;
-			Host.SetField(scene.Main, "HiliteLayer", Child(root, "HiliteLayer", true).transform);
-			Host.SetField(scene.Main, "Pools", new List<GameObject>());
-
-			GameObject hud = Child(root, "MapHud", true);
-			scene.Main.mapHud = hud.AddComponent<UIMapHud>();
-			UIResourceTopMenu top = Child(hud, "TopMenu", true).AddComponent<UIResourceTopMenu>();
-			top.diamond = Child(top.gameObject, "Diamond", true).transform;
-			top.onSale = Child(top.gameObject, "OnSale", true);
-			top.fillLifeEffect = Child(top.gameObject, "FillLifeEffect", false);
-			scene.Main.mapHud.topMenu = top;
-
-			scene.LoadLevelView = View<UILoadLevelView>(Child(root, "LoadLevelView", false));
-			scene.Main.LoadLevelView = scene.LoadLevelView;
-
-			root.SetActive(true);
-			Host.Step(2);
-			return scene;
-		}
-
-		static void Popup<T>(string name, Action<GameObject, T> fill) where T : UIMoveAnimationView
-		{
-			GameObject go = Host.CreatePrefab(name);
-			T view = View<T>(go);
-			if (fill != null)
-				fill(go, view);
-			PoolBoss.AddPrefab(go);
-		}
-
-		// A popup with its canvas group and the enter and close tweens.
-		static T View<T>(GameObject go) where T : UIMoveAnimationView
-		{
-			go.AddComponent<CanvasGroup>();
-			GameObject anim = Child(go, "Anim", true);
-			anim.AddComponent<DOTweenAnimation>();
-			anim.AddComponent<DOTweenAnimation>();
-			T view = go.AddComponent<T>();
-			view.enterAnimation = anim.GetComponent<DOTweenAnimation>();
-			view.buttons = new List<Button>();
-			return view;
-		}
-
-		public T Open<T>(string name) where T : Component
-		{
-			Transform t = Main.GetHighlightLayer().Find(name);
-			return t != null && t.gameObject.activeInHierarchy ? t.GetComponent<T>() : null;
-		}
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.SetActive(active);
-		return go;
+		MenuScene scene = MenuScene.Build();
+		scene.AddHud();
+		return scene;
 	}
 
 	static int Lives { get { return UserItemManager.Instance.GetCount(UserItemManager.staminaId); } }
@@ -113,20 +37,20 @@ public class LivesTests
 
 		// Two 30-minute periods and 10 minutes of the third.
 		UnbiasedTime.SetNow(t0.AddMinutes(70));
-		MapScene.Build();
+		Map();
 		Assert.Equal(2, Lives);
 		Assert.Equal(t0.AddMinutes(60 + 3 * 30), Singleton<NotificationUtility>.Instance.Scheduled[NotificationUtility.StaminaFullKey]);
 
 		// The 10 minutes already run count after a restart: 20 more give the third life.
 		TestGame.Restart();
 		UnbiasedTime.SetNow(t0.AddMinutes(90));
-		MapScene.Build();
+		Map();
 		Assert.Equal(3, Lives);
 
 		// A day later the lives stop at the cap of 5.
 		TestGame.Restart();
 		UnbiasedTime.SetNow(t0.AddDays(1));
-		MapScene.Build();
+		Map();
 		Assert.Equal(5, Lives);
 	}
 
@@ -134,7 +58,7 @@ public class LivesTests
 	public void LevelStartNeedsItsCostInLivesOrOpensTheRestoreLifeView()
 	{
 		TestGame.NewDevice();
-		MapScene scene = MapScene.Build();
+		MenuScene scene = Map();
 		SetLives(0);
 		UserStatusManager.Instance.ResetTicks(UserStatus.StatusType.StaminaTicksUTC);
 		scene.LoadLevelView.Show(1);
@@ -152,7 +76,7 @@ public class LivesTests
 	public void DiamondRefillTakesThePriceAndFillsLivesOrOpensTheDiamondView()
 	{
 		TestGame.NewDevice();
-		MapScene scene = MapScene.Build();
+		MenuScene scene = Map();
 		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
 		UIRestoreLifeView view = scene.Open<UIRestoreLifeView>("RestoreLifeView");
 
@@ -183,7 +107,7 @@ public class LivesTests
 	public void AdGivesALifeCountsForTheDayAndWithoutAnAdShowsTheMessage()
 	{
 		TestGame.NewDevice();
-		MapScene scene = MapScene.Build();
+		MenuScene scene = Map();
 		SetLives(2);
 		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
 		UIRestoreLifeView view = scene.Open<UIRestoreLifeView>("RestoreLifeView");

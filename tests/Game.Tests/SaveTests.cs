@@ -3,13 +3,13 @@ using System.IO;
 using System.Net.Http;
 using System.Text.Json.Nodes;
 using CitrusFramework;
-using DG.Tweening;
 using Facebook.Unity;
 using GameDataEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Jobs 10 and 11: the save on the device and in the cloud; the notices board.
 public class SaveTests
@@ -67,7 +67,7 @@ public class SaveTests
 		scene.Play.onClick.Invoke();
 		Assert.Equal(UILoadLevelManager.MainMenuScene, SceneManager.LastLoadedScene);
 
-		MapScene map = MapScene.Build();
+		MenuScene map = MenuScene.Build();
 		Host.Step();
 		Assert.EndsWith(" 5", map.Sync.remoteLevel.text);
 		Assert.EndsWith(" 3", map.Sync.localLevel.text);
@@ -147,60 +147,6 @@ public class SaveTests
 			string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/test/saves";
 			var saves = JsonNode.Parse(http.GetStringAsync(url).Result) as JsonObject;
 			return saves[fbId] as JsonObject;
-		}
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	// The map scene's objects the sync flow touches: the scene main, its layers, the sync view and
-	// the pooled confirmation popup.
-	class MapScene
-	{
-		public GameMenuMain Main;
-		public UISyncView Sync;
-
-		public static MapScene Build()
-		{
-			SceneManager.SetActiveSceneName(UILoadLevelManager.MainMenuScene);
-			var map = new MapScene();
-			var root = new GameObject("GameMenuMain");
-			root.SetActive(false);
-			map.Main = root.AddComponent<GameMenuMain>();
-			map.Main.FaderRoot = Child(root, "FaderRoot").transform;
-			Host.SetField(map.Main, "HiliteLayer", Child(root, "HiliteLayer").transform);
-
-			GameObject sync = Child(root, "SyncView");
-			sync.SetActive(false);
-			map.Sync = sync.AddComponent<UISyncView>();
-			map.Sync.enterAnimation = Popup(sync);
-			map.Sync.remoteLevel = Child(sync, "RemoteLevel").AddComponent<Text>();
-			map.Sync.remoteDiamond = Child(sync, "RemoteDiamond").AddComponent<Text>();
-			map.Sync.localLevel = Child(sync, "LocalLevel").AddComponent<Text>();
-			map.Sync.localDiamond = Child(sync, "LocalDiamond").AddComponent<Text>();
-			map.Main.SyncView = map.Sync;
-
-			GameObject confirm = Host.CreatePrefab("ConfirmationView");
-			var confirmation = confirm.AddComponent<UIConfirmation>();
-			confirmation.enterAnimation = Popup(confirm);
-			PoolBoss.AddPrefab(confirm);
-
-			root.SetActive(true);
-			return map;
-		}
-
-		// A popup's animated panel: a CanvasGroup with the enter and close tweens.
-		static DOTweenAnimation Popup(GameObject view)
-		{
-			GameObject panel = Child(view, "Panel");
-			panel.AddComponent<CanvasGroup>();
-			var enter = panel.AddComponent<DOTweenAnimation>();
-			panel.AddComponent<DOTweenAnimation>();
-			return enter;
 		}
 	}
 }

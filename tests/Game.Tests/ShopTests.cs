@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using CitrusFramework;
-using DG.Tweening;
 using MiniJSON;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 9: the resource bar, the diamond shop, store purchases and their receipt check, the sell event.
 public class ShopTests
@@ -17,7 +17,7 @@ public class ShopTests
 	[Fact]
 	public void ResourceBarOpensTheShopListingThePacksAndClosingRaisesThePostCloseEvent()
 	{
-		MapScene map = MapScene.Build();
+		MenuScene map = Map();
 		map.Bar.AddDiamond();
 		Transform grid = map.View("DiamondView").transform.Find("Grid");
 		var packs = GameDiamondManager.Instance.DiamondProductDic;
@@ -43,12 +43,12 @@ public class ShopTests
 	[Fact]
 	public void UnpaidPurchaseGrantsNothingAndCountsTheFailure()
 	{
-		MapScene map = MapScene.Build();
+		MenuScene map = Map();
 		int diamonds = UserItemManager.Instance.GetCount(UserItemManager.diamondId);
 		long fails = UserStatusManager.Instance.GetFailPurchaseCount();
 
 		map.Bar.AddDiamond();
-		map.Pack(0).onClick.Invoke();
+		Pack(map, 0).onClick.Invoke();
 		Host.Step(5);
 
 		Assert.Equal(diamonds, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
@@ -60,13 +60,13 @@ public class ShopTests
 	[Fact]
 	public void PaidAndVerifiedPurchaseAddsThePackOnceAndTheBarShowsIt()
 	{
-		MapScene map = MapScene.Build();
+		MenuScene map = Map();
 		var pack = ((GameDataDiamond)GameDiamondManager.Instance.DiamondProductDic[1]).diamondInformation;
 		int diamonds = UserItemManager.Instance.GetCount(UserItemManager.diamondId);
 
 		map.Bar.AddDiamond();
 		Dictionary<string, string> tokens = PayNext(pack.PurchaseId);
-		map.Pack(1).onClick.Invoke();
+		Pack(map, 1).onClick.Invoke();
 		Assert.True(Host.RunUntil(() => UserItemManager.Instance.GetCount(UserItemManager.diamondId) != diamonds, 500));
 
 		Assert.Equal(diamonds + pack.Diamond, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
@@ -84,8 +84,8 @@ public class ShopTests
 	[Fact]
 	public void SellEventBuysTheStarterPackThenHidesItsButtonAndCloses()
 	{
-		MapScene map = MapScene.Build();
-		UISellEventView view = map.SellEvent(out UISellEventButton button, out Button buy, out Animator anim);
+		MenuScene map = Map();
+		UISellEventView view = SellEvent(map, out UISellEventButton button, out Button buy, out Animator anim);
 		int diamonds = UserItemManager.Instance.GetCount(UserItemManager.diamondId);
 
 		button.GetComponent<Button>().onClick.Invoke();
@@ -126,85 +126,41 @@ public class ShopTests
 		Assert.True(allow.IsSuccessStatusCode);
 		return new Dictionary<string, string> { { "signature", "sig" }, { "originalJson", json } };
 	}
-}
 
-/// <summary>
-/// The map scene as the scene file and its pool prefab would hold it, after the loading scene ran:
-/// the resource bar and the shop, message and input shield popups.
-/// </summary>
-public class MapScene
-{
-	public GameMenuMain Main;
-	public UIResourceTopMenu Bar;
-	public Text Diamonds;
-
-	public static MapScene Build()
+	// The map scene after the loading scene ran (which sets up the store), with the shop views.
+	static MenuScene Map()
 	{
 		TestGame.NewDevice();
 		LoadingScene loading = LoadingScene.Build();
 		Assert.True(Host.RunUntil(() => loading.Play.gameObject.activeInHierarchy, 1500));
-
-		GameObject pool = Host.CreatePrefab("Pool");
-		PoolBoss boss = pool.AddComponent<PoolBoss>();
-		boss.poolItems.Add(ShopPrefab("DiamondView"));
-		boss.poolItems.Add(ShopPrefab("GoldView"));
-		GameObject message = Popup<UICommonPopup>("CommonPopUpView");
-		Host.SetField(message.GetComponent<UICommonPopup>(), "messageText", Child(message, "Text").AddComponent<Text>());
-		boss.poolItems.Add(message);
-		Host.RegisterPrefab("UI/Menu/BlockInputShield", Host.CreatePrefab("BlockInputShield"));
-
-		GameObject skins = Popup<UISkinCollectionView>("SkinCollectionView");
-		var skinView = skins.GetComponent<UISkinCollectionView>();
-		skinView.name = Child(skins, "Name").AddComponent<Text>();
-		skinView.desc = Child(skins, "Desc").AddComponent<Text>();
-		skinView.petGroup = Child(skins, "Pet");
-		skinView.okButton = Child(skins, "OK").AddComponent<Button>();
-		skinView.closeButton = Child(skins, "Close").AddComponent<Button>();
-		Host.RegisterPrefab("UI/Menu/SkinCollectionView", skins);
-
-		var scene = new MapScene();
-		var root = new GameObject("GameMenuMain");
-		root.SetActive(false);
-		scene.Main = root.AddComponent<GameMenuMain>();
-		Host.SetField(scene.Main, "HiliteLayer", Child(root, "HiliteLayer").transform);
-		Host.SetField(scene.Main, "Pools", new List<GameObject> { pool });
-		scene.Main.FaderLayer = Child(root, "FaderLayer").transform;
-
-		GameObject bar = Child(root, "ResourceBar");
-		bar.SetActive(false);
-		scene.Bar = bar.AddComponent<UIResourceTopMenu>();
-		scene.Bar.diamond = Child(bar, "Diamond").transform;
-		scene.Diamonds = scene.Bar.diamond.gameObject.AddComponent<Text>();
-		scene.Bar.diamondIcon = Child(bar, "DiamondIcon");
-		scene.Bar.diamondVSpace = Child(bar, "DiamondVSpace");
-		scene.Bar.onSale = Child(bar, "OnSale");
-		scene.Bar.fillLifeEffect = Child(bar, "FillLifeEffect");
-		bar.SetActive(true);
-
-		root.SetActive(true);
-		Host.Step(2);
-		return scene;
+		MenuScene map = MenuScene.Build();
+		PoolBoss.AddPrefab(Shop("DiamondView"));
+		PoolBoss.AddPrefab(Shop("GoldView"));
+		return map;
 	}
 
-	public GameObject View(string name)
+	// A shop view: a grid of pack rows, made from the row prefab.
+	static GameObject Shop(string name)
 	{
-		Transform t = Main.GetHighlightLayer().Find(name);
-		Assert.NotNull(t);
-		return t.gameObject;
+		UIDiamondView shop = Popup<UIDiamondView>(Host.CreatePrefab(name));
+		Host.SetField(shop, "grid", Child(shop.gameObject, "Grid").transform);
+		GameObject row = Host.CreatePrefab("Pack");
+		row.AddComponent<Button>();
+		Child(row, "Diamond").AddComponent<Text>();
+		Child(row, "Price").AddComponent<Text>();
+		Host.SetField(shop, "packPrefab", row);
+		return shop.gameObject;
 	}
 
-	public Button Pack(int index)
+	static Button Pack(MenuScene map, int index)
 	{
-		return View("DiamondView").transform.Find("Grid").GetChild(index).GetComponent<Button>();
+		return map.View("DiamondView").transform.Find("Grid").GetChild(index).GetComponent<Button>();
 	}
 
-	/// <summary>
-	/// The sell event's button and its view (closed), as they sit on the map.
-	/// </summary>
-	public UISellEventView SellEvent(out UISellEventButton button, out Button buy, out Animator anim)
+	// The sell event's button and its view (closed), as they sit on the map.
+	static UISellEventView SellEvent(MenuScene map, out UISellEventButton button, out Button buy, out Animator anim)
 	{
-		GameObject view = Child(Main.gameObject, "SellEventView");
-		view.SetActive(false);
+		GameObject view = Child(map.Main.gameObject, "SellEventView", false);
 		anim = view.AddComponent<Animator>();
 		anim.AddState("Out", float.PositiveInfinity);
 		anim.AddTransition("out", "Out");
@@ -214,8 +170,7 @@ public class MapScene
 		Host.SetField(sell, "CloseBtn", Child(view, "Close").AddComponent<Button>());
 		Host.SetField(sell, "Price", Child(view, "Price").AddComponent<Text>());
 
-		GameObject go = Child(Main.gameObject, "SellEventButton");
-		go.SetActive(false);
+		GameObject go = Child(map.Main.gameObject, "SellEventButton", false);
 		go.AddComponent<Button>();
 		button = go.AddComponent<UISellEventButton>();
 		Host.SetField(button, "SellEventView", sell);
@@ -223,39 +178,5 @@ public class MapScene
 		go.SetActive(true);
 		Host.Step();
 		return sell;
-	}
-
-	// The pooled shop view: a grid of pack rows, made from the row prefab.
-	static GameObject ShopPrefab(string name)
-	{
-		GameObject view = Popup<UIDiamondView>(name);
-		UIDiamondView shop = view.GetComponent<UIDiamondView>();
-		Host.SetField(shop, "grid", Child(view, "Grid").transform);
-		GameObject row = Host.CreatePrefab("Pack");
-		row.AddComponent<Button>();
-		Child(row, "Diamond").AddComponent<Text>();
-		Child(row, "Price").AddComponent<Text>();
-		Host.SetField(shop, "packPrefab", row);
-		return view;
-	}
-
-	// A popup prefab with its enter and close tweens on a panel under a CanvasGroup.
-	static GameObject Popup<T>(string name) where T : UIMoveAnimationView
-	{
-		GameObject popup = Host.CreatePrefab(name);
-		popup.AddComponent<CanvasGroup>();
-		T view = popup.AddComponent<T>();
-		GameObject panel = Child(popup, "Panel");
-		panel.AddComponent<DOTweenAnimation>();
-		panel.AddComponent<DOTweenAnimation>();
-		view.enterAnimation = panel.GetComponent<DOTweenAnimation>();
-		return popup;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 }

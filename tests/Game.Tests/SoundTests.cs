@@ -3,6 +3,7 @@ using CitrusFramework;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 19: music and sound settings, the BGM and SFX cooldowns.
 public class SoundTests
@@ -29,18 +30,11 @@ public class SoundTests
 		var go = new GameObject("PauseView");
 		go.SetActive(false);
 		var pause = go.AddComponent<UIPuzzleGamePause>();
-		pause.Musics = new List<Button> { Child(go, "MusicOn"), Child(go, "MusicOff") };
-		pause.Sounds = new List<Button> { Child(go, "SoundOn"), Child(go, "SoundOff") };
+		pause.Musics = new List<Button> { Child(go, "MusicOn").AddComponent<Button>(), Child(go, "MusicOff").AddComponent<Button>() };
+		pause.Sounds = new List<Button> { Child(go, "SoundOn").AddComponent<Button>(), Child(go, "SoundOff").AddComponent<Button>() };
 		go.SetActive(true);
 		Host.Step();
 		return pause;
-	}
-
-	static Button Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<Button>();
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneObjects;
 
 // Job 20: the tutorial.
 public class TutorialTests
@@ -12,9 +13,7 @@ public class TutorialTests
 	{
 		LevelScene scene = LevelScene.Load(level);
 		GameTutorialMain main = scene.Root.transform.Find("TutorialMain").GetComponent<GameTutorialMain>();
-		GameObject go = new GameObject("TutorialBox");
-		go.transform.SetParent(main.transform, false);
-		go.SetActive(false);
+		GameObject go = Child(main.transform, "TutorialBox", false);
 		box = go.AddComponent<UITutorialBox>();
 		go.AddComponent<Animator>();
 		box.normalText = Child(go, "Text").AddComponent<Text>();
@@ -22,21 +21,12 @@ public class TutorialTests
 		box.extraText = Child(go, "Extra").AddComponent<Text>();
 		main.Box = box;
 
-		GameObject mask = new GameObject("TutorialMask");
-		mask.transform.SetParent(main.transform, false);
-		mask.SetActive(false);
+		GameObject mask = Child(main.transform, "TutorialMask", false);
 		main.Mask = mask.AddComponent<UITutorialMask>();
 		main.Mask.anim = mask.AddComponent<Animator>();
 		main.Mask.content = Child(mask, "Shield");
 		scene.Begin();
 		return scene;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 
 	static void TypeToEnd(UITutorialBox box, string text)
