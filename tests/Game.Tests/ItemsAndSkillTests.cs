@@ -249,6 +249,8 @@ public class ItemsAndSkillTests
 	public void SkillTilesAndMarksInPlay()
 	{
 		TestGame.NewDevice();
+		// The fire's spread picks a neighbour at random; this draw keeps it off the row of tiles.
+		UnityEngine.Random.InitState(3);
 		// Level 47: a freeze beside a red pair, a row of ash, blocker, water gun and a helmeted red
 		// behind a line item, a fire mark and a poison mark that lasts one turn.
 		LevelScene scene = LevelScene.Start(47);
