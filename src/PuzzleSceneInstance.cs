@@ -807,7 +807,9 @@ public class PuzzleSceneInstance : PuzzleScene
 			var mole = n.SceneNode as GamePuzzleNodeMole;
 			if (mole != null)
 			{
-				moles++;
+				// Elephants are not out of a hole: only moles count towards MoleNum.
+				if (n.Type == PuzzleNodeInstance.NodeType.Mole)
+					moles++;
 				mole.MoleGoGo();
 			}
 		}

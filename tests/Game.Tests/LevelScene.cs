@@ -396,12 +396,31 @@ public class LevelScene
 		Host.SetField(holeView, "HoleAnimator", Child(hole.transform, "Hole").AddComponent<Animator>());
 		Host.SetField(holeView, "LightAnimator", Child(hole.transform, "Light").AddComponent<Animator>());
 		Host.RegisterPrefab("Puzzle/PuzzleBlockMoleHole", hole);
-		foreach (string character in new[] { "CharacterMole", "CharacterElephant" })
+		// The body's animator sits two levels down, so its clips' messages reach the mole; the act
+		// clip (its end sends MoleActEnd) and, for the mole, the out clip (MoleOut, then MoleEnd).
+		AddMole(AddNode<GamePuzzleNodeMole>("CharacterMole"), "Out");
+		AddMole(AddNode<GamePuzzleNodeElephant>("CharacterElephant"), null);
+
+		// The monkey plant: a horizontal and a vertical body, each [the animator two levels down, plant,
+		// hole, banana]; its clips go idle1-3 while hit, houziok at zero, then the last and end
+		// states pop it.
+		GamePuzzleNodePlant plant = AddNode<GamePuzzleNodePlant>("PuzzleNodePlant");
+		plant.HPTextures = new Sprite[0];
+		foreach (string body in new[] { "H", "V" })
 		{
-			GamePuzzleNodeMole mole = AddNode<GamePuzzleNodeMole>(character);
-			Child(mole.transform, "Body").AddComponent<Animator>();
-			Host.SetField(mole, "Faint", Child(mole.transform, "Faint", false));
+			Transform t = Child(plant.transform, body).transform;
+			Animator anim = Child(Child(t, "Rig").transform, "Monkey").AddComponent<Animator>();
+			Child(t, "Plant");
+			Child(t, "Hole");
+			Child(t, "Banana");
+			anim.DefaultState = "idle1";
+			anim.AddState("last", 0.5f);
+			anim.AddBehaviour("last", ScriptableObject.CreateInstance<GameNodePlantLastBehaviour>());
+			anim.AddState("end", 0.2f);
+			anim.AddBehaviour("end", ScriptableObject.CreateInstance<GameNodePlantEndBehaviour>());
+			Host.SetField(anim.gameObject.AddComponent<GameNodeAnimatorPopper>(), "Node", plant);
 		}
+		plant.gameObject.AddComponent<PlantClips>();
 
 		GameObject dirt = Host.CreatePrefab("Puzzle/PuzzleObstacleDirty");
 		dirt.AddComponent<GamePuzzleDirty>();
@@ -414,6 +433,17 @@ public class LevelScene
 			Child(go.transform, "Off");
 			Host.RegisterPrefab(overlay, go);
 		}
+	}
+
+	static void AddMole(GamePuzzleNodeMole mole, string after)
+	{
+		Animator body = Child(Child(mole.transform, "Anim").transform, "Body").AddComponent<Animator>();
+		body.AddState("Act", 1f);
+		body.AddBehaviour("Act", ScriptableObject.CreateInstance<GameMoleActStart>());
+		body.AddState("Out", 0.5f);
+		body.AddBehaviour("Out", ScriptableObject.CreateInstance<GameMoleOutStart>());
+		mole.gameObject.AddComponent<MoleClips>().After = after;
+		Host.SetField(mole, "Faint", Child(mole.transform, "Faint", false));
 	}
 
 	/// <summary>
@@ -525,6 +555,76 @@ public class ClipEvents : MonoBehaviour
 				clip.Time = -1f;
 				clip.Event();
 			}
+		}
+	}
+}
+
+/// <summary>
+/// The mole controller's transitions: the act clip plays while the mole is locked for its act, and
+/// the clip named After (the mole's way back into its hole) follows it.
+/// </summary>
+public class MoleClips : MonoBehaviour
+{
+	public string After;
+
+	PuzzleNodeInstance mNode;
+	int mStep;
+
+	void Update()
+	{
+		PuzzleNodeInstance node = GetComponent<GamePuzzleNodeMole>().NodeInstance;
+		Animator anim = GetComponentInChildren<Animator>(true);
+		if (node != mNode)
+		{
+			mNode = node;
+			mStep = 0;
+		}
+		if (node == null || anim.CurrentState != anim.DefaultState)
+			return;
+		if (mStep == 0 && node.IsLocked())
+		{
+			mStep = 1;
+			anim.Play("Act");
+		}
+		else if (mStep == 1)
+		{
+			mStep = After != null ? 2 : 0;
+			if (After != null)
+				anim.Play(After);
+		}
+	}
+}
+
+/// <summary>
+/// The plant controller's transitions: at zero hit points the last clip plays, then the end clip.
+/// </summary>
+public class PlantClips : MonoBehaviour
+{
+	PuzzleNodeInstance mNode;
+	Animator mAnim;
+	int mStep;
+
+	void Update()
+	{
+		PuzzleNodeInstance node = GetComponent<GamePuzzleNodePlant>().NodeInstance;
+		if (node != mNode)
+		{
+			mNode = node;
+			mStep = 0;
+		}
+		if (node == null || node.HitPoint > 0)
+			return;
+		if (mStep == 0)
+		{
+			mStep = 1;
+			// The body in use (horizontal or vertical).
+			mAnim = System.Array.Find(GetComponentsInChildren<Animator>(true), a => a.transform.parent.parent.gameObject.activeSelf);
+			mAnim.Play("last");
+		}
+		else if (mStep == 1 && mAnim.CurrentState == mAnim.DefaultState)
+		{
+			mStep = 2;
+			mAnim.Play("end");
 		}
 	}
 }

@@ -162,4 +162,73 @@ public class NodesTests
 		Assert.True(Host.RunUntil(() => scene.Fail.gameObject.activeSelf, 600));
 		Assert.False(scene.PlusStep.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void AMoleComesOutOfAnEmptyHole_TwoNeighbourPopsTakeIt_AnElephantStealsANodeAndStays()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(12);
+		// The hole at (2,0) starts empty and nothing falls into it; the red pair beside it.
+		Assert.Null(scene.Node(2, 0));
+		int moles = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Mole));
+		scene.Tap(0, 0);
+		scene.Settle();
+		PuzzleNodeInstance mole = scene.Node(2, 0);
+		Assert.Equal(PuzzleNodeInstance.NodeType.Mole, mole.Type);
+		Assert.Equal(2, mole.HitPoint);
+
+		scene.Tap(0, 0);
+		scene.Settle();
+		Assert.Same(mole, scene.Node(2, 0));
+		Assert.Equal(1, mole.HitPoint);
+		scene.Tap(0, 0);
+		scene.Settle();
+		Assert.Null(mole.SceneNode);
+		Assert.Equal(moles - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Mole)));
+		// The empty hole brings the next one up.
+		Assert.Equal(PuzzleNodeInstance.NodeType.Mole, scene.Node(2, 0).Type);
+
+		// The elephant at (3,4) acts on its fourth untouched turn: it takes a node and stays.
+		PuzzleNodeInstance elephant = scene.Node(3, 4);
+		for (int i = 0; i < 6 && !elephant.IsLocked(); ++i)
+		{
+			scene.Tap(0, 0);
+			scene.Settle();
+		}
+		Assert.True(elephant.IsLocked());
+		PuzzleNodeInstance stolen = scene.Board.PuzzleBlocks.Cast<PuzzleBlockInstance>().Select(b => b.StayingNode)
+			.First(n => n != null && n != elephant && n.IsLocked());
+		Assert.True(Host.RunUntil(() => stolen.SceneNode == null && !elephant.IsLocked(), 300));
+		Assert.Same(elephant, scene.Node(3, 4));
+		Assert.Equal(1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Elephant)));
+	}
+
+	[Fact]
+	public void APlantIsHitOncePerTurnAtItsCellInUse_AtZeroItLeavesAndCounts()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(13);
+		// The plant's head at (4,1) and its sub nodes down to (4,4); the bottom cell is the one in use.
+		PuzzleNodeInstance plant = scene.Node(4, 1);
+		Assert.Equal(PuzzleNodeInstance.NodeType.Plant, plant.Type);
+		Assert.IsType<PuzzleSubNode>(scene.Node(4, 4));
+		Assert.Equal(4, plant.HitPoint);
+		// The yellow pair beside (4,3) and (4,4), then the greens that fall there.
+		scene.Tap(3, 4);
+		scene.Settle();
+		Assert.Equal(3, plant.HitPoint);
+		scene.Tap(3, 4);
+		scene.Settle();
+		Assert.Equal(2, plant.HitPoint);
+		// The blue column touches every cell: one hit this turn.
+		scene.Tap(3, 4);
+		scene.Settle();
+		Assert.Equal(1, plant.HitPoint);
+		Assert.Same(plant, scene.Node(4, 1));
+		// Then the head itself.
+		scene.Tap(3, 1);
+		scene.Settle();
+		Assert.Null(plant.SceneNode);
+		Assert.Equal(0, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Plant)));
+	}
 }
