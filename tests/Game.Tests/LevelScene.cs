@@ -379,6 +379,8 @@ public class LevelScene
 			AddNode<GamePuzzleNode>("PuzzleNodeCalabash" + c);
 		}
 		AddNode<GamePuzzleNodeEgg>("PuzzleNodeEgg");
+		AddNode<GamePuzzleNodePig>("PuzzleNodePig");
+		AddNode<GamePuzzleNodePig>("PuzzleNodePigLocked");
 		AddNode<GamePuzzleMagicBall>("PuzzleNodeMagicBall");
 		AddNode<GamePuzzleNode>("PuzzleNodeIce");
 		var sprites = new Sprite[5];

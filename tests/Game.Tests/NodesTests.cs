@@ -231,4 +231,26 @@ public class NodesTests
 		Assert.Null(plant.SceneNode);
 		Assert.Equal(0, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Plant)));
 	}
+
+	[Fact]
+	public void APigIsPoppedOnlyByAnItem()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(14);
+		PuzzleNodeInstance pig = scene.Node(2, 2);
+		PuzzleNodeInstance locked = scene.Node(4, 4);
+		Assert.Equal(PuzzleNodeInstance.NodeType.PoppenByItem, pig.Type);
+		Assert.Equal(PuzzleNodeInstance.NodeType.PoppenByItemLocked, locked.Type);
+		// The yellow pair beside it pops; the pig stays.
+		scene.Tap(3, 2);
+		scene.Settle();
+		Assert.NotNull(pig.SceneNode);
+		Assert.Same(pig, scene.Node(2, 2));
+		Assert.Same(locked, scene.Node(4, 4));
+		// The line item in its row takes it.
+		scene.Tap(1, 2);
+		scene.Settle();
+		Assert.Null(pig.SceneNode);
+		Assert.Equal(0, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Pig)));
+	}
 }
