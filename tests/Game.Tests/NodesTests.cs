@@ -253,4 +253,21 @@ public class NodesTests
 		Assert.Null(pig.SceneNode);
 		Assert.Equal(0, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Pig)));
 	}
+
+	[Fact]
+	public void AFenceTakesTheHitOfItsNodesGroupOnce()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(15);
+		PuzzleNodeInstance fenced = scene.Node(1, 1);
+		Assert.Contains(fenced.PuzzleStatus, s => s.State == PuzzleNodeInstance.NodeState.Fence && s.Life == 1);
+		int blues = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Blue));
+		// The blue pair (1,1),(2,1): the free blue goes, the fenced one loses its fence and stays.
+		scene.Tap(2, 1);
+		scene.Settle();
+		Assert.Same(fenced, scene.Node(1, 1));
+		Assert.NotNull(fenced.SceneNode);
+		Assert.True(fenced.PuzzleStatus.All(s => s.State != PuzzleNodeInstance.NodeState.Fence || s.Life <= 0));
+		Assert.Equal(blues - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Blue)));
+	}
 }
