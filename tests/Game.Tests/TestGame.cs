@@ -48,6 +48,8 @@ public static class TestGame
 		GoogleMobileAds.Api.RewardBasedVideoAd.ResetInstance();
 		GoogleMobileAds.Api.RewardBasedVideoAd.FailToLoad = false;
 		Host.ThrowOnError = true;
+		// Draws repeat from run to run.
+		UnityEngine.Random.InitState(0);
 	}
 }
 
