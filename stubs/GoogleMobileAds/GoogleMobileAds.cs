@@ -28,6 +28,9 @@ namespace GoogleMobileAds.Api
 		// Test hook: loads of rewarded videos and interstitials fail (OnAdFailedToLoad) while set.
 		public static bool FailToLoad;
 
+		// Test hook: a shown rewarded video closes before it rewards (closed early) while set.
+		public static bool CloseEarly;
+
 		static RewardBasedVideoAd instance;
 		public static RewardBasedVideoAd Instance { get { return instance ?? (instance = new RewardBasedVideoAd()); } }
 
@@ -62,7 +65,8 @@ namespace GoogleMobileAds.Api
 			loaded = false;
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
-			OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+			if (!CloseEarly)
+				OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
 	}

@@ -47,6 +47,7 @@ public static class TestGame
 		UnbiasedTime.ResetNow();
 		GoogleMobileAds.Api.RewardBasedVideoAd.ResetInstance();
 		GoogleMobileAds.Api.RewardBasedVideoAd.FailToLoad = false;
+		GoogleMobileAds.Api.RewardBasedVideoAd.CloseEarly = false;
 		Host.ThrowOnError = true;
 		// Draws repeat from run to run.
 		UnityEngine.Random.InitState(0);

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using CitrusFramework;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using Xunit;
+
+// Job 18: rewarded videos for each place, interstitials and the daily ad counters.
+public class AdsTests
+{
+	static List<string> sRaised = new List<string>();
+
+	static void Listen<T>() where T : CitrusGameEvent
+	{
+		CitrusEventManager.instance.AddListener<T>(e => sRaised.Add(typeof(T).Name));
+	}
+
+	static AdsUtility StartAds()
+	{
+		AdsUtility ads = Singleton<AdsUtility>.Instance;
+		Host.Step(1);
+		return ads;
+	}
+
+	static void RunLoadingScene()
+	{
+		LoadingScene scene = LoadingScene.Build();
+		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
+	}
+
+	[Fact]
+	public void VideoRaisesItsPlacesRewardEventOrOnAnEarlyCloseItsSkipEvent()
+	{
+		TestGame.NewDevice();
+		AdsUtility ads = StartAds();
+		sRaised.Clear();
+		Listen<PlusFiveVideoEvent>(); Listen<PlusFiveVideoSkipEvent>();
+		Listen<FreeSkinVideoEvent>(); Listen<FreeSkinVideoSkipEvent>();
+		Listen<MapVideoEvent>(); Listen<ClawMachineVideoEvent>(); Listen<FreeBoosterVideoEvent>();
+
+		var places = new (AdsUtility.AdLocation place, string reward, string skip)[] {
+			(AdsUtility.AdLocation.PlusFive, "PlusFiveVideoEvent", "PlusFiveVideoSkipEvent"),
+			(AdsUtility.AdLocation.FreeCharacter, "FreeSkinVideoEvent", "FreeSkinVideoSkipEvent"),
+			(AdsUtility.AdLocation.MapReward, "MapVideoEvent", null),
+			(AdsUtility.AdLocation.ClawMachine, "ClawMachineVideoEvent", null),
+			(AdsUtility.AdLocation.FreeBooster, "FreeBoosterVideoEvent", null),
+		};
+		foreach (var p in places)
+		{
+			sRaised.Clear();
+			ads.ShowRewarded(p.place);
+			Host.RunFor(1f);
+			Assert.Equal(new[] { p.reward }, sRaised);
+		}
+
+		// Closed before the reward: only the places with a skip event hear of it.
+		RewardBasedVideoAd.CloseEarly = true;
+		foreach (var p in places)
+		{
+			sRaised.Clear();
+			ads.ShowRewarded(p.place);
+			Host.RunFor(1f);
+			Assert.Equal(p.skip == null ? new string[0] : new[] { p.skip }, sRaised);
+		}
+	}
+
+	[Fact]
+	public void InterstitialShowsOnlyWhenLoadedAndTheDailyAdCountersResetOnANewDay()
+	{
+		TestGame.NewDevice();
+		AdsUtility ads = StartAds();
+
+		// The next interstitial fails to load once this one closes: no show, the last time stays.
+		RewardBasedVideoAd.FailToLoad = true;
+		long before = DateTime.Now.Ticks;
+		ads.ShowInterstitial();
+		long shown = UserStatusManager.Instance.GetLastInterstitialTicks();
+		Assert.InRange(shown, before, DateTime.Now.Ticks);
+		RewardBasedVideoAd.FailToLoad = false;
+		ads.ShowInterstitial();
+		Assert.Equal(shown, UserStatusManager.Instance.GetLastInterstitialTicks());
+		ads.ShowInterstitial();
+		Assert.True(UserStatusManager.Instance.GetLastInterstitialTicks() > shown);
+
+		// The counters kept through the day go back to 0 on the first start of the next one.
+		DateTime day = new DateTime(2024, 3, 1, 10, 0, 0, DateTimeKind.Local);
+		TestGame.Restart();
+		UnbiasedTime.SetNow(day);
+		RunLoadingScene();
+		UserStatusManager status = UserStatusManager.Instance;
+		status.SetFreeStaminaCount(2);
+		status.SetPlusFiveAdCount(2);
+		status.SetFreeSkinAdCount(2);
+		status.SetMapAdCount(2);
+		status.SetFreeClawCount(2);
+
+		TestGame.Restart();
+		UnbiasedTime.SetNow(day.AddHours(13));
+		RunLoadingScene();
+		Assert.Equal(2, UserStatusManager.Instance.GetPlusFiveAdCount());
+
+		TestGame.Restart();
+		UnbiasedTime.SetNow(day.AddHours(14.5));
+		RunLoadingScene();
+		status = UserStatusManager.Instance;
+		Assert.Equal(new long[] { 0, 0, 0, 0, 0 }, new long[] { status.GetFreeStaminaCount(), status.GetPlusFiveAdCount(),
+			status.GetFreeSkinAdCount(), status.GetMapAdCount(), status.GetFreeClawCount() });
+	}
+}
