@@ -23,7 +23,10 @@ public class PuzzleBlockInstance : PuzzleBlock
 
 	public int mNodeGenerationPointer;
 	public int mNodeGenerationCycleStartPointer;
-	public int mNodeGenerationCircleCount;
+	/// <summary>
+	/// Plays of the current preset run; the first play is 1, so a run of weight -n plays n times.
+	/// </summary>
+	public int mNodeGenerationCircleCount = 1;
 
 	protected bool mLocked;
 

@@ -42,6 +42,9 @@ public class PuzzleLockerNodeNoneColor : PuzzleNodeInstance
 			StayingBlock.ExecuteKey(key);
 			return;
 		}
+		// Ice has no hit-point view: with hit points left it simply stays.
+		if (HitPoint > 0 && Type == NodeType.LockedNormal)
+			return;
 		base.DoPop(method);
 	}
 

@@ -774,9 +774,10 @@ public class PuzzleSceneInstance : PuzzleScene
 				int to = i + 1;
 				if (to >= blocks.Count)
 				{
-					if (!loop)
+					// Off the end of an open belt: with nothing further on (IsBeltEnd) the last node
+					// comes back in at the entry; otherwise it stays.
+					if (!loop && !blocks[i].SceneBlock.IsBeltEnd())
 					{
-						// Off the end of an open belt: the last node stays.
 						blocks[i].Stay(n);
 						continue;
 					}

@@ -419,6 +419,13 @@ public class LevelScene
 			Child(go.transform, "Off");
 			Host.RegisterPrefab(overlay, go);
 		}
+
+		// Levels 30-35: the teleport overlay, its in and out effects hidden until Setup shows one.
+		GameObject telepot = Host.CreatePrefab("Puzzle/PuzzleTelepotBlock");
+		GamePuzzleTelepotBlock telepotView = telepot.AddComponent<GamePuzzleTelepotBlock>();
+		Host.SetField(telepotView, "FXIn", Child(telepot.transform, "FXIn", false));
+		Host.SetField(telepotView, "FXOut", Child(telepot.transform, "FXOut", false));
+		Host.RegisterPrefab("Puzzle/PuzzleTelepotBlock", telepot);
 	}
 
 	static void AddMole(GamePuzzleNodeMole mole, string after)

@@ -270,4 +270,49 @@ public class NodesTests
 		Assert.True(fenced.PuzzleStatus.All(s => s.State != PuzzleNodeInstance.NodeState.Fence || s.Life <= 0));
 		Assert.Equal(blues - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Blue)));
 	}
+
+	[Fact]
+	public void AGeneratorDrawsItsPresetSequence_EachRunAsOftenAsItsWeightSays()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(32);
+		// The red triple at the foot of column 4; its generator plays red once, then blue-green.
+		scene.Tap(4, 4);
+		scene.Settle();
+		Assert.Equal(PuzzleNodeInstance.NodeValue.Red, scene.Node(4, 2).Value);
+		Assert.Equal(PuzzleNodeInstance.NodeValue.Blue, scene.Node(4, 1).Value);
+		Assert.Equal(PuzzleNodeInstance.NodeValue.Green, scene.Node(4, 0).Value);
+	}
+
+	[Fact]
+	public void IceWithTwoHitPointsHoldsOneNeighbourPop()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(35);
+		PuzzleNodeInstance ice = scene.Node(0, 1);
+		Assert.Equal(2, ice.HitPoint);
+		int left = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Ice));
+		scene.Tap(0, 0);
+		scene.Settle();
+		Assert.Same(ice, scene.Node(0, 1));
+		Assert.Equal(1, ice.HitPoint);
+		Assert.Equal(left, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Ice)));
+		// The yellow pair beside it breaks it into a free red.
+		scene.Tap(1, 1);
+		scene.Settle();
+		Assert.Equal(PuzzleNodeInstance.NodeType.Normal, scene.Node(0, 1).Type);
+		Assert.Equal(left - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Ice)));
+	}
+
+	[Fact]
+	public void AFullOpenBeltBringsItsLastNodeBackToTheEntry()
+	{
+		TestGame.NewDevice();
+		// The bottom row is a full belt from (0,4) out to the right of (4,4), where nothing lies.
+		LevelScene scene = LevelScene.Start(34);
+		PuzzleNodeInstance[] onBelt = Enumerable.Range(0, 5).Select(x => scene.Node(x, 4)).ToArray();
+		scene.Tap(1, 1);
+		scene.Settle();
+		Assert.Equal(new[] { onBelt[4], onBelt[0], onBelt[1], onBelt[2], onBelt[3] }, Enumerable.Range(0, 5).Select(x => scene.Node(x, 4)));
+	}
 }
