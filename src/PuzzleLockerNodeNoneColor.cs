@@ -42,6 +42,9 @@ public class PuzzleLockerNodeNoneColor : PuzzleNodeInstance
 			StayingBlock.ExecuteKey(key);
 			return;
 		}
+		// A cake's view shows each hit itself; any other view (calabash) only pops at zero.
+		if (HitPoint > 0 && !(SceneNode is GamePuzzleNodeCake))
+			return;
 		base.DoPop(method);
 	}
 

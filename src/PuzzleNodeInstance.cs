@@ -213,7 +213,8 @@ public class PuzzleNodeInstance : PuzzleNode
 			if (state != null)
 				PuzzleStatus.Add(state);
 		}
-		if (key.Prop.BombLife > 0 && !PuzzleStatus.Exists(s => s.State == NodeState.Bomb))
+		// A jam box's BombLife picks its picture, not a bomb.
+		if (key.Prop.BombLife > 0 && key.Prop.Type != NodeType.JamBox && !PuzzleStatus.Exists(s => s.State == NodeState.Bomb))
 			PuzzleStatus.Add(new PuzzleStateBomb(this, NodeState.Bomb, key.Prop.BombLife));
 	}
 
@@ -268,6 +269,8 @@ public class PuzzleNodeInstance : PuzzleNode
 				return new PuzzleNodeUniversal(key, block, null);
 			case NodeType.Plant:
 				return new PuzzleNodePlant(key, block, null);
+			case NodeType.Bucket:
+				return new PuzzleNodeBucket(key, block, null);
 		}
 		return new PuzzleNodeInstance(key, block, null);
 	}

@@ -287,7 +287,6 @@ public class LevelScene
 		foreach (string c in Colours)
 		{
 			AddNode<GamePuzzleNode>("PuzzleNodeNormal" + c);
-			AddNode<GamePuzzleNode>("PuzzleNodeCombo" + c);
 			Host.SetField(AddNode<GamePuzzleNode>("PuzzleNodeItemAll" + c), "GeneratingEffName", "FX_ItemGenerating");
 			Pooled("FX_AllTriggeredPop_" + c.ToLower());
 			Pooled("FX_ProducePop_" + c.ToLower());
@@ -354,7 +353,6 @@ public class LevelScene
 			AddNode<GamePuzzleNode>("PuzzleNodeCake" + c);
 			AddNode<GamePuzzleNodeToCombo>("PuzzleNodePopToCombo" + c);
 			AddNode<GamePuzzleMagicBall>("PuzzleNodeMagicBall" + c);
-			AddNode<GamePuzzleNode>("PuzzleNodeCalabash" + c);
 		}
 		AddNode<GamePuzzleNodeEgg>("PuzzleNodeEgg");
 		// Skill tiles.
@@ -375,6 +373,25 @@ public class LevelScene
 		AddNode<GamePuzzleNodeUniversal>("PuzzleNodeUniversal");
 		GamePuzzleNodeSpice spice = AddNode<GamePuzzleNodeSpice>("PuzzleNodeSpice");
 		Child(spice.transform, "Spice").AddComponent<Animator>();
+
+		// Combo nodes, calabashes, prop blockers, buckets, jam boxes and drag nodes (levels 16-25).
+		var noValues = Enum.GetValues(typeof(PuzzleNodeInstance.NodeValue)).Length;
+		foreach (string c in Colours)
+		{
+			AddNode<GamePuzzleComboNode>("PuzzleNodeCombo" + c);
+			AddNode<GamePuzzleNodeCalabash>("PuzzleNodeCalabash" + c).HPTextures = new Sprite[0];
+		}
+		AddNode<GamePuzzleNodePropBlocker>("PuzzleNodePropBlocker").HPTextures = sprites;
+		GamePuzzleNodeBucket bucket = AddNode<GamePuzzleNodeBucket>("PuzzleNodeBucket");
+		bucket.HPTextures = new Sprite[4];
+		Host.SetField(bucket, "BarBottom", Child(bucket.transform, "BarBottom").AddComponent<Image>());
+		Host.SetField(bucket, "BarTop", Child(bucket.transform, "BarTop").AddComponent<Image>());
+		Host.SetField(bucket, "Bottoms", new List<Sprite>(new Sprite[noValues]));
+		Host.SetField(bucket, "Tops", new List<Sprite>(new Sprite[noValues]));
+		GamePuzzleJamBox box = AddNode<GamePuzzleJamBox>("PuzzleNodeJamBox");
+		box.boxImage = Child(box.transform, "Box").AddComponent<Image>();
+		box.boxSprites = new List<Sprite>(new Sprite[17]);
+		AddNode<GamePuzzleNodeDrag>("PuzzleNodeDrag");
 
 		// Mole holes and the mole: the hole's and the mole's animators.
 		GameObject hole = Host.CreatePrefab("Puzzle/PuzzleBlockMoleHole");

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 3: special nodes, obstacles and board features in levels 4-11, played through GameMain.
+// Job 3: special nodes, obstacles and board features in levels 4-25, played through GameMain.
 public class NodesTests
 {
 	/// <summary>
@@ -269,5 +269,67 @@ public class NodesTests
 		Assert.NotNull(fenced.SceneNode);
 		Assert.True(fenced.PuzzleStatus.All(s => s.State != PuzzleNodeInstance.NodeState.Fence || s.Life <= 0));
 		Assert.Equal(blues - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Blue)));
+	}
+
+	[Fact]
+	public void ACalabashLosesAHitPointPerPopOfItsColour_AtZeroItLeavesAndCounts()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(19);
+		// The red calabash at (0,4) with 2 hit points: the blue pair beside it misses it.
+		PuzzleNodeInstance calabash = scene.Node(0, 4);
+		Assert.Equal(PuzzleNodeInstance.NodeType.Calabash, calabash.Type);
+		scene.Tap(1, 4);
+		scene.Settle();
+		Assert.Equal(2, calabash.HitPoint);
+		// The red pair above: one hit, and it stays.
+		scene.Tap(0, 3);
+		scene.Settle();
+		Assert.Same(calabash, scene.Node(0, 4));
+		Assert.NotNull(calabash.SceneNode);
+		Assert.Equal(1, calabash.HitPoint);
+		// The line item in its row takes the last one.
+		scene.Tap(3, 4);
+		scene.Settle();
+		Assert.Null(calabash.SceneNode);
+		Assert.Equal(0, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Calabash)));
+	}
+
+	[Fact]
+	public void AnEmptiedBucketPutsThreeComboNodesOfItsColourOnTheBoardAndRefills()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(21);
+		// The red bucket at (0,4) has one hit left; the red pair above it.
+		PuzzleNodeInstance bucket = scene.Node(0, 4);
+		Assert.Equal(PuzzleNodeInstance.NodeType.Bucket, bucket.Type);
+		scene.Tap(0, 3);
+		scene.Settle();
+		Assert.True(Host.RunUntil(() => bucket.HitPoint == 3, 600));
+		Host.RunFor(1f);
+		var combos = scene.Board.PuzzleBlocks.Select(b => b.StayingNode).Where(n => n != null && n.IsComboNode()).ToList();
+		Assert.Equal(3, combos.Count);
+		Assert.All(combos, n => Assert.Equal(PuzzleNodeInstance.NodeValue.Red, n.Value));
+		Assert.Same(bucket, scene.Node(0, 4));
+	}
+
+	[Fact]
+	public void AJamBoxLosesItsJamToANeighbourPop_AndIsNoBomb()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(22);
+		// The jam box at (0,4) (BombLife 3: its picture); the blue pair beside it takes its jam.
+		PuzzleNodeInstance box = scene.Node(0, 4);
+		Assert.Equal(PuzzleNodeInstance.NodeType.JamBox, box.Type);
+		int jams = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Jam));
+		scene.Tap(1, 4);
+		scene.Settle();
+		Assert.Equal(jams - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Jam)));
+		Assert.Same(box, scene.Node(0, 4));
+		// Two more turns away from it: the game goes on.
+		for (int i = 0; i < 2; ++i)
+			Tap(scene, GroupAwayFrom(scene, box));
+		Assert.True(scene.Main.IsGameRunning());
+		Assert.Same(box, scene.Node(0, 4));
 	}
 }
