@@ -42,8 +42,8 @@ public class PuzzleLockerNodeNoneColor : PuzzleNodeInstance
 			StayingBlock.ExecuteKey(key);
 			return;
 		}
-		// Ice has no hit-point view: with hit points left it simply stays.
-		if (HitPoint > 0 && Type == NodeType.LockedNormal)
+		// A cake's view shows each hit itself; other views (ice, calabash) only pop at zero.
+		if (HitPoint > 0 && !(SceneNode is GamePuzzleNodeCake))
 			return;
 		base.DoPop(method);
 	}
