@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneObjects;
 
 /// <summary>
 /// The engine's part of the loading scene: the scene object with GameInitLoading and the objects
@@ -49,13 +50,5 @@ public class LoadingScene
 
 		root.SetActive(true);
 		return scene;
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.SetActive(active);
-		return go;
 	}
 }

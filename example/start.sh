@@ -8,5 +8,5 @@ dotnet build example/Example.csproj -v q -nologo >/dev/null
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$port" >/dev/null &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
-sleep 1
+for _ in $(seq 50); do curl -sf "http://127.0.0.1:$port/health" >/dev/null && break; sleep 0.2; done
 GAME_SERVER_URL="http://127.0.0.1:$port/" dotnet example/bin/Debug/net10.0/Example.dll

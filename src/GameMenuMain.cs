@@ -96,12 +96,9 @@ public class GameMenuMain : UnitySceneWithCommonPopups
         mSelf = this;
         CurrentSceneType = SceneType.GameMainMenu;
 
-        if (Pools != null)
+        foreach (var pool in Pools)
         {
-            foreach (var pool in Pools)
-            {
-                PoolManager.Init(pool);
-            }
+            PoolManager.Init(pool);
         }
     }
 

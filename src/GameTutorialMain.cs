@@ -15,7 +15,6 @@ public class GameTutorialMain : MonoBehaviour
 	public static class ButtonFunctionType
 	{
 		public const int MASK = -1;
-		public const int BOARD = 0;
 		public const int NEXT = 1;
 		public const int SKILLSELECT_2 = 2;
 	}
@@ -25,7 +24,6 @@ public class GameTutorialMain : MonoBehaviour
 	/// </summary>
 	public static class SortingLayer
 	{
-		public const int NORMAL = 0;
 		public const int TOP = 100;
 	}
 

@@ -17,11 +17,6 @@ public class PuzzleMonster
 		mLevelGain = levelGain;
 	}
 
-	public float MP
-	{
-		get { return mMP; }
-	}
-
 	public float GetSkillChargeRate()
 	{
 		return mMP / MaxMP;

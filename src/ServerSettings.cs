@@ -14,12 +14,7 @@ public static class ServerSettings
 		string server = Environment.GetEnvironmentVariable(EnvName);
 		if (string.IsNullOrEmpty(server))
 			return writtenUrl;
-
-		Uri written;
-		if (!Uri.TryCreate(writtenUrl, UriKind.Absolute, out written))
-			return writtenUrl;
-
-		// PathAndQuery starts with '/'; the setting may carry a path prefix of its own.
-		return server.TrimEnd('/') + written.PathAndQuery;
+		// PathAndQuery starts with '/'.
+		return server.TrimEnd('/') + new Uri(writtenUrl).PathAndQuery;
 	}
 }

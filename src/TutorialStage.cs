@@ -8,6 +8,4 @@ public static class TutorialStage
 	public const int TutorialText = 1;
 	//! The first ally's unlock animation ended on the level panel
 	public const int FirstAlly = 2;
-	//! A claw machine reward was handed out
-	public const int ClawReward = 7;
 }

@@ -19,7 +19,6 @@ public class UIAllyCD : MonoBehaviour
     [SerializeField] Image icon;
     [SerializeField] Image bar;
 
-    private int mAllyId = -1;
 
     // Subscribed for the object's life, so a hidden table still hears the event.
     void Awake()
@@ -34,7 +33,6 @@ public class UIAllyCD : MonoBehaviour
 
     public void InitWithId(int allyId)
     {
-        mAllyId = allyId;
         int skinItemId = GameSkillManager.Instance.GetSkinItemId(allyId);
         if (icon != null && skinItemId >= 0)
             icon.sprite = GameItemManager.Instance.GetItemSprite(skinItemId);

@@ -25,7 +25,7 @@ public class UISellEventView : MonoBehaviour
 
         // Uses the store's localized price when the product is known; otherwise it shows a fixed
         // dollar string.
-        Product product = Singleton<NetworkHost>.Instance.iapController.GetProductById("com.fenberio.citrusjoy.diamond21");
+        Product product = Singleton<NetworkHost>.Instance.iapController.GetProductById(UnityIAPController.StarterPack);
         if (product != null)
         {
             Price.text = GameUtility.ShortenPriceString(product.metadata.localizedPriceString);
@@ -67,7 +67,7 @@ public class UISellEventView : MonoBehaviour
 
     public void Buy()
     {
-        string id = "com.fenberio.citrusjoy.diamond21";
+        string id = UnityIAPController.StarterPack;
         float price = 2.99f;
 
         // Uses the same product id as the price lookup in Start.

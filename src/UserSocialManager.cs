@@ -216,7 +216,7 @@ public class UserSocialManager  {
 
     public void GrantGift (string ItemID, bool bVerify = false) {
 
-        if (ItemID == "com.fenberio.citrusjoy.unlockworld") {
+        if (ItemID == UnityIAPController.UnlockNextWorld) {
 
             int tempWorld = UserStatusManager.Instance.GetUnlockWorld() + 1;
 
@@ -224,7 +224,7 @@ public class UserSocialManager  {
             Singleton<NetworkHost>.Instance.iapController.ProcessSuccess(ItemID, 0.99f, bVerify);
         } 
 
-		else if (ItemID == "com.fenberio.citrusjoy.diamond21") {
+		else if (ItemID == UnityIAPController.StarterPack) {
 			UserItemManager.Instance.AddItem(Item.ResourceTypes.CitrusCoin, 125);
 			Instance.AddUnlimited();
             GameSkillManager.Instance.GrantSkinForChar(3);
@@ -233,7 +233,7 @@ public class UserSocialManager  {
             CitrusEventManager.instance.Raise(new PurchaseStartPackEvent());
             Singleton<NetworkHost>.Instance.iapController.ProcessSuccess(ItemID, 2.99f, bVerify);
 
-		} else if (ItemID == "com.fenberio.citrusjoy.davinci") {
+		} else if (ItemID == UnityIAPController.DavinciPack) {
 			UserItemManager.Instance.AddItem(Item.ResourceTypes.CitrusCoin, 135);
             GameSkillManager.Instance.GrantSkinForChar(3);
 			UserStatusManager.Instance.SetDavinciPurchase(1);
@@ -247,7 +247,7 @@ public class UserSocialManager  {
 			GameDataDiamond data = GameDiamondManager.Instance.GetDiamondDataByItemId(ItemID);
 			if (data != null) {
 
-				if (ItemID == "com.fenberio.citrusjoy.diamond31") {
+				if (ItemID == UnityIAPController.HotDealPack) {
 					UserStatusManager.Instance.SetHotDealPurchase(1);
 				}
 

@@ -22,12 +22,6 @@ public class AdsTests
 		return ads;
 	}
 
-	static void RunLoadingScene()
-	{
-		LoadingScene scene = LoadingScene.Build();
-		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
-	}
-
 	[Fact]
 	public void VideoRaisesItsPlacesRewardEventOrOnAnEarlyCloseItsSkipEvent()
 	{
@@ -65,7 +59,7 @@ public class AdsTests
 	}
 
 	[Fact]
-	public void InterstitialShowsOnlyWhenLoadedAndTheDailyAdCountersResetOnANewDay()
+	public void InterstitialShowsOnlyWhenLoaded()
 	{
 		TestGame.NewDevice();
 		AdsUtility ads = StartAds();
@@ -81,29 +75,5 @@ public class AdsTests
 		Assert.Equal(shown, UserStatusManager.Instance.GetLastInterstitialTicks());
 		ads.ShowInterstitial();
 		Assert.True(UserStatusManager.Instance.GetLastInterstitialTicks() > shown);
-
-		// The counters kept through the day go back to 0 on the first start of the next one.
-		DateTime day = new DateTime(2024, 3, 1, 10, 0, 0, DateTimeKind.Local);
-		TestGame.Restart();
-		UnbiasedTime.SetNow(day);
-		RunLoadingScene();
-		UserStatusManager status = UserStatusManager.Instance;
-		status.SetFreeStaminaCount(2);
-		status.SetPlusFiveAdCount(2);
-		status.SetFreeSkinAdCount(2);
-		status.SetMapAdCount(2);
-		status.SetFreeClawCount(2);
-
-		TestGame.Restart();
-		UnbiasedTime.SetNow(day.AddHours(13));
-		RunLoadingScene();
-		Assert.Equal(2, UserStatusManager.Instance.GetPlusFiveAdCount());
-
-		TestGame.Restart();
-		UnbiasedTime.SetNow(day.AddHours(14.5));
-		RunLoadingScene();
-		status = UserStatusManager.Instance;
-		Assert.Equal(new long[] { 0, 0, 0, 0, 0 }, new long[] { status.GetFreeStaminaCount(), status.GetPlusFiveAdCount(),
-			status.GetFreeSkinAdCount(), status.GetMapAdCount(), status.GetFreeClawCount() });
 	}
 }

@@ -31,7 +31,7 @@ public class FriendsTests
 	// The Facebook account the stand-in answers from: the user, friends and app requests.
 	static string Settings(string userId, string[] friendIds, params JsonObject[] requests)
 	{
-		string pic = "http://127.0.0.1:8686/picture/";
+		string pic = TestGame.ServerUrl("picture/");
 		JsonArray friends = new JsonArray(friendIds.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["name"] = "Friend " + id, ["picture"] = pic + id }).ToArray());
 		JsonObject s = new JsonObject
 		{
@@ -56,14 +56,12 @@ public class FriendsTests
 	// Another player's client talking to the game server.
 	static void Post(string path, JsonObject body)
 	{
-		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/" + path;
-		Http.PostAsync(url, new StringContent(body.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+		Http.PostAsync(TestGame.ServerUrl(path), new StringContent(body.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
 	}
 
 	static JsonObject Get(string path)
 	{
-		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/" + path;
-		return JsonNode.Parse(Http.GetStringAsync(url).Result).AsObject();
+		return JsonNode.Parse(Http.GetStringAsync(TestGame.ServerUrl(path)).Result).AsObject();
 	}
 
 	static void LogIn()

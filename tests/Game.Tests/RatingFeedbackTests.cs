@@ -40,7 +40,7 @@ public class RatingFeedbackTests
 	{
 		using (var http = new HttpClient())
 		{
-			string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/test/feedback";
+			string url = TestGame.ServerUrl("test/feedback");
 			var all = JsonNode.Parse(http.GetStringAsync(url).Result).AsArray();
 			return all.Count(f => f.ToJsonString().Contains(mark));
 		}

@@ -144,7 +144,7 @@ public class SaveTests
 	{
 		using (var http = new HttpClient())
 		{
-			string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/test/saves";
+			string url = TestGame.ServerUrl("test/saves");
 			var saves = JsonNode.Parse(http.GetStringAsync(url).Result) as JsonObject;
 			return saves[fbId] as JsonObject;
 		}

@@ -115,14 +115,14 @@ public class ShopTests
 	{
 		string json = Json.Serialize(new Dictionary<string, object> {
 			{ "orderId", "GPA.test-" + Guid.NewGuid().ToString("N") },
-			{ "packageName", "com.fenberio.citrusjoy" },
+			{ "packageName", "com.example.puzzlegame" },
 			{ "productId", productId },
 			{ "purchaseToken", Guid.NewGuid().ToString("N") },
 		});
 		string payload = Json.Serialize(new Dictionary<string, object> { { "json", json }, { "signature", "sig" } });
 		StoreStandIn.ApproveNextPurchase(Json.Serialize(new Dictionary<string, object> {
 			{ "Store", "GooglePlay" }, { "TransactionID", "t" }, { "Payload", payload } }));
-		var allow = sServer.PostAsync(ServerSettings.Get("http://127.0.0.1:8686/test/allow_receipt"), new StringContent(json)).Result;
+		var allow = sServer.PostAsync(TestGame.ServerUrl("test/allow_receipt"), new StringContent(json)).Result;
 		Assert.True(allow.IsSuccessStatusCode);
 		return new Dictionary<string, string> { { "signature", "sig" }, { "originalJson", json } };
 	}

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +16,12 @@ public static class TestGame
 		// The game talks to the local server stand-in, never to the address written in the code.
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:8686/");
+	}
+
+	// An address on the game-server stand-in.
+	public static string ServerUrl(string path)
+	{
+		return Environment.GetEnvironmentVariable("GAME_SERVER_URL").TrimEnd('/') + "/" + path;
 	}
 
 	public static string NewDevice()
@@ -51,41 +55,5 @@ public static class TestGame
 		Host.ThrowOnError = true;
 		// Draws repeat from run to run.
 		UnityEngine.Random.InitState(0);
-	}
-}
-
-/// <summary>
-/// Objects as a scene file or a prefab holds them, for the scene builders and the tests.
-/// </summary>
-public static class SceneObjects
-{
-	public static GameObject Child(Transform parent, string name, bool active = true)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		go.SetActive(active);
-		return go;
-	}
-
-	public static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		return Child(parent.transform, name, active);
-	}
-
-	/// <summary>
-	/// A popup view T on go as its prefab holds it: a CanvasGroup, the enter and close tweens (which
-	/// end in PostShow and PostClose; a clone of a prefab gets them without these listeners) and a mask.
-	/// </summary>
-	public static T Popup<T>(GameObject go) where T : UIMoveAnimationView
-	{
-		go.AddComponent<CanvasGroup>();
-		T view = go.AddComponent<T>();
-		GameObject content = Child(go, "Content");
-		view.enterAnimation = content.AddComponent<DOTweenAnimation>();
-		view.enterAnimation.onComplete.AddListener(view.PostShow);
-		content.AddComponent<DOTweenAnimation>().onComplete.AddListener(view.PostClose);
-		view.Mask = Child(go, "Mask", false);
-		view.Mask.AddComponent<Image>();
-		return view;
 	}
 }
