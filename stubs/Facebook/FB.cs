@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (FB): a plain sign-in. Init completes at once; login, Graph calls, app requests
 // and shares answer at once from the settings file FB.SettingsPath, and all fail with "no settings" when none is named.
+// Login always succeeds, granting what is asked; the Graph API takes an app request's id only to DELETE it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,15 +92,9 @@ namespace Facebook.Unity
 
 		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			// "login": "cancel" or "fail" in the settings makes the user cancel or the login fail.
 			AccessToken token = null;
 			FacebookResult r = Exchange(false, s => {
 				JsonObject user = FacebookSettings.User(s);
-				string login = FacebookSettings.Text(s, "login");
-				if (login == "cancel")
-					return null;
-				if (login == "fail")
-					throw new InvalidOperationException("login failed");
 				// The user grants what is asked.
 				foreach (string p in permissions ?? Enumerable.Empty<string>())
 					if (!Permissions(s).Contains(p))
@@ -156,8 +151,6 @@ namespace Facebook.Unity
 					requests.Remove(request);
 					return new JsonObject { ["success"] = true };
 				}
-				if (method == HttpMethod.GET && request != null)
-					return request.DeepClone().AsObject();
 				JsonNode person = new JsonNode[] { user }.Concat(FacebookSettings.List(s, "friends")).Concat(FacebookSettings.List(s, "invitable_friends"))
 					.FirstOrDefault(p => FacebookSettings.Text(p, "id") == path);
 				if (method == HttpMethod.GET && person != null)

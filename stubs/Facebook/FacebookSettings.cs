@@ -2,7 +2,7 @@
 // and written back when a call changes it:
 // {"user":{"id","name","picture":"<url>"}, "friends":[{"id","name","picture"}], "invitable_friends":[...],
 //  "apprequests":[{"id","from":{"id","name"},"object":{"id"},"action_type":"send"|"askfor","data","created_time"}],
-//  "permissions":["public_profile",...], "logged_in":bool, "login":"cancel"|"fail" (optional), "shares":[...]}
+//  "permissions":["public_profile",...], "logged_in":bool, "shares":[...]}
 using System;
 using System.Collections.Generic;
 using System.IO;

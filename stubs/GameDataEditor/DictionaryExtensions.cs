@@ -36,26 +36,6 @@ namespace GameDataEditor
             return dict != null && dict.TryGetValue(key, out value) && ToFloat(value, out data);
         }
 
-        public static bool TryGetBool(this Dictionary<string, object> dict, string key, out bool data)
-        {
-            data = false;
-            object value;
-            if (dict == null || !dict.TryGetValue(key, out value) || value == null)
-                return false;
-            if (value is bool)
-            {
-                data = (bool)value;
-                return true;
-            }
-            int i;
-            if (ToInt(value, out i))
-            {
-                data = i != 0;
-                return true;
-            }
-            return bool.TryParse(value.ToString(), out data);
-        }
-
         public static bool TryGetString(this Dictionary<string, object> dict, string key, out string data)
         {
             data = string.Empty;
@@ -77,21 +57,6 @@ namespace GameDataEditor
                 int i;
                 ToInt(item, out i);
                 data.Add(i);
-            }
-            return true;
-        }
-
-        public static bool TryGetFloatList(this Dictionary<string, object> dict, string key, out List<float> data)
-        {
-            data = new List<float>();
-            List<object> list;
-            if (!TryGetList(dict, key, out list))
-                return false;
-            foreach (object item in list)
-            {
-                float f;
-                ToFloat(item, out f);
-                data.Add(f);
             }
             return true;
         }

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: a small HTTP server on http://127.0.0.1:<port>/ (port from the first argument,
-// or GAME_SERVER_PORT, default 8686) that keeps what clients upload in memory and answers from it.
+// default 8686) that keeps what clients upload in memory and answers from it.
 //
 //   POST /cmd                  the client's commands: {"Cmd": "<CmdType name>", "UDID": ..., <fields>} -> {"error":0, ...}
 //   POST /save_user_data       keeps one save per UInfo.UDID; {"error":0}, or {"error":6,"userData":<stored UInfo>}
@@ -8,7 +8,6 @@
 //   POST /add_feedback         keeps the feedback; {"error":0}
 //   POST /check_google_receipt {"errorCode":0} only for receipts allowed by /test/allow_receipt, else {"errorCode":1}
 //   POST /test/allow_receipt   the body (the receipt's original JSON) becomes an allowed receipt
-//   POST /test/reset           forgets everything
 //   GET  /test/feedback, /test/saves, /health
 // Paths are matched on their end, so a base URL with a path prefix works too.
 using System.Net;
@@ -23,10 +22,9 @@ namespace GameServer
 		public static int Main(string[] args)
 		{
 			int port = 8686;
-			string setting = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-			if (!string.IsNullOrEmpty(setting) && !int.TryParse(setting, out port))
+			if (args.Length > 0 && !int.TryParse(args[0], out port))
 			{
-				Console.Error.WriteLine("Bad port: " + setting);
+				Console.Error.WriteLine("Bad port: " + args[0]);
 				return 2;
 			}
 
@@ -83,7 +81,6 @@ namespace GameServer
 		readonly Dictionary<string, JsonObject> mSaves = new Dictionary<string, JsonObject>();
 		readonly List<JsonNode> mFeedback = new List<JsonNode>();
 		readonly HashSet<string> mAllowedReceipts = new HashSet<string>();
-		readonly List<JsonNode> mPurchases = new List<JsonNode>();
 		int mNextUser = 1;
 		int mNextDevice = 1;
 
@@ -144,11 +141,6 @@ namespace GameServer
 					mAllowedReceipts.Add(ReceiptKey(ReceiptOf(body)));
 					return new JsonObject { ["error"] = 0 };
 				}
-				if (Is(path, "test/reset"))
-				{
-					Reset();
-					return new JsonObject { ["error"] = 0 };
-				}
 				if (Is(path, "cmd")) return Command(ParseObject(body));
 				if (Is(path, "save_user_data")) return SaveUserData(ParseObject(body));
 				if (Is(path, "get_friend_brief")) return FriendBrief(ParseObject(body));
@@ -159,28 +151,13 @@ namespace GameServer
 				}
 				if (Is(path, "check_google_receipt"))
 				{
-					JsonObject check = ParseObject(body);
-					string receipt = check == null ? body : Str(check, "receiptData");
+					string receipt = Str(ParseObject(body), "receiptData");
 					bool allowed = mAllowedReceipts.Contains(ReceiptKey(receipt));
 					return new JsonObject { ["errorCode"] = allowed ? 0 : 1 };
 				}
 			}
 			status = 404;
 			return new JsonObject { ["error"] = 1, ["message"] = "not found" };
-		}
-
-		void Reset()
-		{
-			mUsers.Clear();
-			mDidToUdid.Clear();
-			mSocialToUdid.Clear();
-			mScores.Clear();
-			mSaves.Clear();
-			mFeedback.Clear();
-			mAllowedReceipts.Clear();
-			mPurchases.Clear();
-			mNextUser = 1;
-			mNextDevice = 1;
 		}
 
 		// ---- plain endpoints ----
@@ -352,7 +329,6 @@ namespace GameServer
 				case "FetchRank":
 					return Ok(Scores(Str(body, "LevelId"), null));
 				case "PurchaseItem":
-					mPurchases.Add(body.DeepClone());
 					JsonObject receipt = body["receiptData"] as JsonObject;
 					bool allowed = mAllowedReceipts.Contains(ReceiptKey(Str(receipt, "receipt")))
 						|| mAllowedReceipts.Contains(ReceiptKey(Str(body, "ReceiptId")));

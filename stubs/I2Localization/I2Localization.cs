@@ -1,5 +1,5 @@
 // Stand-in for I2 Localization (I2.Loc): a plain key -> text table read from Localization.json ({"<key>":"<text>"}) in
-// LocalizationManager.DataPath; a missing key gives the key itself.
+// assets/abbundlesource next to the binary; a missing key gives the key itself.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,17 +9,11 @@ namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
-		static string dataPath = Path.Combine(AppContext.BaseDirectory, "assets", "abbundlesource");
+		// Folder of Localization.json.
+		static readonly string dataPath = Path.Combine(AppContext.BaseDirectory, "assets", "abbundlesource");
 		static Dictionary<string, string> table;
 
 		public static string CurrentLanguage { get; set; } = "English";
-
-		// Folder of Localization.json; setting it reloads the table.
-		public static string DataPath
-		{
-			get { return dataPath; }
-			set { dataPath = value; table = null; }
-		}
 
 		internal static string Translate(string key)
 		{

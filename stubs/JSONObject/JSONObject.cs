@@ -149,21 +149,10 @@ public class JSONObject
 		return obj;
 	}
 
-	public static JSONObject StringObject(string val)
-	{
-		return CreateStringObject(val);
-	}
-
-	public static JSONObject nullJO { get { return new JSONObject(Type.NULL); } }
 	public static JSONObject obj { get { return new JSONObject(Type.OBJECT); } }
 	public static JSONObject arr { get { return new JSONObject(Type.ARRAY); } }
 
-	public bool IsNumber { get { return type == Type.NUMBER; } }
 	public bool IsNull { get { return type == Type.NULL; } }
-	public bool IsString { get { return type == Type.STRING; } }
-	public bool IsBool { get { return type == Type.BOOL; } }
-	public bool IsArray { get { return type == Type.ARRAY; } }
-	public bool IsObject { get { return type == Type.OBJECT; } }
 
 	public int Count { get { return list == null ? -1 : list.Count; } }
 	public float f { get { return (float)n; } }
@@ -171,16 +160,6 @@ public class JSONObject
 	public bool HasField(string name)
 	{
 		return type == Type.OBJECT && keys != null && keys.Contains(name);
-	}
-
-	public bool HasFields(string[] names)
-	{
-		foreach (string name in names)
-		{
-			if (!HasField(name))
-				return false;
-		}
-		return true;
 	}
 
 	// The field's value, or null when missing or when this is no object.
@@ -273,16 +252,6 @@ public class JSONObject
 	public void SetField(string name, int val) { SetField(name, new JSONObject((long)val)); }
 	public void SetField(string name, long val) { SetField(name, new JSONObject(val)); }
 	public void SetField(string name, string val) { SetField(name, CreateStringObject(val)); }
-
-	public void RemoveField(string name)
-	{
-		if (HasField(name))
-		{
-			int index = keys.IndexOf(name);
-			list.RemoveAt(index);
-			keys.RemoveAt(index);
-		}
-	}
 
 	public void Clear()
 	{

@@ -11,8 +11,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public bool loop { get; internal set; }
         public float speed { get { return 1f; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (stateName ?? "")); } }
         public bool IsName(string name) { return name == stateName || name == "Base Layer." + stateName; }
     }
 
@@ -22,8 +20,6 @@ namespace UnityEngine
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     // States are set up by the host (as a controller asset would): Play(state) or a trigger naming a
     // state (or mapped by AddTransition) enters it; a state other than the default ends after its
@@ -44,8 +40,6 @@ namespace UnityEngine
         public float StateLength = 0.1f;
         public string DefaultState = "Idle";
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
         public string CurrentState { get { return current ?? DefaultState; } }
         public IEnumerable<string> Triggers { get { return triggers; } }
 
@@ -72,11 +66,7 @@ namespace UnityEngine
         public void SetBool(string name, bool v) { bools[name] = v; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
         public void SetInteger(string name, int v) { ints[name] = v; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
         public void SetFloat(string name, float v) { floats[name] = v; }
-        public void SetFloat(string name, float v, float dampTime, float deltaTime) { floats[name] = v; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
-        public static int StringToHash(string name) { unchecked { int h = 23; foreach (var c in name) h = h * 31 + c; return h; } }
 
         public void Play(string stateName) { Enter(stateName); }
         public void Play(string stateName, int layer) { Enter(stateName); }

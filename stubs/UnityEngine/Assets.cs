@@ -25,15 +25,9 @@ namespace UnityEngine
             pixels = new Color[Math.Max(0, width * height)];
         }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         // Not a real JPEG: SOI marker, the size, the pixels as bytes, EOI marker.
         public byte[] EncodeToJPG() { return Encode(0xD8); }
-        public byte[] EncodeToJPG(int quality) { return Encode(0xD8); }
-        public byte[] EncodeToPNG() { return Encode(0x89); }
         byte[] Encode(byte tag)
         {
             var ms = new MemoryStream();
@@ -92,7 +86,6 @@ namespace UnityEngine
     {
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
     }
 
@@ -111,8 +104,6 @@ namespace UnityEngine
             {
                 if (type.IsInstanceOfType(reg)) return reg;
                 if (reg is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
-                if (reg is Texture2D t && type == typeof(Sprite)) return Cached(path, type, () => Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)));
-                if (reg is Sprite s && typeof(Texture).IsAssignableFrom(type)) return s.texture;
                 return null;
             }
             if (type == typeof(TextAsset) || type == typeof(Object))
@@ -132,7 +123,6 @@ namespace UnityEngine
 
         public static Object GetBuiltinResource(Type type, string path) { return Load(path, type) ?? new Font(path); }
         public static T GetBuiltinResource<T>(string path) where T : Object { return GetBuiltinResource(typeof(T), path) as T; }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 
         static Object Cached(string path, Type type, Func<Object> make)
         {

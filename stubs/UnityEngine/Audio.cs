@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource and AudioListener (no sound; state and counters only).
+// Stand-in for the Unity engine: AudioSource and AudioListener (no sound; state and a one-shot counter only).
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -7,26 +7,16 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float time { get; set; }
-        public int priority { get; set; } = 128;
-        // Counters for hosts.
-        public int PlayCount, OneShotCount;
-        public AudioClip LastOneShot;
+        // Counted for hosts.
+        public int OneShotCount;
 
         // Plays until Stop or Pause (kept simple: a non-looping clip also stays playing).
         public bool isPlaying { get { return playing && !paused; } }
-        public void Play() { playing = true; paused = false; PlayCount++; }
-        public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
+        public void Play() { playing = true; paused = false; }
         public void Stop() { playing = false; paused = false; }
         public void Pause() { paused = true; }
         public void UnPause() { paused = false; }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { OneShotCount++; LastOneShot = clip; }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public void PlayOneShot(AudioClip clip) { OneShotCount++; }
     }
 
     public class AudioListener : Behaviour

@@ -11,9 +11,6 @@ namespace UnityEngine
         bool paused;
         public int PlayCount;
         public bool isPlaying { get { return !paused && playUntil >= 0 && Time.time < playUntil; } }
-        public bool isStopped { get { return !isPlaying && !paused; } }
-        public bool isPaused { get { return paused; } }
-        public int particleCount { get { return isPlaying ? 1 : 0; } }
         public void Play() { Play(true); }
         public void Play(bool withChildren)
         {
@@ -30,15 +27,10 @@ namespace UnityEngine
         public void Pause(bool withChildren) { paused = true; }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Simulate(float t) { }
     }
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public Vector3 LastForce;
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode) { LastForce = force; }
@@ -51,16 +43,11 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
         public static void ForceUpdateCanvases() { }
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         [NonSerialized] string objName = "";
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public int GetInstanceID() { return instanceId; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         // Fake null: a destroyed object compares equal to null.

@@ -6,21 +6,13 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Home = 278, Mouse0 = 323, Mouse1 = 324 }
 
     public static class Application
     {
         public static RuntimePlatform platform { get { return Host.Platform; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return Host.Platform == RuntimePlatform.Android || Host.Platform == RuntimePlatform.IPhonePlayer; } }
         public static string version { get; set; } = "1.0";
-        public static string productName { get { return "Game"; } }
-        public static string identifier { get { return "com.example.game"; } }
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string LastOpenedURL;
         public static bool QuitRequested;
 
@@ -35,9 +27,7 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string temporaryCachePath { get { return persistentDataPath; } }
         public static string dataPath { get { return Host.DataRoot; } }
-        public static string streamingAssetsPath { get { return Host.DataRoot; } }
 
         public static void OpenURL(string url) { LastOpenedURL = url; }
         public static void Quit() { QuitRequested = true; }
@@ -61,23 +51,21 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get; set; }
         public static readonly HashSet<int> ButtonsDown = new HashSet<int>(), ButtonsHeld = new HashSet<int>(), ButtonsUp = new HashSet<int>();
-        public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysHeld = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         public static bool GetMouseButtonDown(int b) { return ButtonsDown.Contains(b); }
         public static bool GetMouseButton(int b) { return ButtonsHeld.Contains(b); }
         public static bool GetMouseButtonUp(int b) { return ButtonsUp.Contains(b); }
         public static bool GetKeyDown(KeyCode k) { return KeysDown.Contains(k); }
-        public static bool GetKey(KeyCode k) { return KeysHeld.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { return KeysUp.Contains(k); }
         // Down/Up states last one frame.
         internal static void EndFrame()
         {
-            ButtonsDown.Clear(); ButtonsUp.Clear(); KeysDown.Clear(); KeysUp.Clear();
+            ButtonsDown.Clear(); ButtonsUp.Clear(); KeysDown.Clear();
         }
         internal static void ResetInput()
         {
             mousePosition = Vector3.zero;
             ButtonsDown.Clear(); ButtonsHeld.Clear(); ButtonsUp.Clear();
-            KeysDown.Clear(); KeysHeld.Clear(); KeysUp.Clear();
+            KeysDown.Clear();
         }
     }
 

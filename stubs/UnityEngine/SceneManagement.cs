@@ -7,15 +7,12 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return true; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
     {
         static string active = "Main";
         public static string LastLoadedScene;
-        public static int sceneCount { get { return 1; } }
 
         public static Scene GetActiveScene() { return new Scene { name = active, buildIndex = 0 }; }
         // Stand-in only: the host names the scene it built.

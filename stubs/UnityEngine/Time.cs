@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        // Simulated: the stand-in's clock only moves with frame steps.
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Advance(float dt)
         {
@@ -38,11 +36,7 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) { if (!Host.Quiet) Console.Error.WriteLine(format, args); }
         public static void LogWarning(object message) { if (!Host.Quiet) Console.Error.WriteLine("[warning] " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception e) { Console.Error.WriteLine("[exception] " + e); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
     }

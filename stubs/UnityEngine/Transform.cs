@@ -72,10 +72,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
         public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
 
         // ---- positions ----
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }

@@ -86,11 +86,6 @@ namespace UnityEngine
                 return tex;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
-        public void LoadImageIntoTexture(Texture2D t) { }
         public void Dispose() { }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
     }
 }
