@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource and AudioListener (no sound; state and a one-shot counter only).
+// Stand-in for the Unity engine: AudioSource (no sound; state and a one-shot counter only).
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -17,11 +17,5 @@ namespace UnityEngine
         public void Pause() { paused = true; }
         public void UnPause() { paused = false; }
         public void PlayOneShot(AudioClip clip) { OneShotCount++; }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }
