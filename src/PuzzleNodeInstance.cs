@@ -339,9 +339,12 @@ public class PuzzleNodeInstance : PuzzleNode
 		return !mLocked && IsInState(GamePuzzleNodeFSM.StateUniqueId.Idle);
 	}
 
+	/// <summary>
+	/// What any link needs: two normal nodes of one colour, both poppable now.
+	/// </summary>
 	public virtual bool ContinuousTo(PuzzleNodeInstance node)
 	{
-		return false;
+		return IsNormalNode() && node.IsNormalNode() && Value == node.Value && CanBePopped() && node.CanBePopped();
 	}
 
 	/// <summary>

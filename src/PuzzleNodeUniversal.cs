@@ -19,7 +19,7 @@ public class PuzzleNodeUniversal : PuzzleNodeInstance
 
     public override bool Popable(PuzzlePoppingMethod method)
     {
-        return method.PoppingType != PuzzlePoppingMethod.ElimitateType.PlayerClick;
+        return method.PoppingType != PuzzlePoppingMethod.ElimitateType.PlayerClick || method.PoppingGroup != null && method.PoppingGroup.Trigger != this;
     }
 
     /// <summary>

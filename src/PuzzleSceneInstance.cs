@@ -496,7 +496,8 @@ public class PuzzleSceneInstance : PuzzleScene
 				var nb = cur.GetCoordNeighbour(dir) as PuzzleBlockInstance;
 				if (nb == null || isBlocked[nb.Coord.x, nb.Coord.y] || nb.StayingNode == null)
 					continue;
-				if (cur.StayingNode.ContinuousTo(nb.StayingNode) && nb.StayingNode.ContinuousTo(cur.StayingNode))
+				// The neighbour is asked first: a universal node takes the colour of the group reaching it.
+				if (nb.StayingNode.ContinuousTo(cur.StayingNode) && cur.StayingNode.ContinuousTo(nb.StayingNode))
 				{
 					isBlocked[nb.Coord.x, nb.Coord.y] = true;
 					if (!group.PopList.Contains(nb.StayingNode))

@@ -272,6 +272,22 @@ public class NodesTests
 	}
 
 	[Fact]
+	public void AUniversalNodePopsWithAGroupBesideIt_NotByATapOnIt()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(24);
+		// The universal node at (0,4), the blue pair (1,4),(2,4) beside it.
+		PuzzleNodeInstance universal = scene.Node(0, 4);
+		Assert.Equal(PuzzleNodeInstance.NodeType.Universal, universal.Type);
+		Tap(scene, universal);
+		Assert.Same(universal, scene.Node(0, 4));
+		Assert.Equal(20, scene.MovesLeft);
+		scene.Tap(1, 4);
+		scene.Settle();
+		Assert.Null(universal.SceneNode);
+	}
+
+	[Fact]
 	public void AGeneratorDrawsItsPresetSequence_EachRunAsOftenAsItsWeightSays()
 	{
 		TestGame.NewDevice();
