@@ -456,6 +456,12 @@ public class PuzzleSceneInstance : PuzzleScene
 					return n.StayingNode.CanDrop() && !n.IsLocked();
 				if (n.SceneBlock.Generating)
 					return true;
+				// A telepot exit is fed through its entrance: the walk goes on from there.
+				if (n.SceneBlock.TelepotState == GamePuzzleBlock.Telepot.In)
+				{
+					n = TelepotEntrance(n);
+					continue;
+				}
 			}
 			else if (n.SceneBlock == null || !n.SceneBlock.CanPass)
 			{
@@ -464,6 +470,20 @@ public class PuzzleSceneInstance : PuzzleScene
 			n = n.GetCoordNeighbour(PuzzleDir.Up) as PuzzleBlockInstance;
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// The telepot block that sends its nodes out to this exit.
+	/// </summary>
+	PuzzleBlockInstance TelepotEntrance(PuzzleBlockInstance exit)
+	{
+		foreach (PuzzleBlockInstance s in PuzzleBlocks)
+		{
+			if (s.ValidBlock() && s.SceneBlock.TelepotState == GamePuzzleBlock.Telepot.Out
+				&& GetBlock((int)s.SceneBlock.TelepotTo.x, (int)s.SceneBlock.TelepotTo.y) == exit)
+				return s;
+		}
+		return null;
 	}
 
 	bool CanDropFrom(PuzzleBlockInstance n)

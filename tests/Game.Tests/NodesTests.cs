@@ -301,6 +301,19 @@ public class NodesTests
 	}
 
 	[Fact]
+	public void ACellUnderATeleportExitIsFedThroughTheTeleport_NoNeighbourSlidesIn()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(31);
+		// The teleport from (2,1) over the closed (2,2) to (2,3); the greens at (2,3),(2,4),(1,4) go.
+		PuzzleNodeInstance sent = scene.Node(2, 1), beside = scene.Node(3, 3);
+		scene.Tap(2, 4);
+		scene.Settle();
+		Assert.Same(sent, scene.Node(2, 4));
+		Assert.Same(beside, scene.Node(3, 3));
+	}
+
+	[Fact]
 	public void IceWithTwoHitPointsHoldsOneNeighbourPop()
 	{
 		TestGame.NewDevice();
