@@ -28,6 +28,9 @@ public class GameQuestMain : MonoBehaviour
     void Awake()
     {
         mSelf = this;
+        UIQuest[] tiles = GetComponentsInChildren<UIQuest>();
+        for (int i = 0; i < tiles.Length; i++)
+            tiles[i].SetLogicQuest(Quests[i]);
     }
 
     public void SetQuestDetail(Quest q)

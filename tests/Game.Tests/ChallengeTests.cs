@@ -95,13 +95,21 @@ public class ChallengeTests
 		Assert.Equal("Promote score 10%", main.selectedPets[1].BottomInfo.GetComponent<Text>().text);
 	}
 
-	// The quest board: GameQuestMain with one quest and its detail panel (item prefab, buttons).
-	static GameQuestMain BuildQuestBoard(Quest quest, out Button submit, out Transform items)
+	// The quest board: GameQuestMain with its quests, a tile for each (bonus text, button, hidden
+	// picture with its countdown) and its detail panel (item prefab, buttons).
+	static GameQuestMain BuildQuestBoard(out Button submit, out Transform items, params Quest[] quests)
 	{
 		var root = new GameObject("GameQuestMain");
 		root.SetActive(false);
 		GameQuestMain main = root.AddComponent<GameQuestMain>();
-		main.Quests.Add(quest);
+		main.Quests.AddRange(quests);
+		foreach (Quest q in quests)
+		{
+			GameObject tile = Child(root, "Quest");
+			tile.AddComponent<Text>();
+			tile.AddComponent<Button>();
+			tile.AddComponent<UIQuest>().hiddenPic = Label(tile, "Hidden").gameObject;
+		}
 
 		GameObject prefab = Host.CreatePrefab("Item");
 		UIItem item = KitchenTests.Cell<UIItem>(prefab, "Cell");
@@ -128,7 +136,7 @@ public class ChallengeTests
 	{
 		TestGame.NewDevice();
 		var quest = new Quest(40, 0, new List<int> { 201, 202 }, new List<int> { 2, 1 });
-		GameQuestMain board = BuildQuestBoard(quest, out Button submit, out Transform items);
+		GameQuestMain board = BuildQuestBoard(out Button submit, out Transform items, quest);
 		Assert.Equal(2, items.childCount);
 		Assert.Equal(201, items.GetChild(0).GetComponent<UIItem>().Id);
 		Assert.Equal("2", items.GetChild(0).GetComponent<UIItem>().BottomInfo.GetComponent<Text>().text);
@@ -146,5 +154,27 @@ public class ChallengeTests
 		Assert.Equal(0, UserItemManager.Instance.GetCount(201));
 		Assert.Equal(0, UserItemManager.Instance.GetCount(202));
 		Assert.Equal(gold + 40, UserItemManager.Instance.GetCount(UserItemManager.goldId));
+	}
+
+	[Fact]
+	public void EachTileShowsItsQuestAndAHiddenOneOpensAtItsTime()
+	{
+		TestGame.NewDevice();
+		var due = new Quest(40, 0, new List<int> { 201 }, new List<int> { 2 });
+		var later = new Quest(70, System.DateTime.Now.AddHours(1).Ticks, new List<int> { 202 }, new List<int> { 1 });
+		GameQuestMain board = BuildQuestBoard(out _, out Transform items, due, later);
+		UIQuest[] tiles = board.GetComponentsInChildren<UIQuest>();
+		Assert.False(tiles[0].hiddenPic.activeSelf);
+		Assert.Equal("40", tiles[0].GetComponent<Text>().text);
+		Assert.True(tiles[1].hiddenPic.activeSelf);
+
+		// The tiles read the machine clock: an hour passing brings the hidden quest's time an hour nearer.
+		later.canShowTicks -= System.TimeSpan.TicksPerHour;
+		Host.Step(1);
+		Assert.False(tiles[1].hiddenPic.activeSelf);
+		Assert.Equal(202, items.GetChild(0).GetComponent<UIItem>().Id);
+
+		tiles[0].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(201, items.GetChild(0).GetComponent<UIItem>().Id);
 	}
 }
