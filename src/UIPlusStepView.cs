@@ -81,7 +81,7 @@ public class UIPlusStepView : UIMoveAnimationView
     void AddSteps()
     {
         Close();
-        GameMain.Instance.Level.AddLimitCounter(GameMain.LimitType.Move, PlusSteps);
+        GameMain.Instance.AddMoveStep(-PlusSteps);
         GameMain.Instance.UsePlusFive();
         GameMain.Instance.State = GameMain.GameState.Running;
     }

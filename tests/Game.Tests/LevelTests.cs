@@ -43,10 +43,10 @@ public class LevelTests
 	/// <summary>
 	/// Taps the group with most pieces the targets still need (then the largest) until play ends.
 	/// </summary>
-	static void PlayOn(LevelScene scene)
+	static void PlayOn(LevelScene scene, int taps = int.MaxValue)
 	{
 		PuzzleGameLevel level = scene.Main.Level;
-		while (scene.Main.IsGameRunning())
+		while (scene.Main.IsGameRunning() && taps-- > 0)
 		{
 			var targets = level.Targets.Where((t, i) => level.GetTargetCounter(i) > 0).Select(t => t.Type).ToList();
 			int bestX = -1, bestY = -1, best = -1;
@@ -94,7 +94,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void OutOfMovesOffersMoreMoves_DecliningShowsTheFailView_RetryTakesALife()
+	public void OutOfMovesOffersFiveMoreForDiamondsOrAVideo_DecliningShowsTheFailView_RetryTakesALife()
 	{
 		TestGame.NewDevice();
 		// Full lives, as the map counts them up; the level start takes one.
@@ -109,6 +109,13 @@ public class LevelTests
 
 		Assert.True(Host.RunUntil(() => scene.PlusStep.gameObject.activeSelf, 300));
 		Assert.False(scene.Fail.gameObject.activeSelf);
+		// Five more moves for diamonds, then by the video: play goes on and runs out again.
+		UserItemManager.Instance.AddItem(UserItemManager.diamondId, 10);
+		scene.PlusStep.BuySteps();
+		Assert.Equal(1, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
+		FiveMoreMoves(scene);
+		scene.PlusStep.WatchAd();
+		FiveMoreMoves(scene);
 		scene.PlusStep.GiveUp();
 		Assert.True(Host.RunUntil(() => scene.Fail.gameObject.activeSelf, 300));
 		Assert.True(Host.RunUntil(() => !scene.PlusStep.gameObject.activeSelf, 300));
@@ -123,6 +130,22 @@ public class LevelTests
 		scene = scene.Reload();
 		Assert.Equal(2, scene.Main.Level.Id);
 		Assert.Equal(lives - 1, UserItemManager.Instance.GetCount(UserItemManager.staminaId));
+	}
+
+	/// <summary>
+	/// The offer taken: five moves left, a tap spends one, and the last one brings the offer back.
+	/// </summary>
+	static void FiveMoreMoves(LevelScene scene)
+	{
+		Assert.True(Host.RunUntil(() => scene.Main.CanPlayerClick(), 300));
+		Assert.Equal(5, scene.MovesLeft);
+		PlayOn(scene, 1);
+		Assert.Equal(4, scene.MovesLeft);
+		PlayOn(scene);
+		Assert.Equal(0, scene.MovesLeft);
+		Assert.False(scene.Main.Level.TrueForWin);
+		Assert.True(Host.RunUntil(() => !scene.PlusStep.gameObject.activeSelf, 300));
+		Assert.True(Host.RunUntil(() => scene.PlusStep.gameObject.activeSelf, 300));
 	}
 
 	[Fact]
