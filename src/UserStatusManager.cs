@@ -568,7 +568,13 @@ public class UserStatusManager
 	
 	public void CheckLogin()
 	{
-		if (IsANewDay()) { UpdateCurrentDay(); UpdateStatusHistory(); return; }
+		if (IsANewDay())
+		{
+			UpdateCurrentDay();
+			UpdateStatusHistory();
+			UserSocialManager.Instance.UpdatePerDay();
+			return;
+		}
 		DateTime current = UnbiasedTime.Instance.Now ();
 		
 		bool consecutive = CheckConsecutiveLogin (current);

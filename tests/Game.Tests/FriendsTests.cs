@@ -71,6 +71,13 @@ public class FriendsTests
 		Assert.True(Host.RunUntil(() => NetworkHost.Instance.currentProcesses == 0));
 	}
 
+	// The game's start: the loading scene run to its buttons.
+	static void Start()
+	{
+		LoadingScene scene = LoadingScene.Build();
+		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
+	}
+
 	// A popup's enter animation: a CanvasGroup and the two tweens (enter, close).
 	static void Popup(GameObject root, UIMoveAnimationView view)
 	{
@@ -173,9 +180,11 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void AskingTwoFriendsForLivesSendsOneRequestAndASecondSendThatDayIsRefused()
+	public void AskingTwoFriendsForLivesSendsOneRequestAndASecondSendThatDayIsRefusedTillTheNextDaysLogin()
 	{
 		TestGame.NewDevice();
+		UnbiasedTime.SetNow(DateTime.Now.AddDays(-1));
+		Start();
 		string me = Unique("fb"), ann = Unique("fb"), bob = Unique("fb");
 		string path = Settings(me, new[] { ann, bob });
 		LogIn();
@@ -193,6 +202,11 @@ public class FriendsTests
 		Send(view, UIFriendHelpView.FriendHelpMode.SendStamina);
 		Assert.Equal(2, Requests(path).Count(r => (string)r["action_type"] == "askfor"));
 		Assert.Equal(2, UserStatusManager.Instance.GetSendLife());
+
+		UnbiasedTime.ResetNow();
+		Start();
+		Send(view, UIFriendHelpView.FriendHelpMode.SendStamina);
+		Assert.Equal(4, Requests(path).Count(r => (string)r["action_type"] == "askfor"));
 	}
 
 	[Fact]
