@@ -1503,10 +1503,10 @@ public class NetworkHost : Singleton<NetworkHost>
 		{
 			saveDict.Add("ForceSave", true);
 		}
-		StartCoroutine(crUpdateAllUserData(Json.Serialize(saveDict)));
+		StartCoroutine(crUpdateAllUserData(Json.Serialize(saveDict), newMD5));
 	}
 
-	IEnumerator crUpdateAllUserData(string data)
+	IEnumerator crUpdateAllUserData(string data, string md5)
 	{
 		GameDebug.Log("User data is " + data);
 		string Url = ServerSettings.Get("https://game.example:8443/save_user_data");
@@ -1542,6 +1542,7 @@ public class NetworkHost : Singleton<NetworkHost>
 			}
 			else if (error == 0)
 			{
+				currentMD5 = md5;
 				GameDebug.Log("Data overwrite successfully ");
 			}
 		}

@@ -89,6 +89,28 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void AnUnchangedSaveIsUploadedOnceAndAChangedOneAgain()
+	{
+		TestGame.NewDevice();
+		string fbId = "fb" + Guid.NewGuid().ToString("N").Substring(0, 12);
+		UserStatusManager.Instance.SetCurrentUserFBId(fbId);
+		NetworkHost.Instance.UploadAllUserData();
+		Assert.True(Host.RunUntil(() => ServerSave(fbId) != null, 300));
+		Host.RunFor(0.5f);
+
+		// Another copy with this save's DataID: only an upload that reaches the server replaces it.
+		var other = new JsonObject { ["UInfo"] = new JsonObject { ["UDID"] = fbId, ["DataID"] = UserStatusManager.Instance.GetDataId(), ["MaxLevel"] = 9 } };
+		new HttpClient().PostAsync(TestGame.ServerUrl("save_user_data"), new StringContent(other.ToJsonString())).Result.EnsureSuccessStatusCode();
+		NetworkHost.Instance.UploadAllUserData();
+		Host.RunFor(0.5f);
+		Assert.Equal(9, (int)ServerSave(fbId)["MaxLevel"]);
+
+		UserStatusManager.Instance.TryToSetClearedLevel(2);
+		NetworkHost.Instance.UploadAllUserData();
+		Assert.True(Host.RunUntil(() => (int)ServerSave(fbId)["MaxLevel"] == 2, 300));
+	}
+
+	[Fact]
 	public void NoticeBoardShowsTheNoticesInIdOrder()
 	{
 		TestGame.NewDevice();
