@@ -573,7 +573,6 @@ public class UserStatusManager
 			UpdateCurrentDay();
 			UpdateStatusHistory();
 			UserSocialManager.Instance.UpdatePerDay();
-			return;
 		}
 		DateTime current = UnbiasedTime.Instance.Now ();
 		
