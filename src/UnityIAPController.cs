@@ -27,7 +27,7 @@ public class UnityIAPController : IStoreListener {
 	
 	public const int DavinciPackDiamond = 135;
 
-	public enum SpecialPackType { StarterPack, DavinciPack, HotDealPack }
+	public enum SpecialPackType { }
 
     List<string> unknownError = new List<string>();
 

@@ -312,8 +312,6 @@ namespace GameServer
 				case "IgnoreRequestStamina":
 					RemoveInfo(user, "RequestStamina", Str(body, "FriendUDID"));
 					return Ok(null);
-				case "FetchNotice":
-					return Ok(new JsonObject { ["Notices"] = new JsonArray() });
 				case "UpdateScore":
 					string level = Str(body, "LevelId");
 					long score;

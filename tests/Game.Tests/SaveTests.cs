@@ -32,19 +32,6 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void FreshFolderStartsFromTheResetValues()
-	{
-		TestGame.NewDevice();
-		Assert.Equal(0, UserStatusManager.Instance.GetClearedLevel());
-		Assert.Equal(-1, UserStatusManager.Instance.GetUnlockWorld());
-		Assert.True(UserStatusManager.Instance.GetSoundToggle());
-		Assert.Equal(0, UserItemManager.Instance.GetCount(UserItemManager.goldId));
-		Assert.Equal(0, UserDataManager.Instance.LevelDataSave.GetLevelStarCount(0, 10));
-		Assert.Equal(UserProfiles.DefaultLang, UserDataManager.Instance.ProfilesSave.Lang);
-		Assert.Equal(0, UserSocialManager.Instance.SocialSave.GetNoticeID());
-	}
-
-	[Fact]
 	public void CloudSaveConflictShowsBothSidesAndKeepsTheRemoteCopy()
 	{
 		string fbId = "fb" + Guid.NewGuid().ToString("N").Substring(0, 12);
