@@ -113,29 +113,14 @@ public class FriendsTests
 		Post("save_user_data", new JsonObject { ["UInfo"] = new JsonObject { ["UDID"] = ann, ["MaxLevel"] = 3, ["DataID"] = 1, ["Misc"] = new JsonObject() } });
 		Post("save_user_data", new JsonObject { ["UInfo"] = new JsonObject { ["UDID"] = bob, ["MaxLevel"] = 5, ["DataID"] = 1, ["Misc"] = new JsonObject() } });
 
-		// Map cells of levels 1..6, on screen.
-		var icons = new List<GameObject>();
-		for (int id = 1; id <= 6; id++)
-		{
-			GameObject go = new GameObject("Level" + id);
-			go.transform.position = new Vector3(0, 100, 0);
-			go.SetActive(false);
-			Child(go, "Button").AddComponent<Button>();
-			GameLevel level = go.AddComponent<GameLevel>();
-			level.Id = id;
-			level.unlockEffect = Child(go, "Unlock");
-			level.friendProgress = Child(go, "Friend");
-			level.friendImage = Labeled<Image>(level.friendProgress, "Picture");
-			go.SetActive(true);
-			icons.Add(level.friendProgress);
-		}
-		Host.Step();
+		MenuScene scene = MenuScene.Build();
 
 		Settings(Unique("fb"), new[] { ann, bob });
 		LogIn();
+		Host.Step();
 
 		Assert.Equal(bob, UserSocialManager.Instance.SocialSave.FriendProgress[5]);
-		Assert.Equal(new[] { false, false, true, false, true, false }, icons.Select(i => i.activeSelf).ToArray());
+		Assert.Equal(new[] { false, false, true, false, true }, Enumerable.Range(1, 5).Select(id => scene.Cell(id).friendProgress.activeSelf));
 	}
 
 	// The friend picker: the row prefab (name, picture, check mark) and the view's groups.

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,7 +42,8 @@ public class MapTests
 		Assert.Equal("Map/cleared", scene.Cell(2).TopImg.sprite.name);
 		Assert.Equal("Map/open", scene.Cell(3).TopImg.sprite.name);
 		Assert.Equal("Map/locked", scene.Cell(5).TopImg.sprite.name);
-		Assert.True(scene.Cell(3).circleEffect.activeSelf);
+		Host.Step();
+		Assert.Equal(new[] { false, false, true, false, false }, Enumerable.Range(1, 5).Select(id => scene.Cell(id).circleEffect.activeSelf));
 		Assert.EndsWith(" 2", scene.SelfCell.levelText.text);
 
 		scene.Tap(5);

@@ -218,7 +218,8 @@ public class MenuScene
 		Host.RegisterPrefab("UI/Menu/SkinCollectionView", skins.gameObject);
 	}
 
-	// The level cell: its button, number, stars, top, ring, unlock effect and friend avatar.
+	// The level cell: its button, number, stars, top, and under a group the culling switches, its
+	// ring, unlock effect and friend avatar.
 	static GameObject LevelCell()
 	{
 		GameObject prefab = Host.CreatePrefab("GameLevel");
@@ -230,9 +231,10 @@ public class MenuScene
 		cell.numberText = number.transform;
 		cell.starsImg = Child(prefab, "Stars").AddComponent<Image>();
 		cell.TopImg = Child(prefab, "Top").AddComponent<Image>();
-		cell.circleEffect = Child(prefab, "Circle");
-		cell.unlockEffect = Child(prefab, "Unlock");
-		cell.friendProgress = Child(prefab, "Friend");
+		GameObject effects = Child(prefab, "Effects");
+		cell.circleEffect = Child(effects, "Circle");
+		cell.unlockEffect = Child(effects, "Unlock");
+		cell.friendProgress = Child(effects, "Friend");
 		cell.friendImage = Child(cell.friendProgress, "Picture").AddComponent<Image>();
 		return prefab;
 	}
