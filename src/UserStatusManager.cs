@@ -568,7 +568,12 @@ public class UserStatusManager
 	
 	public void CheckLogin()
 	{
-		if (IsANewDay()) { UpdateCurrentDay(); UpdateStatusHistory(); return; }
+		if (IsANewDay())
+		{
+			UpdateCurrentDay();
+			UpdateStatusHistory();
+			UserSocialManager.Instance.UpdatePerDay();
+		}
 		DateTime current = UnbiasedTime.Instance.Now ();
 		
 		bool consecutive = CheckConsecutiveLogin (current);

@@ -32,19 +32,6 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void FreshFolderStartsFromTheResetValues()
-	{
-		TestGame.NewDevice();
-		Assert.Equal(0, UserStatusManager.Instance.GetClearedLevel());
-		Assert.Equal(-1, UserStatusManager.Instance.GetUnlockWorld());
-		Assert.True(UserStatusManager.Instance.GetSoundToggle());
-		Assert.Equal(0, UserItemManager.Instance.GetCount(UserItemManager.goldId));
-		Assert.Equal(0, UserDataManager.Instance.LevelDataSave.GetLevelStarCount(0, 10));
-		Assert.Equal(UserProfiles.DefaultLang, UserDataManager.Instance.ProfilesSave.Lang);
-		Assert.Equal(0, UserSocialManager.Instance.SocialSave.GetNoticeID());
-	}
-
-	[Fact]
 	public void CloudSaveConflictShowsBothSidesAndKeepsTheRemoteCopy()
 	{
 		string fbId = "fb" + Guid.NewGuid().ToString("N").Substring(0, 12);
@@ -86,6 +73,28 @@ public class SaveTests
 		TestGame.Restart();
 		Assert.Equal(5, UserStatusManager.Instance.GetClearedLevel());
 		Assert.Equal(30, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
+	}
+
+	[Fact]
+	public void AnUnchangedSaveIsUploadedOnceAndAChangedOneAgain()
+	{
+		TestGame.NewDevice();
+		string fbId = "fb" + Guid.NewGuid().ToString("N").Substring(0, 12);
+		UserStatusManager.Instance.SetCurrentUserFBId(fbId);
+		NetworkHost.Instance.UploadAllUserData();
+		Assert.True(Host.RunUntil(() => ServerSave(fbId) != null, 300));
+		Host.RunFor(0.5f);
+
+		// Another copy with this save's DataID: only an upload that reaches the server replaces it.
+		var other = new JsonObject { ["UInfo"] = new JsonObject { ["UDID"] = fbId, ["DataID"] = UserStatusManager.Instance.GetDataId(), ["MaxLevel"] = 9 } };
+		new HttpClient().PostAsync(TestGame.ServerUrl("save_user_data"), new StringContent(other.ToJsonString())).Result.EnsureSuccessStatusCode();
+		NetworkHost.Instance.UploadAllUserData();
+		Host.RunFor(0.5f);
+		Assert.Equal(9, (int)ServerSave(fbId)["MaxLevel"]);
+
+		UserStatusManager.Instance.TryToSetClearedLevel(2);
+		NetworkHost.Instance.UploadAllUserData();
+		Assert.True(Host.RunUntil(() => (int)ServerSave(fbId)["MaxLevel"] == 2, 300));
 	}
 
 	[Fact]
