@@ -415,12 +415,9 @@ public class PuzzleSceneInstance : PuzzleScene
 		// A telepot exit is fed from its entrance.
 		if (b.SceneBlock.TelepotState == GamePuzzleBlock.Telepot.In)
 		{
-			foreach (PuzzleBlockInstance s in PuzzleBlocks)
-			{
-				if (s.ValidBlock() && s.SceneBlock.TelepotState == GamePuzzleBlock.Telepot.Out
-					&& GetBlock((int)s.SceneBlock.TelepotTo.x, (int)s.SceneBlock.TelepotTo.y) == b && CanDropFrom(s))
-					return s;
-			}
+			var s = TelepotEntrance(b);
+			if (s != null && CanDropFrom(s))
+				return s;
 		}
 		return null;
 	}
