@@ -6,12 +6,6 @@ using Xunit;
 // Job 22: achievements, daily ones reset on a new day's login.
 public class AchievementTests
 {
-	static void LogIn()
-	{
-		LoadingScene scene = LoadingScene.Build();
-		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
-	}
-
 	static UIAchievement BuildView()
 	{
 		var row = Host.CreatePrefab("AchievementRow");
@@ -47,12 +41,12 @@ public class AchievementTests
 	{
 		TestGame.NewDevice();
 		UnbiasedTime.SetNow(DateTime.Now.AddDays(-1));
-		LogIn();
+		TestGame.RunToPlay();
 		UserStatusManager.Instance.SetAchievement(0, 3);
 		UserStatusManager.Instance.SetAchievement(1, 5);
 
 		TestGame.Restart();
-		LogIn();
+		TestGame.RunToPlay();
 		Assert.Equal(new[] { -1, 5 }, UserStatusManager.Instance.GetAchievements());
 
 		UIAchievement view = BuildView();

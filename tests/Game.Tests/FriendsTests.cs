@@ -71,13 +71,6 @@ public class FriendsTests
 		Assert.True(Host.RunUntil(() => NetworkHost.Instance.currentProcesses == 0));
 	}
 
-	// The game's start: the loading scene run to its buttons.
-	static void Start()
-	{
-		LoadingScene scene = LoadingScene.Build();
-		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
-	}
-
 	// A popup's enter animation: a CanvasGroup and the two tweens (enter, close).
 	static void Popup(GameObject root, UIMoveAnimationView view)
 	{
@@ -169,7 +162,7 @@ public class FriendsTests
 	{
 		TestGame.NewDevice();
 		UnbiasedTime.SetNow(DateTime.Now.AddDays(-1));
-		Start();
+		TestGame.RunToPlay();
 		string me = Unique("fb"), ann = Unique("fb"), bob = Unique("fb");
 		string path = Settings(me, new[] { ann, bob });
 		LogIn();
@@ -189,7 +182,7 @@ public class FriendsTests
 		Assert.Equal(2, UserStatusManager.Instance.GetSendLife());
 
 		UnbiasedTime.ResetNow();
-		Start();
+		TestGame.RunToPlay();
 		Send(view, UIFriendHelpView.FriendHelpMode.SendStamina);
 		Assert.Equal(4, Requests(path).Count(r => (string)r["action_type"] == "askfor"));
 	}

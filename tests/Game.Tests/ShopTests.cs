@@ -131,8 +131,7 @@ public class ShopTests
 	static MenuScene Map()
 	{
 		TestGame.NewDevice();
-		LoadingScene loading = LoadingScene.Build();
-		Assert.True(Host.RunUntil(() => loading.Play.gameObject.activeInHierarchy, 1500));
+		TestGame.RunToPlay();
 		MenuScene map = MenuScene.Build();
 		PoolBoss.AddPrefab(Shop("DiamondView"));
 		PoolBoss.AddPrefab(Shop("GoldView"));

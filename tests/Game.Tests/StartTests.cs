@@ -6,18 +6,11 @@ using Xunit;
 // Job 1: the loading scene from Awake to the Play press.
 public class StartTests
 {
-	static LoadingScene RunToPlay()
-	{
-		LoadingScene scene = LoadingScene.Build();
-		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
-		return scene;
-	}
-
 	[Fact]
 	public void FreshPlayerGoesToLevelOneAndTheSaveKeepsIt()
 	{
 		TestGame.NewDevice();
-		LoadingScene scene = RunToPlay();
+		LoadingScene scene = TestGame.RunToPlay();
 		Assert.True(scene.Login.gameObject.activeSelf);
 
 		scene.Play.onClick.Invoke();
@@ -34,7 +27,7 @@ public class StartTests
 		TestGame.NewDevice();
 		UserStatusManager.Instance.TryToSetClearedLevel(2);
 		TestGame.Restart();
-		LoadingScene scene = RunToPlay();
+		LoadingScene scene = TestGame.RunToPlay();
 
 		scene.Play.onClick.Invoke();
 		Assert.Equal(UILoadLevelManager.MainMenuScene, SceneManager.LastLoadedScene);
@@ -44,7 +37,7 @@ public class StartTests
 	public void LoginEventHidesTheLoginButton()
 	{
 		TestGame.NewDevice();
-		LoadingScene scene = RunToPlay();
+		LoadingScene scene = TestGame.RunToPlay();
 		CitrusEventManager.instance.Raise(new FacebookLogInEvent());
 		Assert.False(scene.Login.gameObject.activeSelf);
 	}

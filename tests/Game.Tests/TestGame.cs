@@ -56,4 +56,14 @@ public static class TestGame
 		// Draws repeat from run to run.
 		UnityEngine.Random.InitState(0);
 	}
+
+	/// <summary>
+	/// The game's start: the loading scene run to its Play button.
+	/// </summary>
+	public static LoadingScene RunToPlay()
+	{
+		LoadingScene scene = LoadingScene.Build();
+		Assert.True(Host.RunUntil(() => scene.Play.gameObject.activeInHierarchy, 1500));
+		return scene;
+	}
 }
