@@ -1212,16 +1212,16 @@ public class GameMain : UnitySceneWithCommonPopups
 				State = GameState.None;
 
 				PuzzleGameEndUI.gameObject.SetActive( true );
-				// Rewards must be worked out before SetLevelStarNum below. GainLevelReward
-				// compares against the stars already saved, and saving first would remove the
-				// first-time rewards.
-				mLevelRewardItems = GainLevelReward();
-				// A won level is lifted to at least the one-star score. The end screen and saved
-				// score therefore never show a win with zero stars.
+				// A won level is lifted to at least the one-star score. The rewards, the end screen
+				// and the saved score therefore never show a win with zero stars.
 				if( Level.GameScore < Level.LData.MLevelData.star1 )
 				{
 					Level.AddScore( Level.LData.MLevelData.star1 - Level.GameScore );
 				}
+				// Rewards must be worked out before SetLevelStarNum below. GainLevelReward
+				// compares against the stars already saved, and saving first would remove the
+				// first-time rewards.
+				mLevelRewardItems = GainLevelReward();
 
 				// Defeated-friend scores are reset before the friend list is built with the new
 				// score.

@@ -29,13 +29,13 @@ public class GamePuzzleComboNode : GamePuzzleNode
 
     /// <summary>
     /// Searches outward from index from, checking from-step*i before from+step*i for i =
-    /// 1..distance, and returns the first match. Example: from=10, step=1, distance=2 checks 9, 11,
-    /// 8, 12. An index past the upper end is skipped, but a negative lower index is not.
+    /// 0..distance, and returns the first match. Example: from=10, step=1, distance=2 checks 10, 9,
+    /// 11, 8, 12. An index past the upper end is skipped, but a negative lower index is not.
     /// </summary>
     static PuzzleBlockInstance FindCandidate(PuzzleSceneInstance scene, int from, int step, int distance, PuzzleNodeInstance.NodeValue TargetValue)
     {
         PuzzleBlockInstance candidate = null;
-        for (int i = 1; i <= distance; i++)
+        for (int i = 0; i <= distance; i++)
         {
             int idx = from - step * i;
             if (idx >= 0)

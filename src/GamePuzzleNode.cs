@@ -776,7 +776,7 @@ public class GamePuzzleNode : MonoBehaviourEx, IPointerDownHandler, IPointerUpHa
             {
                 transform.DOScale(0.3f, 0.3f);
             });
-            transform.DOJump(target, 2.0f, 1, duration).OnComplete(delegate ()
+            transform.DOJump(target, jumpPower, jumps, duration).OnComplete(delegate ()
             {
                 cb.Invoke();
                 GameUtility.PlayPooledAuto("FX_Combodisappear", GameMain.Instance.UltraTopLayer, target, Vector3.one, Quaternion.identity, null, 1.0f);

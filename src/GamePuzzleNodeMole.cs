@@ -135,7 +135,7 @@ public class GamePuzzleNodeMole : GamePuzzleNode
 		if (charx != null) {
 			
 			// Idle power is 0 while injured, so the animator shows the faint pose. The faint sound
-			// plays only when this value changes while injured.
+			// plays once each time the mole faints; a recovery makes the next faint sound again.
 			int p = (!IsInjured() ? MoleActCounter : 0);
 
 			mAnimator.SetInteger ("IdlePower", p);
@@ -146,6 +146,8 @@ public class GamePuzzleNodeMole : GamePuzzleNode
 				Singleton<GameSoundManager>.Instance.Play (SFXFaint, 0.1f, true,
 					GameSoundManager.SFXPriority.Kickable, GameSoundManager.SFXSourceType.Basic);
 				mLastIdlePower = p;
+			} else if (!IsInjured ()) {
+				mLastIdlePower = 1;
 			}
 		}
 	}
@@ -233,12 +235,16 @@ public class GamePuzzleNodeMole : GamePuzzleNode
 				neighbourNodes [PuzzleNodeInstance.NodeType.Item] : null;
 
 			if (items != null) {
-				// Puts All items first, and Area3 before V1/H1 lines. This is not a consistent
-				// ordering, so List.Sort may not keep every pair in this order.
+				// Puts All items first, and Area3 before V1/H1 lines.
 				items.Sort (delegate(PuzzleBlockInstance i1, PuzzleBlockInstance i2) {
-					
+					if (i1.StayingNode.Item == i2.StayingNode.Item) {
+						return 0;
+					}
 					if (i1.StayingNode.Item == PuzzleNodeInstance.ItemType.All) {
 						return -1;
+					}
+					if (i2.StayingNode.Item == PuzzleNodeInstance.ItemType.All) {
+						return 1;
 					}
 
 					if (i1.StayingNode.Item == PuzzleNodeInstance.ItemType.Area3) {
@@ -246,7 +252,12 @@ public class GamePuzzleNodeMole : GamePuzzleNode
 							return -1;
 						}
 					}
-					return 1;
+					if (i2.StayingNode.Item == PuzzleNodeInstance.ItemType.Area3) {
+						if (i1.StayingNode.Item == PuzzleNodeInstance.ItemType.V1 || i1.StayingNode.Item == PuzzleNodeInstance.ItemType.H1) {
+							return 1;
+						}
+					}
+					return 0;
 				});
 
 				// Takes items first, up to GetStealCount. Normal pieces only fill the slots that

@@ -132,6 +132,7 @@ public class GamePuzzleNodePlant : GamePuzzleHPNode
 		mAnimator = (!isVertical ? transform.GetChild (0) : transform.GetChild (1)).GetComponentInChildren<Animator> (true);
 		highlightCanvas = mAnimator.GetComponentInChildren<Canvas> ();
 		MaxHp = NodeInstance.HitPoint;
+		mLastPower = 0;
 
 		var plant = mAnimator.transform.parent.parent;
 

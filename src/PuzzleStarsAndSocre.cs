@@ -100,6 +100,8 @@ public class PuzzleStarsAndSocre : PuzzleStars
 
     void UpdateScore()
     {
+        if (GameMain.Instance.Level == null)
+            return;
         // The displayed score eases toward the level score instead of jumping to it.
         mGrowingScore.AddTo(GameMain.Instance.Level.GameScore);
         int lScore = mGrowingScore.GetCurrent();

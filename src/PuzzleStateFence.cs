@@ -67,8 +67,8 @@ public class PuzzleStateFence : PuzzleState
 
 	public override bool IsDead()
 	{
-		// Only an exact zero counts as dead; overkill below zero does not.
-		return Life == 0;
+		// Overkill below zero counts as dead too.
+		return Life <= 0;
 	}
 
 	public override bool CanDrop()

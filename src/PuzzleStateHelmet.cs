@@ -69,8 +69,7 @@ public class PuzzleStateHelmet : PuzzleStateSkill
 
 	public override bool IsDead()
 	{
-		// A hit-point overshoot below zero does not count as dead here; turn expiry is no longer
-		// checked.
-		return Hp == 0;
+		// A hit-point overshoot below zero counts as dead too; turn expiry is no longer checked.
+		return Hp <= 0;
 	}
 }

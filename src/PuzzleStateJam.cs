@@ -68,8 +68,8 @@ public class PuzzleStateJam : PuzzleState
 
 	public override bool IsDead()
 	{
-		// Dead only at exactly zero; overkill below zero does not count.
-		return Life == 0;
+		// Overkill below zero counts as dead too.
+		return Life <= 0;
 	}
 
 	public override bool CanDrop()

@@ -124,7 +124,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
     public override void PostShow()
     {
         base.PostShow();
-        if(Win)
+        if(Win.activeSelf)
         {
             GameTutorialMain.Instance.CheckTutorialToggleFinishLevel(UserStatusManager.Instance.GetLastVisitedLevel());
             StartPoppingScore();
@@ -138,13 +138,14 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
         StarAnimator.GetComponent<UIStarSound>().SetStarCount(starCount);
         StarAnimator.SetBool("bShow", true);
 
-        // Earned stars are fully opaque. The rest are made transparent and their first child is
-        // hidden. With 2 stars out of 3, only Stars[2] is cleared.
+        // Earned stars are fully opaque with their first child shown. The rest are made transparent
+        // and their first child is hidden. With 2 stars out of 3, only Stars[2] is cleared.
         for (int i = 0; i < Stars.Count; ++i)
         {
-            if (starCount >= (i+1) && Win)
+            if (starCount >= (i+1) && Win.activeSelf)
             {
                 Stars[i].color = new Color(1f, 1f, 1f, 1f);
+                Stars[i].transform.GetChild(0).gameObject.SetActive(true);
             }               
             else
             {

@@ -94,6 +94,24 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void AFirstWinBelowTheOneStarScorePaysTheOneStarReward()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(1);
+		LevelData.MainLevelData data = scene.Main.Level.LData.MLevelData;
+		data.star1 = 100000;
+		data.star2 = 200000;
+		data.star3 = 300000;
+		int gold = UserItemManager.Instance.GetCount(0);
+		PlayOn(scene);
+		Assert.True(Host.RunUntil(() => scene.End.gameObject.activeSelf && scene.Main.State == GameMain.GameState.None, 3000));
+
+		// Lifted to one star: the star-1 reward (20 of item 0), not the repeat reward (5).
+		Assert.Equal(1, scene.Main.Level.GetStarsNum());
+		Assert.Equal(gold + data.star1Count[0], UserItemManager.Instance.GetCount(0));
+	}
+
+	[Fact]
 	public void OutOfMovesOffersFiveMoreForDiamondsOrAVideo_DecliningShowsTheFailView_RetryTakesALife()
 	{
 		TestGame.NewDevice();

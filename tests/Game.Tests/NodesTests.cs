@@ -35,6 +35,41 @@ public class NodesTests
 		return scene.Main.Level.GetTargetIdx(type);
 	}
 
+	/// <summary>
+	/// A skill of the given damage lands on the node, as the pet's cast pops its picked node.
+	/// </summary>
+	static void SkillHit(LevelScene scene, PuzzleNodeInstance node, int damage)
+	{
+		PuzzlePoppingMethod hit = node.CreatePoppingMethod(PuzzlePoppingMethod.ElimitateType.Skill);
+		hit.Damage = damage;
+		Assert.True(node.CanPop(hit));
+		node.Pop(hit);
+		scene.Settle();
+	}
+
+	[Fact]
+	public void AHitHarderThanWhatIsLeftStillClearsAJamAFenceAndAHelmet()
+	{
+		TestGame.NewDevice();
+		LevelScene scene = LevelScene.Start(22);
+		int jams = scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Jam));
+		SkillHit(scene, scene.Node(0, 3), 2);
+		Assert.Equal(jams - 1, scene.TargetLeft(TargetIndex(scene, GameMain.TargetType.Jam)));
+
+		TestGame.NewDevice();
+		scene = LevelScene.Start(15);
+		PuzzleState fence = scene.Node(1, 1).PuzzleStatus.First(s => s.State == PuzzleNodeInstance.NodeState.Fence);
+		SkillHit(scene, scene.Node(1, 1), 2);
+		Assert.True(fence.SceneState == null);
+
+		// Level 47's helmet holds two hit points.
+		TestGame.NewDevice();
+		scene = LevelScene.Start(47);
+		PuzzleState helmet = scene.Node(4, 3).PuzzleStatus[0];
+		SkillHit(scene, scene.Node(4, 3), 3);
+		Assert.True(helmet.SceneState == null);
+	}
+
 	[Fact]
 	public void AnEggPopsOnlyWhenANeighbourGroupPops()
 	{
@@ -385,6 +420,18 @@ public class NodesTests
 		Assert.Equal(3, combos.Count);
 		Assert.All(combos, n => Assert.Equal(PuzzleNodeInstance.NodeValue.Red, n.Value));
 		Assert.Same(bucket, scene.Node(0, 4));
+	}
+
+	[Fact]
+	public void AComboJumpToTheClosestGreenTakesTheOneStraightBelow()
+	{
+		TestGame.NewDevice();
+		// Level 1: a red at (1,0), a green straight below it at (1,1) and one at (2,2).
+		LevelScene scene = LevelScene.Start(1);
+		Assert.True(GamePuzzleComboNode.RandomAComboNode(scene.Node(1, 0).StayingBlock.SceneBlock, PuzzleNodeInstance.NodeValue.Green,
+			PuzzleNodeInstance.NodeValue.Green, GamePuzzleComboNode.RandomType.Closest));
+		Assert.True(Host.RunUntil(() => scene.Node(1, 1).IsComboNode(), 300));
+		Assert.False(scene.Node(2, 2).IsComboNode());
 	}
 
 	[Fact]
