@@ -48,7 +48,7 @@ public class HandlerFactory
 				SetUserId(answer);
 				break;
 			case CmdType.FetchUserInfo:
-				// Not SetIconData: its `Deserialize(..) as List<byte>` is always null (arrays come as List<object>).
+				// The icon arrives as a JSON array of bytes (UserStatusManager.GetIconData).
 				string iconData = GetString(answer, "IconData");
 				if (!string.IsNullOrEmpty(iconData))
 					UserStatusManager.Instance.SetIcon(GetBytes(iconData));

@@ -33,6 +33,7 @@ public class NetworkHost : Singleton<NetworkHost>
 	public const string unlockID = "YOUR_UNLOCK_OBJECT_ID";
 	public List<string> pendingRequestStaminaList = new List<string>();
 	public List<string> pendingRequestUnlockList = new List<string>();
+	public List<string> pendingGrantStaminaList = new List<string>();
 
 	public int pendingReceiveStaminaCount;
 
@@ -290,13 +291,14 @@ public class NetworkHost : Singleton<NetworkHost>
 		if (FacebookUtility.ResultValid(result) && result.Texture != null)
 		{
 			GameDebug.Log("Network", string.Empty, "Login Success Response:\n" + result.RawResult);
+			Texture2D oldPic = ProfilePic;
 			ProfilePic = result.Texture;
 			if (ProfilePic != null)
 			{
 				Image image = this.GetComponentInChildren<Image>();
 				image.sprite = Sprite.Create(ProfilePic, new Rect(new Vector2(0, 0), new Vector2(ProfilePic.width, ProfilePic.height)), Vector2.one / 2);
 
-				if (!UIUtilityManager.IsSamePicture(ProfilePic, result.Texture))
+				if (!UIUtilityManager.IsSamePicture(oldPic, ProfilePic))
 				{
 					UserStatusManager.Instance.SetIcon(new List<byte>(ProfilePic.EncodeToJPG()));
 					StartNeedCallCmd(CmdType.ChangePortrait);
@@ -494,17 +496,17 @@ public class NetworkHost : Singleton<NetworkHost>
 			GameDataCharacterAlly charData = GameSkillManager.Instance.LoadAlly(currentShareCharacter);
 			string charName = ScriptLocalization.Get(charData.Name);
 			linkImgUrlStr = string.Format(SharePhotoUrlChar, currentShareCharacter);
-			linkObjectUrlStr = "https://share.example/facebook?cha=" + Uri.EscapeUriString(charName) + "&image=" + Uri.EscapeUriString(linkImgUrlStr);
+			linkObjectUrlStr = "https://share.example/facebook?cha=" + Uri.EscapeDataString(charName) + "&image=" + Uri.EscapeDataString(linkImgUrlStr);
 		}
 		else if (currentShareMode == FacebookShareMode.PassFriend)
 		{
 			linkImgUrlStr = SharePhotoUrlLevel;
-			linkObjectUrlStr = "https://share.example/facebook?level=" + Uri.EscapeUriString(currentShareLevel.ToString()) + "&name=" + Uri.EscapeUriString(currentShareFriendName) + "&image=" + Uri.EscapeUriString(linkImgUrlStr);
+			linkObjectUrlStr = "https://share.example/facebook?level=" + Uri.EscapeDataString(currentShareLevel.ToString()) + "&name=" + Uri.EscapeDataString(currentShareFriendName) + "&image=" + Uri.EscapeDataString(linkImgUrlStr);
 		}
 		else
 		{
 			linkImgUrlStr = SharePhotoUrlLevel;
-			linkObjectUrlStr = "https://share.example/facebook?level=" + Uri.EscapeUriString(currentShareLevel.ToString()) + "&image=" + Uri.EscapeUriString(linkImgUrlStr);
+			linkObjectUrlStr = "https://share.example/facebook?level=" + Uri.EscapeDataString(currentShareLevel.ToString()) + "&image=" + Uri.EscapeDataString(linkImgUrlStr);
 		}
 		GameDebug.Log("Link url is " + linkObjectUrlStr);
 		data.Add("link", linkObjectUrlStr);
@@ -1009,14 +1011,24 @@ public class NetworkHost : Singleton<NetworkHost>
 		{
 			GameDebug.Log("Network", string.Empty, "Grant Stamina:\n" + result.RawResult);
 		}
-		else if (!string.IsNullOrEmpty(result.Error)) {
-			GameDebug.Log(result.Error);
+		else
+		{
+			if (!string.IsNullOrEmpty(result.Error)) {
+				GameDebug.Log(result.Error);
+			}
+			UserSocialManager.Instance.SocialSave.SendStaminaFacebookIds.RemoveAll(id => pendingGrantStaminaList.Contains(id));
+			UserSocialManager.Instance.SocialSave.Save();
+			UserStatusManager.Instance.SetSendLife(UserStatusManager.Instance.GetSendLife() - pendingGrantStaminaList.Count);
+			CitrusEventManager.instance.Raise(new AchievementUpdateEvent());
 		}
+		pendingGrantStaminaList.Clear();
 	}
 
 	public void FacebookGrantStamina(List<string> FacebookIds)
 	{
 		FacebookIds.RemoveAll(id => UserSocialManager.Instance.SocialSave.SendStaminaFacebookIds.Contains(id));
+		pendingGrantStaminaList.Clear();
+		pendingGrantStaminaList.AddRange(FacebookIds);
 		UserSocialManager.Instance.SocialSave.SendStaminaFacebookIds.AddRange(FacebookIds);
 		UserSocialManager.Instance.SocialSave.Save();
 		UserStatusManager.Instance.SetSendLife(UserStatusManager.Instance.GetSendLife() + FacebookIds.Count);

@@ -33,7 +33,7 @@ public class UIFriend : MonoBehaviourEx
     {
         gameScore.text = scoreNum;
         // rank must be at least 1. Ranks up to rankPics.Count use rankPics[rank - 1]. For example,
-        // with 3 pictures, rank 4 to 29 shows the number and 30 or more shows "UnRanked".
+        // with 3 pictures, rank 4 to 30 shows the number and more than 30 shows "UnRanked".
         bool bA = rank <= rankPics.Count;
         aRank.gameObject.SetActive(bA);
         bRank.gameObject.SetActive(!bA);
@@ -44,7 +44,7 @@ public class UIFriend : MonoBehaviourEx
         }
         else
         {
-            if (rank < 30)
+            if (rank <= 30)
             {
                 UIUtility.SetText(bRank, rank.ToString());
             }

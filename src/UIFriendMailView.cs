@@ -71,6 +71,8 @@ public class UIFriendMailView : MonoBehaviour
 				var id = requestData["id"] as string;
                 NetworkHost.Instance.DeleteMessage(id, false);
                 requestsToDelete.Add(data);
+                if (i < shownCount)
+                    grid.GetChild(i).gameObject.SetActive(false);
                 continue;
             }
             UIMailItem mail = null;

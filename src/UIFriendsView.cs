@@ -29,9 +29,9 @@ public class UIFriendsView : UIMoveAnimationView
     private int mLevelId;
     bool needRefreshFriendDatas = true;
 
-    void Start()
+    void SetPlayer()
     {
-		// Runs once, using the mLevelId set by Show before the first enable. Rank 100 shows
+		// Runs on each enable, using the mLevelId set by Show. Rank 100 shows
 		// "UnRanked" unless rankPics holds 100 sprites.
 		FriendInfo player = new FriendInfo();
 		player.UDID = UserStatusManager.Instance.GetCurrentUserId();
@@ -53,6 +53,7 @@ public class UIFriendsView : UIMoveAnimationView
 
     void OnEnable()
     {
+        SetPlayer();
         if (needRefreshFriendDatas)
         {
             needRefreshFriendDatas = false;

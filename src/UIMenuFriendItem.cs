@@ -53,12 +53,14 @@ public class UIMenuFriendItem : MonoBehaviourEx
     }
 
     /// <summary>
-    /// Leaving select mode also clears the check picture, but isSelect is not reset, so the next
-    /// tap may flip from the old state.
+    /// Leaving select mode also clears the check picture, and a selected row is unselected in
+    /// GameFriendMain too.
     /// </summary>
     public void SetSelect(bool beginSelect)
     {
         selectBtn.SetActive(beginSelect);
+        if (!beginSelect && isSelect)
+            OnSelectBtn();
         if (!beginSelect)
             showCheckPic(false);
     }
@@ -73,8 +75,7 @@ public class UIMenuFriendItem : MonoBehaviourEx
 
     void showCheckPic(bool show)
     {
-        // Uses the first Image found under selectBtn, which includes the button's own Image if it
-        // has one.
-        selectBtn.GetComponentInChildren<Image>().gameObject.SetActive(show);
+        // Uses the first Image under selectBtn other than the button's own, found even while hidden.
+        System.Array.Find(selectBtn.GetComponentsInChildren<Image>(true), i => i.gameObject != selectBtn).gameObject.SetActive(show);
     }
 }

@@ -179,7 +179,11 @@ public class UserItemManager {
 	}
 
 	public bool HasAllAllyPieces( int petId )	{
-		for ( int i = 0; i < GameSkillManager.Instance.GetPetCount(); ++i ) {
+		var ally = GameSkillManager.Instance.LoadAlly( petId );
+		if ( ally == null ) {
+			return false;
+		}
+		for ( int i = 0; i < ally.PieceId.Count; ++i ) {
 			if ( !HasAllyPiece( petId, i ) ) {
 				return false;
 			}

@@ -1082,7 +1082,7 @@ public class UserStatusManager
 	{
 		if (!string.IsNullOrEmpty(IconData))
 		{
-			SetIcon(MiniJSON.Json.Deserialize(IconData) as List<byte>);
+			SetIcon((MiniJSON.Json.Deserialize(IconData) as List<object>).ConvertAll(b => (byte)(long)b));
 		}
 	}
 

@@ -48,6 +48,8 @@ public class CharacterTests
 		GameDataCharacterAlly rabbit = GameSkillManager.Instance.LoadAlly(Rabbit);
 		Assert.False(GameSkillManager.Instance.AllyAvailable(Dog));
 		Assert.False(GameSkillManager.Instance.AllyAvailable(Rabbit));
+		// The starting pet has no pieces to collect.
+		Assert.True(UserItemManager.Instance.HasAllAllyPieces(1));
 
 		SetGold(dog.Cost);
 		choose.ShowWithSelection(Dog, false);

@@ -96,6 +96,10 @@ public class FriendsTests
 		Assert.Equal("Player " + me, UserStatusManager.Instance.GetName());
 		Assert.Equal(2, UserSocialManager.Instance.SocialSave.CurrentFriendList.Count);
 		Assert.True(Host.RunUntil(() => Get("test/saves").ContainsKey(me)));
+		// The first profile picture fetched is kept as the icon.
+		Labeled<Image>(NetworkHost.Instance.gameObject, "Portrait");
+		NetworkHost.Instance.GetImage();
+		Assert.Equal(new Texture2D(1, 1).EncodeToJPG(), UserStatusManager.Instance.GetIcon());
 
 		TestGame.NewDevice();
 		CitrusEventManager.instance.AddListener<FacebookLogInEvent>(e => ++logins);
@@ -176,6 +180,11 @@ public class FriendsTests
 		Assert.All(asks, r => Assert.Equal(NetworkHost.staminaID, (string)r["object"]["id"]));
 		Assert.Equal(new[] { ann, bob }, UserSocialManager.Instance.SocialSave.RequestStaminaFacebookIds);
 
+		// A gift that fails is not counted, and the friends can be sent to after it.
+		FB.SettingsPath = null;
+		Send(view, UIFriendHelpView.FriendHelpMode.SendStamina);
+		Assert.Equal(0, UserStatusManager.Instance.GetSendLife());
+		FB.SettingsPath = path;
 		Send(view, UIFriendHelpView.FriendHelpMode.SendStamina);
 		Send(view, UIFriendHelpView.FriendHelpMode.SendStamina);
 		Assert.Equal(2, Requests(path).Count(r => (string)r["action_type"] == "askfor"));
@@ -226,6 +235,71 @@ public class FriendsTests
 		Assert.Equal(lives + 1, UserItemManager.Instance.GetCount(lifeId));
 		Assert.Empty(Requests(path));
 		Assert.True(mail.emptyGroup.activeSelf);
+
+		// A request without a sender is dropped, and the row that showed Ann's is hidden.
+		UserSocialManager.Instance.SocialSave.RequestsList.Add(new Dictionary<string, object> { ["id"] = Unique("") });
+		CitrusEventManager.instance.Raise(new UpdateMailEvent());
+		Assert.False(row.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AFriendRowsCheckFollowsItsTapsAndLeavingSelectModeUnselectsIt()
+	{
+		TestGame.NewDevice();
+		GameFriendMain list = new GameObject("FriendMain").AddComponent<GameFriendMain>();
+		UIMenuFriendItem row = new GameObject("MenuFriendItem").AddComponent<UIMenuFriendItem>();
+		row.udid = Unique("u");
+		row.selectBtn = Child(row.gameObject, "Select", false);
+		row.selectBtn.AddComponent<Image>();
+		GameObject check = Child(row.selectBtn, "Check", false);
+		check.AddComponent<Image>();
+
+		row.SetSelect(true);
+		row.OnSelectBtn();
+		Assert.True(check.activeSelf);
+		row.OnSelectBtn();
+		row.OnSelectBtn();
+		Assert.True(check.activeSelf);
+		Assert.Equal(new[] { row.udid }, list.SelectedFriends);
+
+		row.SetSelect(false);
+		row.SetSelect(true);
+		Assert.False(check.activeSelf);
+		Assert.Empty(list.SelectedFriends);
+		row.OnSelectBtn();
+		Assert.True(check.activeSelf);
+		Assert.Equal(new[] { row.udid }, list.SelectedFriends);
+	}
+
+	[Fact]
+	public void TheRankingViewsPlayerRowShowsTheScoreOfTheLevelItIsOpenedFor()
+	{
+		TestGame.NewDevice();
+		UserDataManager.Instance.LevelDataSave.SetLevelScores(3, 300);
+		UserDataManager.Instance.LevelDataSave.SetLevelScores(4, 400);
+		GameObject root = new GameObject("FriendsView");
+		root.SetActive(false);
+		UIFriendsView view = SceneObjects.Popup<UIFriendsView>(root);
+		GameObject me = Child(root, "Player");
+		view.player = me.AddComponent<UIFriend>();
+		view.player.img = Labeled<Image>(me, "Picture");
+		view.player.nameText = Labeled<Text>(me, "Name");
+		view.player.gameScore = Labeled<Text>(me, "Score");
+		view.player.aRank = Child(me, "RankPicture").transform;
+		view.player.bRank = Labeled<Text>(me, "Rank").transform;
+		view.player.rankPics = new List<Sprite>();
+		foreach (string name in new[] { "friendBgGrid", "friendRankGrid", "worldBgGrid", "worldRankGrid" })
+			typeof(UIFriendsView).GetField(name).SetValue(view, Child(root, name).transform);
+		view.bgPrefab = Host.CreatePrefab("FriendBg");
+
+		view.Show(3);
+		Host.Step();
+		Assert.Equal("300", view.player.gameScore.text);
+		view.Close();
+		Host.RunFor(0.5f);
+		view.Show(4);
+		Host.Step();
+		Assert.Equal("400", view.player.gameScore.text);
 	}
 
 	[Fact]

@@ -23,12 +23,16 @@ public class SaveTests
 		UserDataManager.Instance.LevelDataSave.SetLevelScores(3, 1234);
 		UserItemManager.Instance.AddItem(UserItemManager.diamondId, 17);
 		UserStatusManager.Instance.TryToSetClearedLevel(4);
+		UserStatusManager.Instance.SetIcon(new System.Collections.Generic.List<byte> { 1, 2, 250 });
 
 		TestGame.Restart();
 		Assert.Equal(5, UserDataManager.Instance.LevelDataSave.GetLevelStarCount(0, 10));
 		Assert.Equal(1234, UserDataManager.Instance.LevelDataSave.GetLevelScores(3));
 		Assert.Equal(17, UserItemManager.Instance.GetCount(UserItemManager.diamondId));
 		Assert.Equal(4, UserStatusManager.Instance.GetClearedLevel());
+		// The icon restored from its serialized form.
+		UserStatusManager.Instance.SetIconData(UserStatusManager.Instance.GetIconData());
+		Assert.Equal(new byte[] { 1, 2, 250 }, UserStatusManager.Instance.GetIcon());
 	}
 
 	[Fact]
