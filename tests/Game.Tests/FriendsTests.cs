@@ -236,7 +236,7 @@ public class FriendsTests
 		Assert.Empty(Requests(path));
 		Assert.True(mail.emptyGroup.activeSelf);
 
-		// A request without a sender is dropped, and the row that showed Ann's is hidden.
+		// A request without a sender is dropped, and the row that showed Ann's mail is hidden.
 		UserSocialManager.Instance.SocialSave.RequestsList.Add(new Dictionary<string, object> { ["id"] = Unique("") });
 		CitrusEventManager.instance.Raise(new UpdateMailEvent());
 		Assert.False(row.gameObject.activeSelf);
