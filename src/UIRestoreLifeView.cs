@@ -14,6 +14,8 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     private int singlePrice;
     private int limit;
+    // Set while the diamond view is open for this popup's refill.
+    private bool bWaitDiamondView;
 
     public GameObject adGroup;
     public GameObject particleGroup;
@@ -44,9 +46,12 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     void OnDiamondViewPostCloseEvent(DiamondViewPostCloseEvent e)
     {
-        // Fires when the diamond view closes and retries the purchase. If the balance is still
-        // short, the result is ignored and nothing else happens.
-        TryToPurchase();
+        // Fires when the diamond view closes and retries the purchase, only when this popup opened
+        // it and lives are still short. If the balance is still short, the result is ignored and
+        // nothing else happens.
+        if (bWaitDiamondView && UserItemManager.Instance.GetCount(4) < limit)
+            TryToPurchase();
+        bWaitDiamondView = false;
     }
 
     void OnAdRestoreLifeFinishEvent(AdRestoreLifeFinishEvent e)
@@ -119,6 +124,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
         // DiamondViewPostCloseEvent, which retries this purchase.
         if (!TryToPurchase())
         {
+            bWaitDiamondView = true;
             UserStatusManager.currentDiamondStatus = UserStatusManager.DiamondStatus.refill_lives;
             CitrusEventManager.instance.Raise(new ShowDiamondEvent(false));
         }

@@ -101,6 +101,20 @@ public class LivesTests
 		diamondView.Close();
 		Assert.Equal(5, Lives);
 		Assert.Equal(40, Diamonds);
+
+		// The retry takes nothing once lives are full, nor after a diamond view the bar opened.
+		Host.RunFor(1f);
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		SetLives(0);
+		view.PurchaseLife();
+		UserItemManager.Instance.AddItem(UserItemManager.diamondId, 60);
+		SetLives(5);
+		scene.Open<UIDiamondView>("DiamondView").Close();
+		SetLives(2);
+		scene.Bar.AddDiamond();
+		scene.Open<UIDiamondView>("DiamondView").Close();
+		Assert.Equal(2, Lives);
+		Assert.Equal(100, Diamonds);
 	}
 
 	[Fact]
