@@ -83,6 +83,7 @@ public class UIMoveAnimationView : MonoBehaviourEx
         // tween.
         if(Mask)
         {
+            Mask.GetComponent<Image>().DOKill();
             Mask.SetActive(true);
             Mask.GetComponent<Image>().DOFade(MaskMax, 0.5f);
         }
@@ -193,8 +194,8 @@ public class UIMoveAnimationView : MonoBehaviourEx
         }
 
 
-        // t stays null when the default tween is used but no CanvasGroup is found, and then the
-        // OnPlay call below throws.
+        // t stays null when the default tween is used but no CanvasGroup is found; then nothing
+        // animates and the enter tween's events do not fire, as in Show.
         Tweener t = null;
         if (EnterTween == null)
             EnterTween = enterAnimation.gameObject.GetComponents<DOTweenAnimation>()[0];
@@ -219,20 +220,24 @@ public class UIMoveAnimationView : MonoBehaviourEx
         }
         else
         {
-            // The custom path scales to z -2000 over 0.45 s and uses the enter tween's ease curve.
-            t = enterAnimation.gameObject.transform.DOScale(new Vector3(0,0,-2000), 0.45f);
+            // The custom path moves the popup to (0, 0, -2000) locally over 0.45 s, back from where
+            // the custom close left it, and uses the enter tween's ease curve.
+            t = enterAnimation.gameObject.transform.DOLocalMove(new Vector3(0,0,-2000), 0.45f);
             t.SetEase(EnterTween.easeCurve);
         }
-        t.OnPlay(() =>
-            {
-                if (EnterTween.onPlay != null)
-                    EnterTween.onPlay.Invoke();
-            });
-        t.OnComplete(() =>
-            {
-                if (EnterTween.onComplete != null)
-                    EnterTween.onComplete.Invoke();
-            });
+        if (t != null)
+        {
+            t.OnPlay(() =>
+                {
+                    if (EnterTween.onPlay != null)
+                        EnterTween.onPlay.Invoke();
+                });
+            t.OnComplete(() =>
+                {
+                    if (EnterTween.onComplete != null)
+                        EnterTween.onComplete.Invoke();
+                });
+        }
         
         if (IfShowOpenSound())
         {
@@ -280,12 +285,17 @@ public class UIMoveAnimationView : MonoBehaviourEx
             t = enterAnimation.gameObject.transform.DOLocalMove(new Vector3(0, 1800, -1000), 0.45f);
             t.SetEase(CloseTween.easeCurve);
         }
-        t.OnComplete(() =>
+        TweenCallback closed = () =>
             {
                 if (CloseTween.onComplete != null)
                     CloseTween.onComplete.Invoke();
                 PoolManager.Despawn(this.transform);
-            });
+            };
+        // Without a tween (default close and no CanvasGroup) the popup is closed at once.
+        if (t != null)
+            t.OnComplete(closed);
+        else
+            closed();
         ToggleButtonActive(false);
     }
 

@@ -118,6 +118,30 @@ public class LivesTests
 	}
 
 	[Fact]
+	public void RestoreLifeViewClosesAndOpensWithoutACanvasGroupAndItsOwnEnterTweenKeepsItsSize()
+	{
+		TestGame.NewDevice();
+		MenuScene scene = Map();
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		UIRestoreLifeView view = scene.Open<UIRestoreLifeView>("RestoreLifeView");
+		Host.RunFor(1f);
+
+		// Without a CanvasGroup it closes (back to the pool) and opens at once.
+		UnityEngine.Object.DestroyImmediate(view.GetComponent<CanvasGroup>());
+		view.Close();
+		Assert.Null(scene.Open<UIRestoreLifeView>("RestoreLifeView"));
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		Assert.Same(view, scene.Open<UIRestoreLifeView>("RestoreLifeView"));
+
+		// Its own enter tween brings it in at full size.
+		view.Close();
+		view.UseDefaultEnterTween = false;
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		Host.RunFor(1f);
+		Assert.Equal(Vector3.one, view.enterAnimation.transform.localScale);
+	}
+
+	[Fact]
 	public void AdGivesALifeCountsForTheDayAndWithoutAnAdShowsTheMessage()
 	{
 		TestGame.NewDevice();
