@@ -241,7 +241,7 @@ public class CharacterAnimControll : MonoBehaviour
             if (IdleClickedSFX.Length > 0)
             {
                 GameSoundManager.Instance.Play(
-                  IdleClickedSFX[UnityEngine.Random.Range(0, IdleClickedSFX.Length - 1)]);
+                  IdleClickedSFX[UnityEngine.Random.Range(0, IdleClickedSFX.Length)]);
             }
         }
     }

@@ -120,7 +120,7 @@ public class GameChallengeMain : MonoBehaviour
 
         if (TryToSelectPet(uic.Id))
         {
-            uic.ShowCheckPic(false);
+            uic.ShowCheckPic(selectedPetIds.Contains(uic.Id));
 
             RefreshSelectPets();
         }

@@ -270,11 +270,12 @@ public class GameSoundManager : Singleton<GameSoundManager>
 			BGMSource.Stop();
 		}
 
+		// Cleared before the callback, so a fade the callback starts keeps its handle.
+		MusicCoroutine = null;
 		if(cb != null)
 		{
 			cb();
 		}
-        MusicCoroutine = null;
     }
 
 	public void StopBGM()
