@@ -36,9 +36,9 @@ public class KismetAnimTween : KismetTask
 	{
 		base.Start ();		
 		mAnimator.Play (mStatName);
-		// Reads the state length right after Play; the state change may show only on the next
-		// frame, so the length can come from the previous state.
-		mDuration = mAnimator.GetCurrentAnimatorStateInfo (0).length;
+		// The played state may show only on the animator's next update, so its length is read in
+		// Update once it is the current state.
+		mDuration = -1f;
 		mElapsed = 0f;
 	}
 
@@ -48,8 +48,10 @@ public class KismetAnimTween : KismetTask
 			return true;
 
 		//critical code
+		if (mDuration < 0f && mAnimator.GetCurrentAnimatorStateInfo (0).IsName (mStatName))
+			mDuration = mAnimator.GetCurrentAnimatorStateInfo (0).length;
 		mElapsed += Time.deltaTime;
-		return mElapsed >= mDuration && FireFinishEvent ();
+		return mDuration >= 0f && mElapsed >= mDuration && FireFinishEvent ();
 	}
 
 	float mDuration;

@@ -74,18 +74,21 @@ public class KismetTrigger : KismetTask
 			if (mOnTrigger != null) {			
 				mOnTrigger.Invoke ();
 			}
-
-			//wait next cycle
-			if (mAutoReset) {
-				if (mOnReset != null) {
-					mOnReset.Invoke ();
-				};
-				mExecuted = false;					
-			}
 		}
 
 		// execuate tween
-		return  mExecuted && mTween.Update () && FireFinishEvent (); 
+		if (!mExecuted || !mTween.Update ())
+			return false;
+
+		//wait next cycle, once the task is done
+		if (mAutoReset) {
+			if (mOnReset != null) {
+				mOnReset.Invoke ();
+			};
+			mExecuted = false;
+			return false;
+		}
+		return FireFinishEvent ();
 	}
 }
 
