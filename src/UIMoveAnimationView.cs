@@ -98,7 +98,7 @@ public class UIMoveAnimationView : MonoBehaviourEx
 
     /// <summary>
     /// Close does not deactivate the object; PostClose does, and it is expected to run from the
-    /// close tween's completion.
+    /// close tween's completion (at once when the default close has no CanvasGroup to fade).
     /// </summary>
     public virtual void Close()
     {
@@ -120,6 +120,8 @@ public class UIMoveAnimationView : MonoBehaviourEx
                     });
                 AddHideTween(tweener, gp);
             }
+            else if (CloseTween.onComplete != null)
+                CloseTween.onComplete.Invoke();
 
         }
         else
