@@ -222,8 +222,8 @@ public class UIMoveAnimationView : MonoBehaviourEx
         }
         else
         {
-            // The custom path moves the popup to (0, 0, -2000) locally over 0.45 s, back from where
-            // the custom close left it, and uses the enter tween's ease curve.
+            // The custom path moves the popup into place, (0, 0, -2000) locally, over 0.45 s and
+            // uses the enter tween's ease curve.
             t = enterAnimation.gameObject.transform.DOLocalMove(new Vector3(0,0,-2000), 0.45f);
             t.SetEase(EnterTween.easeCurve);
         }
