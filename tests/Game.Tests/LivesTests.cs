@@ -101,6 +101,44 @@ public class LivesTests
 		diamondView.Close();
 		Assert.Equal(5, Lives);
 		Assert.Equal(40, Diamonds);
+
+		// The retry takes nothing once lives are full, nor after a diamond view the bar opened.
+		Host.RunFor(1f);
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		SetLives(0);
+		view.PurchaseLife();
+		UserItemManager.Instance.AddItem(UserItemManager.diamondId, 60);
+		SetLives(5);
+		scene.Open<UIDiamondView>("DiamondView").Close();
+		SetLives(2);
+		scene.Bar.AddDiamond();
+		scene.Open<UIDiamondView>("DiamondView").Close();
+		Assert.Equal(2, Lives);
+		Assert.Equal(100, Diamonds);
+	}
+
+	[Fact]
+	public void RestoreLifeViewClosesAndOpensWithoutACanvasGroupAndItsOwnEnterTweenKeepsItsSize()
+	{
+		TestGame.NewDevice();
+		MenuScene scene = Map();
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		UIRestoreLifeView view = scene.Open<UIRestoreLifeView>("RestoreLifeView");
+		Host.RunFor(1f);
+
+		// Without a CanvasGroup it closes (back to the pool) and opens at once.
+		UnityEngine.Object.DestroyImmediate(view.GetComponent<CanvasGroup>());
+		view.Close();
+		Assert.Null(scene.Open<UIRestoreLifeView>("RestoreLifeView"));
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		Assert.Same(view, scene.Open<UIRestoreLifeView>("RestoreLifeView"));
+
+		// Its own enter tween brings it in at full size.
+		view.Close();
+		view.UseDefaultEnterTween = false;
+		CitrusEventManager.instance.Raise(new ShowNoStaminaEvent());
+		Host.RunFor(1f);
+		Assert.Equal(Vector3.one, view.enterAnimation.transform.localScale);
 	}
 
 	[Fact]
