@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 22: achievements, daily ones reset on a new day's login.
+// Achievements, daily ones reset on a new day's login.
 public class AchievementTests
 {
 	static UIAchievement BuildView()

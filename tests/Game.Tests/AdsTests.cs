@@ -5,7 +5,7 @@ using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
-// Job 18: rewarded videos for each place, interstitials and the daily ad counters.
+// Rewarded videos for each place, interstitials and the daily ad counters.
 public class AdsTests
 {
 	static List<string> sRaised = new List<string>();

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 14: challenge mode and the quest board.
+// Challenge mode and the quest board.
 public class ChallengeTests
 {
 	static Transform Label(GameObject parent, string name)

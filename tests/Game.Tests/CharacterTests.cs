@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 15: characters (pets) and their skins.
+// Characters (pets) and their skins.
 public class CharacterTests
 {
 	const int Dog = 2;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 12: the claw machine, opened on the map.
+// The claw machine, opened on the map.
 public class ClawMachineTests
 {
 	static Dictionary<int, int> Counts(GameDataLottory reward)

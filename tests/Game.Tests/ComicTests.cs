@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16: comics.
+// Comics.
 public class ComicTests
 {
 	/// <summary>

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 17: friends through Facebook.
+// Friends through Facebook.
 public class FriendsTests
 {
 	static readonly HttpClient Http = new HttpClient();

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using ItemType = PuzzleNodeInstance.ItemType;
 
-// Jobs 4 and 5: items and boosters in a level, and the pet's skill.
+// Items and boosters in a level, and the pet's skill.
 public class ItemsAndSkillTests
 {
 	const int Hammer = 501;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 13: the kitchen's recipe book and cooking.
+// The kitchen's recipe book and cooking.
 public class KitchenTests
 {
 	// The kitchen scene: GameKitchenMain, its recipe list with the two tabs, and the tile prefab.

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2 and 6: a level played through GameMain as the scene runs it.
+// A level played through GameMain as the scene runs it.
 public class LevelTests
 {
 	const int Red = 0;

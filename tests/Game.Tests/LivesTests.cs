@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 8: lives, their recovery, the level start's cost and the restore-life popup on the map.
+// Lives, their recovery, the level start's cost and the restore-life popup on the map.
 public class LivesTests
 {
 	// The map with its HUD, which counts the lives up while the map is up.

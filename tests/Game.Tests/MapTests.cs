@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 7: the map: worlds, level cells, entering a level, world unlocks and map rewards.
+// The map: worlds, level cells, entering a level, world unlocks and map rewards.
 public class MapTests
 {
 	// The map with the pre-level view's pet cards.

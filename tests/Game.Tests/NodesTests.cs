@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 3: special nodes, obstacles and board features in levels 4-25, played through GameMain.
+// Special nodes, obstacles and board features in levels 4-25, played through GameMain.
 public class NodesTests
 {
 	/// <summary>

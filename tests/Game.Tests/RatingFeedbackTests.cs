@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 21: the rating prompt and the feedback form.
+// The rating prompt and the feedback form.
 public class RatingFeedbackTests
 {
 	// A popup as its prefab holds it: a canvas group, the enter and close tweens, the close tween

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Jobs 10 and 11: the save on the device and in the cloud; the notices board.
+// The save on the device and in the cloud; the notices board.
 public class SaveTests
 {
 	[Fact]

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 9: the resource bar, the diamond shop, store purchases and their receipt check, the sell event.
+// The resource bar, the diamond shop, store purchases and their receipt check, the sell event.
 public class ShopTests
 {
 	static readonly HttpClient sServer = new HttpClient();

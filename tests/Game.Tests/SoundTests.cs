@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 19: music and sound settings, the BGM and SFX cooldowns.
+// Music and sound settings, the BGM and SFX cooldowns.
 public class SoundTests
 {
 	// The sound manager as the scene holds it: BGM on its own source, effects on a child source.

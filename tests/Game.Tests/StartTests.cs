@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 1: the loading scene from Awake to the Play press.
+// The loading scene from Awake to the Play press.
 public class StartTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneObjects;
 
-// Job 20: the tutorial.
+// The tutorial.
 public class TutorialTests
 {
 	/// <summary>
