@@ -300,7 +300,7 @@ namespace DG.Tweening
             return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
         }
 
-        internal static Tweener V3(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration, bool snapping = false)
+        internal static Tweener Vector3Tween(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration, bool snapping = false)
         {
             Vector3 from = default(Vector3), to = end;
             var tw = new Tweener(target, duration);
@@ -309,7 +309,7 @@ namespace DG.Tweening
             return DOTween.Add(tw);
         }
 
-        internal static Tweener F(object target, Func<float> get, Action<float> set, float end, float duration)
+        internal static Tweener FloatTween(object target, Func<float> get, Action<float> set, float end, float duration)
         {
             float from = 0f, to = end;
             var tw = new Tweener(target, duration);
@@ -320,7 +320,7 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return V3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
+            return Vector3Tween(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -330,12 +330,12 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return V3(target, () => target.position, v => target.position = v, endValue, duration, snapping);
+            return Vector3Tween(target, () => target.position, v => target.position = v, endValue, duration, snapping);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return V3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, snapping);
+            return Vector3Tween(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, snapping);
         }
 
         static float DeltaAngle(float from, float to)
@@ -408,18 +408,18 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return ShortcutExtensions.F(target, () => target.color.a, a => target.color = WithAlpha(target.color, a), endValue, duration);
+            return ShortcutExtensions.FloatTween(target, () => target.color.a, a => target.color = WithAlpha(target.color, a), endValue, duration);
         }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return ShortcutExtensions.F(target, () => target.alpha, a => target.alpha = a, endValue, duration);
+            return ShortcutExtensions.FloatTween(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         }
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
             if (endValue > 1f) endValue = 1f; else if (endValue < 0f) endValue = 0f;
-            return ShortcutExtensions.F(target, () => target.fillAmount, f => target.fillAmount = f, endValue, duration);
+            return ShortcutExtensions.FloatTween(target, () => target.fillAmount, f => target.fillAmount = f, endValue, duration);
         }
 
         public static Tweener DOColor(this Image target, Color endValue, float duration)
