@@ -97,7 +97,7 @@ public class JSONObject
 		}
 		catch (JsonException)
 		{
-			UnityEngineLog("JSONObject: improper JSON formatting: " + str);
+			Log("JSONObject: improper JSON formatting: " + str);
 		}
 	}
 
@@ -417,7 +417,7 @@ public class JSONObject
 		useInt = o.useInt;
 	}
 
-	static void UnityEngineLog(string msg)
+	static void Log(string msg)
 	{
 		Console.Error.WriteLine(msg);
 	}
