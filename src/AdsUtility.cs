@@ -126,8 +126,8 @@ public class AdsUtility : Singleton<AdsUtility>
 
 		if (location == AdLocation.AddStamina) {
 
-            int count = UserItemManager.Instance.GetCount(4);
-            int limitation = GameValueManager.Instance.GetValue(11).Value;
+            int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
+            int limitation = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.StaminaLimit).Value;
 
             // The sound is chosen before adding. With a limitation of 5, a count of 3 plays
             // earnLifeSound (4 < 5), and a count of 4 plays fillLifeSound.

@@ -49,9 +49,9 @@ public class GameItemManager {
 
         // Ids 0, 1 and 4 must exist in the table; otherwise GetItem returns null and this line
         // throws.
-        GoldSprite = Resources.Load<Sprite>(GetItem(0).Icon);
-        DiamondSprite = Resources.Load<Sprite>(GetItem(1).Icon);
-        StaminaSprite = Resources.Load<Sprite>(GetItem(4).Icon);
+        GoldSprite = Resources.Load<Sprite>(GetItem(UserItemManager.goldId).Icon);
+        DiamondSprite = Resources.Load<Sprite>(GetItem(UserItemManager.diamondId).Icon);
+        StaminaSprite = Resources.Load<Sprite>(GetItem(UserItemManager.staminaId).Icon);
     }
 
     /// <summary>
@@ -59,11 +59,11 @@ public class GameItemManager {
     /// </summary>
     public Sprite GetItemSprite(int id)
     {
-        if (id == 0)
+        if (id == UserItemManager.goldId)
             return GoldSprite;
-        if (id == 1)
+        if (id == UserItemManager.diamondId)
             return DiamondSprite;
-        if (id == 4)
+        if (id == UserItemManager.staminaId)
             return StaminaSprite;
         return Resources.Load<Sprite>(GetItem(id).Icon);
     }

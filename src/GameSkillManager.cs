@@ -16,7 +16,7 @@ public class GameSkillManager
 	/// <summary>
 	/// Item type of a character skin; the item's Value is the character id.
 	/// </summary>
-	private const int kSkinItemType = 6;
+	private const int kSkinItemType = (int)GameItem.Type.MachineSkin;
 
 	public Dictionary<int, GameDataManager.IDataWrapper> AllyDic;
 	public Dictionary<int, GameDataManager.IDataWrapper> SkillDic;

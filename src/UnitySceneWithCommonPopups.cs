@@ -116,7 +116,7 @@ public class UnitySceneWithCommonPopups : UnityScene
             List<int> items = new List<int>();
             List<int> counts = new List<int>();
 
-            items.Add(5);
+            items.Add(UserItemManager.skinCoinId);
             counts.Add(duplicateCount);
             ShowRewards(items,counts,UserStatusManager.Instance.GetDuplicateItemType());
             while (HaveMessage())

@@ -8,7 +8,7 @@ public class UserItem : UserData {
 	public static string SaveName = "UserItem";
 
 	// Ids every player has an entry for, even at 0: gold, diamond, love, magic, stamina, skin coin, crystal.
-	private static readonly int[] sDefaultIds = { 0, 1, 2, 3, 4, 5, 601 };
+	private static readonly int[] sDefaultIds = { UserItemManager.goldId, UserItemManager.diamondId, UserItemManager.loveId, UserItemManager.magicId, UserItemManager.staminaId, UserItemManager.skinCoinId, UserItemManager.crystalId };
 
 	public Dictionary< int, int > UserItems = new Dictionary< int, int >();
 

@@ -803,11 +803,11 @@ public class UserStatusManager
 		int itemID = -1;
 		if (type == UserStatus.StatusType.StaminaTicksUTC)
 		{
-			itemID = 4;
+			itemID = UserItemManager.staminaId;
 		}
 		else if (type == UserStatus.StatusType.MagicTicks)
 		{
-			itemID = 3;
+			itemID = UserItemManager.magicId;
 		}
 		return itemID;
 	}
