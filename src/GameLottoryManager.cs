@@ -116,9 +116,9 @@ public class GameLottoryManager {
         LottoryDic = GameDataManager.Instance.GetDataMap(SchemaLottory);
 
         GameLottoryGroup paidGroup = new GameLottoryGroup();
-        paidGroup.InitWithType(LottoryType.Paid, 5);
+        paidGroup.InitWithType(LottoryType.Paid, TypeCount);
         GameLottoryGroup freeGroup = new GameLottoryGroup();
-        freeGroup.InitWithType(LottoryType.Free, 5);
+        freeGroup.InitWithType(LottoryType.Free, TypeCount);
         LottoryGroupDic.Add(LottoryType.Paid.ToString(), paidGroup);
         LottoryGroupDic.Add(LottoryType.Free.ToString(), freeGroup);
 
@@ -150,14 +150,14 @@ public class GameLottoryManager {
 	/// </summary>
 	public static DateTime NextClawMachineSeconds()
 	{
-		Int64 longValue = UserStatusManager.Instance.GetClawMachineTicks();
+		Int64 startTicks = UserStatusManager.Instance.GetClawMachineTicks();
 
         // StartTime
-        var dateData = new DateTime();
-        dateData = dateData.AddTicks(longValue);
+        var nextTime = new DateTime();
+        nextTime = nextTime.AddTicks(startTicks);
 
-        dateData = dateData.AddMinutes (GameValueManager.Instance.GetValue ((int)GameValueEnum.ClawMachine).Value);
-		return dateData;
+        nextTime = nextTime.AddMinutes (GameValueManager.Instance.GetValue ((int)GameValueEnum.ClawMachine).Value);
+		return nextTime;
 	}
 
 	/// <summary>
