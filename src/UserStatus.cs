@@ -287,7 +287,7 @@ public class UserStatus : UserData {
 		// CurrentDay is the day of the month (1 to 31) taken from UnbiasedTime, not a running day
 		// count.
 		mStatus[ (int)StatusType.UpdateTicks ] = UnbiasedTime.Instance.Now().Ticks;
-		mStatus[ (int)StatusType.CurrentDay ] = (long)UnbiasedTime.Instance.Now().Day;
+		mStatus[ (int)StatusType.CurrentDay ] = UnbiasedTime.Instance.Now().Day;
 		
 		// These toggles start at 1. Every entry not set here stays 0.
 		mStatus[ (int)StatusType.MusicToggle ] = 1;

@@ -108,7 +108,7 @@ public class UserStatusManager
         int gameAchievementCount = GameAchievementManager.Instance.AchievementDic.Count;
         while (GetAchievements().Count < gameAchievementCount)
         {
-            UserSave.Achievements.Add((int)-1);
+            UserSave.Achievements.Add(-1);
         }
     }
 
@@ -119,20 +119,20 @@ public class UserStatusManager
         {
             UserSave.Tutors.Add((int)list[i].n);
         }
-        int gameAchievementCount = GameTutorialManager.Instance.GetChapterMax();
-        while (GetTutorials().Count < gameAchievementCount)
+        int chapterCount = GameTutorialManager.Instance.GetChapterMax();
+        while (GetTutorials().Count < chapterCount)
         {
-            UserSave.Tutors.Add((int)-1);
+            UserSave.Tutors.Add(-1);
         }
     }
 
     public void ResetAllTutors()
     {
         UserSave.Tutors.Clear();
-        int gameAchievementCount = GameTutorialManager.Instance.GetChapterMax();
-        while (GetTutorials().Count < gameAchievementCount)
+        int chapterCount = GameTutorialManager.Instance.GetChapterMax();
+        while (GetTutorials().Count < chapterCount)
         {
-            UserSave.Tutors.Add((int)-1);
+            UserSave.Tutors.Add(-1);
         }
     }
 
@@ -897,8 +897,7 @@ public class UserStatusManager
 	
 	public long GetFacebookReward()
 	{
-		long ret = GetStatus(UserStatus.StatusType.FacebookRewardReceived);
-		return (ret);
+		return GetStatus(UserStatus.StatusType.FacebookRewardReceived);
 	}
 
 	public void SetStarterPackStatus(long value)
@@ -908,8 +907,7 @@ public class UserStatusManager
 	
 	public long GetStarterPackStatus()
 	{
-		long ret = GetStatus(UserStatus.StatusType.StarterPackReceived);
-		return (ret);
+		return GetStatus(UserStatus.StatusType.StarterPackReceived);
 	}
 
 	public void SetPendingCoin(long value)
@@ -919,8 +917,7 @@ public class UserStatusManager
 
 	public long GetPendingCoin()
 	{
-		long ret = GetStatus(UserStatus.StatusType.PendingCoin);
-		return (ret);
+		return GetStatus(UserStatus.StatusType.PendingCoin);
 	}
 
 	public void SetPendingDiamond(long value)
@@ -930,8 +927,7 @@ public class UserStatusManager
 	
 	public long GetPendingDiamond()
 	{
-		long ret = GetStatus(UserStatus.StatusType.PendingDiamond);
-		return (ret);
+		return GetStatus(UserStatus.StatusType.PendingDiamond);
 	}
 
 	//user status
