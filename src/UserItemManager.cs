@@ -227,11 +227,11 @@ public class UserItemManager {
 			var SkinData = GameSkillManager.Instance.LoadAlly( charID );
 			var couponData = GameItemManager.Instance.GetItem( SkinData.CouponId );
 			typeId = 2;
-			var count2 = UserItemManager.Instance.GetCount( SkinData.CouponId );
+			var couponCount = UserItemManager.Instance.GetCount( SkinData.CouponId );
 			// the coupons must be exchanged to skinCoin if owning one skin
-			UserItemManager.Instance.TryRemoveItem( SkinData.CouponId, count2 );
+			UserItemManager.Instance.TryRemoveItem( SkinData.CouponId, couponCount );
 			CitrusEventManager.instance.Raise<SkinCollectEvent>( new SkinCollectEvent( charID ));
-			return count2 * couponData.SellValue;
+			return couponCount * couponData.SellValue;
 		}
 		
 		if ( itemData.Type == (int)GameItemType.MachineSkinCoupon ) {

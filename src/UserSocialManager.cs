@@ -96,22 +96,22 @@ public class UserSocialManager  {
         var friends = new List<FriendInfo>();
         while (friendTempInfos.Count > 0) {
 
-            FriendInfo old = null;
+            FriendInfo best = null;
             foreach (var tempFriend in friendTempInfos) {
-                if (old == null) {
-                    old = tempFriend;
+                if (best == null) {
+                    best = tempFriend;
                     continue;
                 }
-                if (tempFriend.Progress > old.Progress) {
-                    old = tempFriend;
+                if (tempFriend.Progress > best.Progress) {
+                    best = tempFriend;
                     continue;
                 }
-                if ((tempFriend.Progress == old.Progress) && (tempFriend.TotalStar > old.TotalStar)) {
-                    old = tempFriend;
+                if ((tempFriend.Progress == best.Progress) && (tempFriend.TotalStar > best.TotalStar)) {
+                    best = tempFriend;
                 }   
             }
-            friends.Add(old);
-            friendTempInfos.Remove(old);
+            friends.Add(best);
+            friendTempInfos.Remove(best);
         }
         return friends;
     }
@@ -137,25 +137,25 @@ public class UserSocialManager  {
 
     public List<FriendInfo> GetFriendsLevelRank (int levelId, List<FriendScore> scores) {
 
-        List<FriendScore> ss = new List<FriendScore>(scores.ToArray());
-        List<FriendScore> arrange =  new List<FriendScore>();
-        while (ss.Count > 0) {
-            FriendScore old = null;
-            foreach (var s in ss) {
-                if (old == null) {
-                    old = s;
+        List<FriendScore> remaining = new List<FriendScore>(scores.ToArray());
+        List<FriendScore> sorted =  new List<FriendScore>();
+        while (remaining.Count > 0) {
+            FriendScore best = null;
+            foreach (var s in remaining) {
+                if (best == null) {
+                    best = s;
                     continue;
                 }
-                int now = int.Parse(s.Score);
-                int time = int.Parse(old.Score);
-                if ( now > time) {
-                    old = s;
+                int score = int.Parse(s.Score);
+                int bestScore = int.Parse(best.Score);
+                if ( score > bestScore) {
+                    best = s;
                 }
             }
-            ss.Remove(old);
-            arrange.Add(old);
+            remaining.Remove(best);
+            sorted.Add(best);
         }
-        return GetLevelRank(levelId, arrange);
+        return GetLevelRank(levelId, sorted);
     }
 
     public void UpdatePerDay() {
