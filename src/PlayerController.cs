@@ -14,8 +14,7 @@ public class PlayerController : MonoBehaviourEx {
     // Drag updates and release apply only to the owner, so a release after another component took
     // focus is ignored.
     if (Input.GetMouseButton(0) && InputEvent.FocusMono == this) {
-      Vector3 dragDelta = Input.mousePosition;
-      mInput.DragLast = dragDelta;
+      mInput.DragLast = Input.mousePosition;
     }
 
     if (Input.GetMouseButtonUp(0) && InputEvent.FocusMono == this) {

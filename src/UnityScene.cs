@@ -74,8 +74,7 @@ public class UnityScene : MonoBehaviour
     /// </summary>
     public static UnitySceneWithCommonPopups GetCurrentSceneWithCommonPopups()
     {
-        UnitySceneWithCommonPopups popup_scene = smCurrentScene as UnitySceneWithCommonPopups;
-        return popup_scene;
+        return smCurrentScene as UnitySceneWithCommonPopups;
     }
 
     /// <summary>
