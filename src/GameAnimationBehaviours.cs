@@ -9,11 +9,11 @@ public class GameAnimationMaskEndBehaviour : StateMachineBehaviour
     //override the OnStateExit callback    
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        GameObject anime = animator.gameObject;
-        UITutorialMask myself = anime.GetComponent<UITutorialMask>();
-        if (myself != null)
+        GameObject owner = animator.gameObject;
+        UITutorialMask mask = owner.GetComponent<UITutorialMask>();
+        if (mask != null)
         {
-            myself.HideShield();
+            mask.HideShield();
         }
     }   
 }
@@ -26,11 +26,11 @@ public class GameAnimationMaskStartBehaviour : StateMachineBehaviour
     //override the OnStateEnter callback    
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        GameObject anime = animator.gameObject;
-        UITutorialMask myself = anime.GetComponent<UITutorialMask>();
-        if(myself!=null)
+        GameObject owner = animator.gameObject;
+        UITutorialMask mask = owner.GetComponent<UITutorialMask>();
+        if(mask!=null)
         {
-            myself.ShowShield();
+            mask.ShowShield();
         }
     }    
 }
@@ -41,11 +41,11 @@ public class GameAnimationSceneEndBehaviour : StateMachineBehaviour
     //override the OnStateExit callback    
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        GameObject anime = animator.gameObject;
-        UIComic myself = anime.GetComponent<UIComic>();
-        if (myself != null)
+        GameObject owner = animator.gameObject;
+        UIComic comic = owner.GetComponent<UIComic>();
+        if (comic != null)
         {
-            myself.ComicCompleteEvent();
+            comic.ComicCompleteEvent();
         }
     }
 }
