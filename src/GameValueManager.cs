@@ -11,8 +11,7 @@ public class GameValueManager
 	protected static string SchemaValue = "Value";
 
 	/// <summary>
-	/// Value ids; each number is the id of a row of the table. Some callers use the numbers
-	/// directly (11, 31, 32, 34, 36, 50, 56, 61, 62, 71, 72).
+	/// Value ids; each number is the id of a row of the table.
 	/// </summary>
 	public enum ValueID
 	{
