@@ -19,10 +19,10 @@ public abstract class PuzzleState
 
 	public PuzzleNodeInstance Owner;
 
-	public PuzzleState(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l)
+	public PuzzleState(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life)
 	{
-		State = s;
-		Life = l;
+		State = state;
+		Life = life;
 		Owner = node;
 	}
 

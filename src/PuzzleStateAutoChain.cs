@@ -1,6 +1,6 @@
 public class PuzzleStateAutoChain : PuzzleState
 {
-	public PuzzleStateAutoChain(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l) : base(node, s, l)
+	public PuzzleStateAutoChain(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life) : base(node, state, life)
 	{
 	}
 

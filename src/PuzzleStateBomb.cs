@@ -1,6 +1,6 @@
 public class PuzzleStateBomb : PuzzleState
 {
-	public PuzzleStateBomb(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l) : base(node, s, l)
+	public PuzzleStateBomb(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life) : base(node, state, life)
 	{
 	}
 

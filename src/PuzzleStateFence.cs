@@ -1,6 +1,6 @@
 public class PuzzleStateFence : PuzzleState
 {
-	public PuzzleStateFence(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l) : base(node, s, l)
+	public PuzzleStateFence(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life) : base(node, state, life)
 	{
 	}
 

@@ -10,7 +10,7 @@ public class PuzzleStateHelmet : PuzzleStateSkill
 		}
 	}
 
-	public PuzzleStateHelmet(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l, PuzzleSkill skill) : base(node, s, l, skill)
+	public PuzzleStateHelmet(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life, PuzzleSkill skill) : base(node, state, life, skill)
 	{
 		// Hit points come from the skill's first action damage, not from Life.
 		mHp = mSkill.StartAct().Damage();

@@ -1,6 +1,6 @@
 public class PuzzleStateJam : PuzzleState
 {
-	public PuzzleStateJam(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l) : base(node, s, l)
+	public PuzzleStateJam(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life) : base(node, state, life)
 	{
 	}
 

@@ -4,7 +4,7 @@ public class PuzzleStateSkill : PuzzleState, PuzzleSkill.SkillCaster
 {
 	protected PuzzleSkill mSkill;
 
-    public PuzzleStateSkill(PuzzleNodeInstance node,PuzzleNodeInstance.NodeState s,int l,PuzzleSkill skill):base(node,s,l)
+    public PuzzleStateSkill(PuzzleNodeInstance node,PuzzleNodeInstance.NodeState state,int life,PuzzleSkill skill):base(node,state,life)
     {
 		mSkill = skill;
     }

@@ -1,6 +1,6 @@
 public class PuzzleStateWaterGun : PuzzleStateSkill
 {
-	public PuzzleStateWaterGun(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState s, int l, PuzzleSkill skill):base(node,s,l,skill)
+	public PuzzleStateWaterGun(PuzzleNodeInstance node, PuzzleNodeInstance.NodeState state, int life, PuzzleSkill skill):base(node,state,life,skill)
     {
     }
 
