@@ -72,7 +72,7 @@ public class GamePuzzleComboNode : GamePuzzleNode
         // RandomType.None: start at a random index and wrap round the list once. The scan keeps
         // the last candidate seen, but stops early at one with no continuous node. The random
         // start index itself is never tested.
-        if (randomType == 0)
+        if (randomType == RandomType.None)
         {
             int target_index = Random.Range(0, scene_instance.PuzzleBlocks.Count);
             int compare_index = target_index + 1; 

@@ -192,8 +192,8 @@ public class GamePuzzleNode : MonoBehaviourEx, IPointerDownHandler, IPointerUpHa
         }
         // Unlike AddAllReadyEff, the result is added without a null check, so a failed spawn
         // leaves a null entry in mEffList.
-        GameObject AllTriggeredEff = GameUtility.PlayPooledAuto(eff_name, transform, transform.parent.TransformPoint(transform.localPosition + new Vector3(0, 0.5f * GameMain.Instance.GetBlockSize().y, 0)), Vector3.one, Quaternion.identity, null, 0.0f);
-        mEffList.Add(AllTriggeredEff);
+        GameObject MergingEff = GameUtility.PlayPooledAuto(eff_name, transform, transform.parent.TransformPoint(transform.localPosition + new Vector3(0, 0.5f * GameMain.Instance.GetBlockSize().y, 0)), Vector3.one, Quaternion.identity, null, 0.0f);
+        mEffList.Add(MergingEff);
     }
 
     /// <summary>
@@ -255,7 +255,7 @@ public class GamePuzzleNode : MonoBehaviourEx, IPointerDownHandler, IPointerUpHa
             string eff_name = NodeInstance.GeneratedKey.GeneratingEff.Equals("LocalEff") ? GeneratingEffName : NodeInstance.GeneratedKey.GeneratingEff;
 
             Vector3 pos = transform.parent.TransformPoint(transform.localPosition + new Vector3(0, 0.5f * GameMain.Instance.GetBlockSize().y, 0));
-            GameObject gen_eff = GameUtility.PlayPooledAuto(eff_name, transform, pos, Vector3.one, Quaternion.identity, null, 1.0f);
+            GameUtility.PlayPooledAuto(eff_name, transform, pos, Vector3.one, Quaternion.identity, null, 1.0f);
             UnityTimer.Start(GameMain.Instance, 0.2f, delegate ()
             {
                 cb();
@@ -526,7 +526,7 @@ public class GamePuzzleNode : MonoBehaviourEx, IPointerDownHandler, IPointerUpHa
             if (!string.IsNullOrEmpty(GetPoppingEffName()))
             {
                 Vector3 pos = transform.parent.TransformPoint(transform.localPosition + new Vector3(0, 0.5f * GameMain.Instance.GetBlockSize().y, 0));
-                GameObject pop_eff = GameUtility.PlayPooledAuto(GetPoppingEffName(), GameMain.Instance.GetPopEffLayer(GetPoppingEffName()), pos, Vector3.one, Quaternion.identity, null, 1.0f);
+                GameUtility.PlayPooledAuto(GetPoppingEffName(), GameMain.Instance.GetPopEffLayer(GetPoppingEffName()), pos, Vector3.one, Quaternion.identity, null, 1.0f);
 
                 FSM.DoDropOut();
             }

@@ -45,7 +45,7 @@ public class GamePuzzleNodeCake : GamePuzzleHPNode
             Singleton<GameSoundManager>.Instance.Play(BlackPopSfx, 0.1f, true, GameSoundManager.SFXPriority.Kickable, GameSoundManager.SFXSourceType.Basic);
             string pop_eff = "FX_Cake2";
             Vector3 pos = transform.parent.TransformPoint(transform.localPosition + new Vector3(0, 0.5f * GameMain.Instance.GetBlockSize().y, 0));
-            GameObject pop_obj = GameUtility.PlayPooledAuto(pop_eff, GameMain.Instance.GetPopEffLayer(pop_eff), pos, Vector3.one, Quaternion.identity, null, 1.0f);
+            GameUtility.PlayPooledAuto(pop_eff, GameMain.Instance.GetPopEffLayer(pop_eff), pos, Vector3.one, Quaternion.identity, null, 1.0f);
             FSM.DoIdle();
         }
     }

@@ -100,16 +100,13 @@ public class GamePuzzleNodeMole : GamePuzzleNode
 			MoleActCounter++;
 		}
 
-		int p = MoleGo;
-
-
 		// The turn it recovers, the mole heals and does not act, even if its act counter is
 		// already over the limit.
 		if (MoleHittedCounter == MoleRecover) {
 
 			NodeInstance.HitPoint = MoleHitPoint;
 
-		} else if (MoleActCounter > p) {
+		} else if (MoleActCounter > MoleGo) {
 			Act ();
 			ResetActCounter ();
 		}
@@ -131,21 +128,21 @@ public class GamePuzzleNodeMole : GamePuzzleNode
 	protected override void Update() {
 		base.Update ();
 
-		PuzzleCharacterNodeMole charx = NodeInstance as PuzzleCharacterNodeMole;
-		if (charx != null) {
+		PuzzleCharacterNodeMole mole = NodeInstance as PuzzleCharacterNodeMole;
+		if (mole != null) {
 			
 			// Idle power is 0 while injured, so the animator shows the faint pose. The faint sound
 			// plays once each time the mole faints; a recovery makes the next faint sound again.
-			int p = (!IsInjured() ? MoleActCounter : 0);
+			int idlePower = (!IsInjured() ? MoleActCounter : 0);
 
-			mAnimator.SetInteger ("IdlePower", p);
+			mAnimator.SetInteger ("IdlePower", idlePower);
 
 			Faint.SetActive (IsInjured ());
 
-			if (IsInjured () && p != mLastIdlePower) {
+			if (IsInjured () && idlePower != mLastIdlePower) {
 				Singleton<GameSoundManager>.Instance.Play (SFXFaint, 0.1f, true,
 					GameSoundManager.SFXPriority.Kickable, GameSoundManager.SFXSourceType.Basic);
-				mLastIdlePower = p;
+				mLastIdlePower = idlePower;
 			} else if (!IsInjured ()) {
 				mLastIdlePower = 1;
 			}

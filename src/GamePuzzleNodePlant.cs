@@ -105,16 +105,16 @@ public class GamePuzzleNodePlant : GamePuzzleHPNode
 		if (NodeInstance != null && mAnimator != null) {
 			// Damage taken so far (MaxHp was captured at Reset). Each change plays the monkey move
 			// sound once.
-			int ap = MaxHp - NodeInstance.HitPoint;
+			int power = MaxHp - NodeInstance.HitPoint;
 
-			mAnimator.SetInteger ("IdlePower", ap);
+			mAnimator.SetInteger ("IdlePower", power);
 
-			if (ap != mLastPower) {
+			if (power != mLastPower) {
 				Singleton<GameSoundManager>.Instance.Play (MonkeyMove, 0.1f, 
 					true, GameSoundManager.SFXPriority.Kickable, GameSoundManager.SFXSourceType.Basic);
 			}
 
-			mLastPower = ap;
+			mLastPower = power;
 		}
 	}
 

@@ -11,21 +11,21 @@ public class GamePuzzleNodeToCombo : GamePuzzleNode
 	public override void DoPop ()
 	{
 		// Read before base.DoPop, because the popped instance may not keep its value.
-		var oValue = this.NodeInstance.Value;
+		var oldValue = this.NodeInstance.Value;
 
-		var o = this.NodeInstance.StayingBlock;
-		var k = this.NodeInstance;
+		var block = this.NodeInstance.StayingBlock;
+		var node = this.NodeInstance;
 
 		base.DoPop ();
 
-		o.Stay (k);
+		block.Stay (node);
 
-		var p = new PuzzleNodeInstance.NodeKey ();
+		var key = new PuzzleNodeInstance.NodeKey ();
 
-		p.Prop.Value = oValue;
-		p.Force = true;
-		p.Prop.Combo = true;
+		key.Prop.Value = oldValue;
+		key.Force = true;
+		key.Prop.Combo = true;
 
-		o.ExecuteKey (p);
+		block.ExecuteKey (key);
 	}
 }

@@ -28,14 +28,12 @@ public class GamePuzzleStateFence : GamePuzzleState {
 		// When a lock target exists, the tile flies to it instead of taking the base death path.
 		if(GameMain.Instance.GetLockPosition(out lPos))
 		{
-			var nTransform = transform;
-			// Clearing State keeps Update away from this object during the flight. The transform
-			// is kept in a local first because it is still needed for the flight.
+			// Clearing State keeps Update away from this object during the flight.
 			State = null;
 			GameMain.Instance.PreFenceDropOut();
 			// OnFencePopped runs only after the flight ends, and the object is destroyed right
 			// after it.
-			GameMain.Instance.FlyToTarget(lPos, nTransform, () =>
+			GameMain.Instance.FlyToTarget(lPos, transform, () =>
 				{
 					GameMain.Instance.OnFencePopped();
 					Destroy(gameObject);

@@ -15,11 +15,10 @@ public class GamePuzzleStateJam : GamePuzzleState {
 		// Without a jam target, this falls back to the base death handling.
 		if(GameMain.Instance.GetJamPosition(out lPos))
 		{
-			var nTransform = transform;
 			// Clearing State stops further state-driven updates while the tile flies away.
 			State = null;
 			GameMain.Instance.PreJamDropOut();
-			GameMain.Instance.FlyToTarget(lPos, nTransform, () =>
+			GameMain.Instance.FlyToTarget(lPos, transform, () =>
 				{
 					GameMain.Instance.OnJamPopped();
 					Destroy(gameObject);
