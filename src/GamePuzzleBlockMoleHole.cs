@@ -13,7 +13,7 @@ public class GamePuzzleBlockMoleHole : GamePuzzleBlock
     [SerializeField]
     AudioClip QuitingSFX;
     /// <summary>
-    /// Stays zero in the code shown: nothing here ever increments it.
+    /// Stays zero: nothing here ever increments it.
     /// </summary>
     int mToGenerate = 0;
 

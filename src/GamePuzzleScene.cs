@@ -234,8 +234,7 @@ public class GamePuzzleScene : MonoBehaviourEx
 
 	public GamePuzzleBlock GetGameBlock(int x, int y)
 	{
-		GamePuzzleBlock b = mBlockGrids.transform.GetChild( y * mData.Width + x ).GetComponent<GamePuzzleBlock>();
-		return b;
+		return mBlockGrids.transform.GetChild( y * mData.Width + x ).GetComponent<GamePuzzleBlock>();
 	}
 
 	public GridLayoutGroup BlockGrids {

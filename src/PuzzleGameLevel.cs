@@ -10,10 +10,10 @@ public class PuzzleGameLevel
 		public T Type;
 		public int Count;
 
-		public EnumAndCount(T t, int c)
+		public EnumAndCount(T type, int count)
 		{
-			Type = t;
-			Count = c;
+			Type = type;
+			Count = count;
 		}
 	}
 
@@ -38,10 +38,10 @@ public class PuzzleGameLevel
         public GameMain.TargetType Type = GameMain.TargetType.None;
         public int Count;
 
-        public Target(GameMain.TargetType t, int c)
+        public Target(GameMain.TargetType type, int count)
         {
-            Type = t;
-            Count = c;
+            Type = type;
+            Count = count;
         }
     }
 
@@ -471,12 +471,12 @@ public class PuzzleGameLevel
         return false;
     }
 
-    public bool IsObjectNode(PuzzleNodeInstance ni)
+    public bool IsObjectNode(PuzzleNodeInstance node)
     {
         for (int i = 0; i < Targets.Count; i++)
         {
             Target target = Targets[i];
-            if (GetTargetCounter(i) > 0 && target.Type == GameMain.Instance.GetTargetType(ni))
+            if (GetTargetCounter(i) > 0 && target.Type == GameMain.Instance.GetTargetType(node))
             {
                 return true;
             }
@@ -485,15 +485,15 @@ public class PuzzleGameLevel
         return false;
     }
 
-    public void EndGame(bool b)
+    public void EndGame(bool win)
     {
-        mTrueForWin = b;
+        mTrueForWin = win;
         GameMain.Instance.EndGame();
     }
 
-    public void SetWinStatus(bool b)
+    public void SetWinStatus(bool win)
     {
-        mTrueForWin = b;
+        mTrueForWin = win;
     }
 
     /// <summary>

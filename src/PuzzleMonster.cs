@@ -75,10 +75,10 @@ public class PuzzleMonster
 
 	public PuzzleSkill GetSkill()
 	{
-		int sid = 0;
+		int skillId = 0;
 		var ally = GameSkillManager.Instance.LoadAlly(mAllyId);
 		if (ally != null && ally.SkillId != null && ally.SkillId.Count > 0)
-			sid = ally.SkillId[0];
-		return new PuzzleSkill(sid);
+			skillId = ally.SkillId[0];
+		return new PuzzleSkill(skillId);
 	}
 }

@@ -65,16 +65,16 @@ public class PuzzlePatternGroup
     protected virtual void Setup()
     {
         // Scans only the blocks of scene 0.
-        var bds = GameMain.Instance.GetScene(0).PuzzleBlocks;
-        for (int i = 0; i < bds.Count; ++i)
+        var blocks = GameMain.Instance.GetScene(0).PuzzleBlocks;
+        for (int i = 0; i < blocks.Count; ++i)
         {
-            var bb = bds[i];
-            for (int b = 0; b < mPatterns.Count; ++b)
+            var block = blocks[i];
+            for (int j = 0; j < mPatterns.Count; ++j)
             {
-                var p = mPatterns[b];
-                if (p.Compare(mTrigger, bb))
+                var pattern = mPatterns[j];
+                if (pattern.Compare(mTrigger, block))
                 {
-                    BlockList.Add((bb as PuzzleBlockInstance));
+                    BlockList.Add((block as PuzzleBlockInstance));
                     break;
                 }
             }
