@@ -107,12 +107,12 @@ public class GameLevel : MonoBehaviourEx {
 	void Update () {
         // Children are hidden when the node is off screen vertically.
         Vector3 pos = Camera.main.WorldToScreenPoint(transform.position);
-        bool activeSelf = pos.y > 0 && pos.y < Screen.height;
+        bool onScreen = pos.y > 0 && pos.y < Screen.height;
 
         for (int i = 0; i < transform.childCount; i++)
         {
-            var item = transform.GetChild(i);
-            item.gameObject.SetActive(activeSelf);
+            var child = transform.GetChild(i);
+            child.gameObject.SetActive(onScreen);
         }
     }
 
@@ -160,7 +160,7 @@ public class GameLevel : MonoBehaviourEx {
 
         TopImg.sprite = GameMenuMain.Instance.GetLevelSprite(levelId);
 
-        ((Image)TopImg).SetNativeSize();
+        TopImg.SetNativeSize();
 
        
         AddLevelNumAndStars();
@@ -214,12 +214,12 @@ public class GameLevel : MonoBehaviourEx {
         // shadow color marks cleared versus locked.
         if (Id <= UserStatusManager.Instance.GetClearedLevel())
         {
-            int nNum = UserDataManager.Instance.LevelDataSave.GetLevelStarNum(Id);
+            int starNum = UserDataManager.Instance.LevelDataSave.GetLevelStarNum(Id);
 
-            if (nNum > 0)
+            if (starNum > 0)
             {
                 starsImg.enabled = true;
-                starsImg.sprite = GameMenuMain.Instance.GetlevelStarSprite(nNum);
+                starsImg.sprite = GameMenuMain.Instance.GetlevelStarSprite(starNum);
                 starsImg.SetNativeSize();
             }
             else

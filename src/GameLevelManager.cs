@@ -121,17 +121,17 @@ public class GameLevelManager
         AccumulatedWorldForPlanet.Clear();
         AccumulatedLevelForPlanet.Clear();
         
-        int tNum = 0;
+        int total = 0;
         for (int i = 0; i < WorldPerPlanet.Length; i++)
         {
-            tNum += WorldPerPlanet[i];
-            AccumulatedWorldForPlanet.Add(tNum);
+            total += WorldPerPlanet[i];
+            AccumulatedWorldForPlanet.Add(total);
         }
 
-        tNum = 0;
+        total = 0;
         for(int i = 0; i < LevelCountPerWorld.Length; i++){
-            tNum += LevelCountPerWorld[i];
-            AccumulatedLevelForWorld.Add(tNum);
+            total += LevelCountPerWorld[i];
+            AccumulatedLevelForWorld.Add(total);
         }
 
         for(int i = 0; i < AccumulatedWorldForPlanet.Count;i++){
@@ -285,11 +285,11 @@ public class GameLevelManager
 	/// </summary>
 	public bool LevelIsTheEndOfWorld(int level)
 	{
-		int num = 0;
+		int total = 0;
 		for (int i = 0; i < LevelCountPerWorld.Length; i++) 
 		{
-			num += LevelCountPerWorld [i];
-			if (level == num)
+			total += LevelCountPerWorld [i];
+			if (level == total)
 				return true;
 		}
 		return false;
@@ -300,11 +300,11 @@ public class GameLevelManager
     /// </summary>
     public bool WorldIsTheStartOfPlanet(int world)
     {
-        var num = 0;
+        var total = 0;
         for (int i = 0; i < WorldPerPlanet.Length-1; i++)
         {
-            num += WorldPerPlanet[i];
-            if (world == num)
+            total += WorldPerPlanet[i];
+            if (world == total)
                 return true;
         }
         return false;

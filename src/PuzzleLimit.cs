@@ -16,7 +16,7 @@ public class PuzzleLimit : MonoBehaviourEx
 	// Use this for initialization
 	void Start()
 	{
-		anim = GetComponent<Animator> () as Animator;
+		anim = GetComponent<Animator> ();
 	}
 	
 	// Update is called once per frame)
