@@ -1015,8 +1015,8 @@ public class GameMain : UnitySceneWithCommonPopups
 
 		// The same stamina cost that CheckCost charges at level start. Unlimited stamina skips the
 		// check.
-		int staminaCost = GameValueManager.Instance.GetValue( 34 ).Value;
-		bool haveStamina = UserStatusManager.Instance.HaveUnlimitedStamina() || UserItemManager.Instance.GetCount( 4 ) >= staminaCost;
+		int staminaCost = GameValueManager.Instance.GetValue( (int)GameValueManager.ValueID.LevelStaminaCost ).Value;
+		bool haveStamina = UserStatusManager.Instance.HaveUnlimitedStamina() || UserItemManager.Instance.GetCount( UserItemManager.staminaId ) >= staminaCost;
 
         // A retry reloads the level only when the player can pay for the next attempt. Otherwise
         // the no-stamina popup is raised and the scene stays.
@@ -1113,10 +1113,10 @@ public class GameMain : UnitySceneWithCommonPopups
 		}
         else if( State == GameState.Ending )
 		{
-			bool sceneLock = GetScene().FSM.IsInState( PuzzleSceneFSM.StateUniqueId.Idle );
+			bool sceneIdle = GetScene().FSM.IsInState( PuzzleSceneFSM.StateUniqueId.Idle );
             // The level result waits until the scene is idle and no piece is still flying to a
             // target counter. Otherwise counters could still change after the result.
-            if ( sceneLock && !HasFlyingNode() )
+            if ( sceneIdle && !HasFlyingNode() )
             {
 				if( PetInstance.IsInIdle() || PetInstance.IsInReadySkillIdle() )
 				{
@@ -1183,7 +1183,7 @@ public class GameMain : UnitySceneWithCommonPopups
 					// Each converted piece uses up one remaining move. The bonus phase ends once
 					// the count of moves left reaches zero.
 					AddMoveStep( 1 );
-					int score = Level.GetStepEndScore( leftStep );
+					Level.GetStepEndScore( leftStep );
 				}
 				else
 				{
@@ -1607,18 +1607,18 @@ public class GameMain : UnitySceneWithCommonPopups
 			{
 				GameDebug.Log( "Going to cost life" );
 
-				int cost = GameValueManager.Instance.GetValue( 34 ).Value;
+				int cost = GameValueManager.Instance.GetValue( (int)GameValueManager.ValueID.LevelStaminaCost ).Value;
 
-				// When the count of item 4 equals game value 11, the stamina tick timer is
-				// restarted before the removal.
-				if( UserItemManager.Instance.GetCount( 4 ) == GameValueManager.Instance.GetValue( 11 ).Value )
+				// When the lives are at their cap, the stamina tick timer is restarted before the
+				// removal.
+				if( UserItemManager.Instance.GetCount( UserItemManager.staminaId ) == GameValueManager.Instance.GetValue( (int)GameValueManager.ValueID.StaminaLimit ).Value )
 				{
 					UserStatusManager.Instance.ResetTicks( UserStatus.StatusType.StaminaTicksUTC );
 				}
 
 				// The life is removed only after the tick check above, which looks at the count
 				// before removal.
-				UserItemManager.Instance.TryRemoveItem( 4, cost );
+				UserItemManager.Instance.TryRemoveItem( UserItemManager.staminaId, cost );
 			}
 		}
 
@@ -2087,8 +2087,6 @@ public class GameMain : UnitySceneWithCommonPopups
 		if( IsHilited( node.gameObject ) )
 			return;
 		
-		PuzzleBlockInstance block = node.NodeInstance.StayingBlock;
-		
 		// NodeMask needs one child per board row. A node is moved under the child for its row.
 		Transform newParent = NodeMask.transform.GetChild( node.NodeInstance.StayingBlock.Coord.y );
 		if( node.transform.parent == newParent )
@@ -2154,10 +2152,10 @@ public class GameMain : UnitySceneWithCommonPopups
             return mEffRoots[ key ];
         }
 
-        GameObject obj = new GameObject( key );
-        obj.transform.SetParent( TopLayer.GetChild( 0 ), false );
-        mEffRoots.Add( key, obj.transform );
-        return obj.transform;
+        GameObject layer = new GameObject( key );
+        layer.transform.SetParent( TopLayer.GetChild( 0 ), false );
+        mEffRoots.Add( key, layer.transform );
+        return layer.transform;
     }
 
 	public Transform GetPopTxtLayer()
