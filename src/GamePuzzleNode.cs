@@ -361,15 +361,15 @@ public class GamePuzzleNode : MonoBehaviourEx, IPointerDownHandler, IPointerUpHa
         // Walks up from the object under the finger to the nearest node. A release off any node
         // reports null.
         Transform transform = eventData.pointerEnter != null ? eventData.pointerEnter.transform : null;
-        GamePuzzleNode comp = null;
+        GamePuzzleNode node = null;
         while (transform != null)
         {
-            comp = transform.GetComponent<GamePuzzleNode>();
-            if (comp != null) break;
+            node = transform.GetComponent<GamePuzzleNode>();
+            if (node != null) break;
             transform = transform.parent;
         }
 
-        GameMain.Instance.OnPlayerPointerUp(comp == null ? null : comp.NodeInstance);
+        GameMain.Instance.OnPlayerPointerUp(node == null ? null : node.NodeInstance);
     }
 
     /// <summary>

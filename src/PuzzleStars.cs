@@ -57,9 +57,9 @@ public class PuzzleStars : MonoBehaviourEx {
 		starsList[index].sprite = sprite;
 
 		if (needPopAnimation ) {
-			DOTweenAnimation t = starsList[index].GetComponent<DOTweenAnimation>() ;
-			if (t)
-				t.DORestart(false);
+			DOTweenAnimation tween = starsList[index].GetComponent<DOTweenAnimation>() ;
+			if (tween)
+				tween.DORestart(false);
 		}
 	}
 
