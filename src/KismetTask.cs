@@ -22,9 +22,8 @@ public class KismetTask
 		{
 			this.mOnKickStart();
 		}
-		bool flag = false;
-		this.Done = flag;
-		this.Work = !flag;
+		this.Done = false;
+		this.Work = true;
 	}
 
 	public virtual bool FireFinishEvent()
@@ -39,11 +38,9 @@ public class KismetTask
 		{
 			this.mOnCompleted();
 		}
-		bool flag = false;
-		this.Work = flag;
-		flag = !flag;
-		this.Done = flag;
-		return flag;
+		this.Work = false;
+		this.Done = true;
+		return true;
 	}
 
 	public string Name { get; set; }
