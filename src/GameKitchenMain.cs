@@ -80,8 +80,8 @@ public class GameKitchenMain : MonoBehaviourEx
     /// <returns>The now store limit.</returns>
     public int GetNowStoreLimit()
     {
-        int plusValue = GameValueManager.Instance.GetValue(31).Value;
-        int baseValue = GameValueManager.Instance.GetValue(32).Value;
+        int plusValue = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.KitchenStorePlus).Value;
+        int baseValue = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.KitchenStoreBase).Value;
         int unlockTimes = UserStatusManager.Instance.GetKitchenStoreUnlockTimes();
         // The limit grows linearly with purchased unlocks, e.g. base 20, plus 5 and 2 unlocks give
         // 30; zero unlocks leave the base.

@@ -69,7 +69,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
 
         Singleton<BIUtility>.Instance.CompleteGame(score, starNum, GameLevelManager.Instance.HaveUseSkin, bOldScore);
 
-        earning.text = "+" + GameValueManager.Instance.GetValue(50).Value;
+        earning.text = "+" + GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.WinEarning).Value;
 
         int lastLevel = UserStatusManager.Instance.GetLastVisitedLevel();
         levelNum.text = "Level " + lastLevel.ToString();
@@ -212,8 +212,8 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
     {
         bShowShare = false;
         int lastLevel = UserStatusManager.Instance.GetLastVisitedLevel();
-        int startShareLevel = GameValueManager.Instance.GetValue(61).Value;
-        int offsetShareLevel = GameValueManager.Instance.GetValue(62).Value;
+        int startShareLevel = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.ShareStartLevel).Value;
+        int offsetShareLevel = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.SharePeriod).Value;
         bool haveFriendRecord = Singleton<RankUtility>.Instance.GetDefeatedFriendScore() != null;
         if (haveFriendRecord || (!oldScore && lastLevel == UserStatusManager.Instance.GetClearedLevel() && lastLevel >= startShareLevel && ((lastLevel - startShareLevel) % offsetShareLevel == 0)))
         {

@@ -12,7 +12,7 @@ public class UIRating : UIMoveAnimationView {
 	private bool bRated = false;	// 点过评教按钮
 	
 	void Start () {
-		reward = GameValueManager.Instance.GetValue(56).Value;
+		reward = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.RatingReward).Value;
 		rewardText.text = "+" + reward.ToString();
 	}
 

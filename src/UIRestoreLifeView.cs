@@ -24,8 +24,8 @@ public class UIRestoreLifeView : UIMoveAnimationView
     {
         // Price and limit are read once in Awake, so later changes to these game values are not
         // seen by this instance.
-        singlePrice = GameValueManager.Instance.GetValue(36).Value;
-        limit = GameValueManager.Instance.GetValue(11).Value;
+        singlePrice = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.StaminaRefillPrice).Value;
+        limit = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.StaminaLimit).Value;
         price.text = singlePrice.ToString();
     }
 
@@ -186,8 +186,8 @@ public class UIRestoreLifeView : UIMoveAnimationView
     private bool CanWatchAd()
     {
         int count = UserItemManager.Instance.GetCount(4);
-        int limitCount = GameValueManager.Instance.GetValue(71).Value;
-        int intervalMinute = GameValueManager.Instance.GetValue(72).Value;
+        int limitCount = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.AdLivesPerDay).Value;
+        int intervalMinute = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.AdLivesIntervalMinutes).Value;
 
         if (Singleton<AdsUtility>.Instance.HaveRewarded() == false)
         {
