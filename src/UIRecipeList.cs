@@ -46,7 +46,7 @@ public class UIRecipeList : MonoBehaviourEx
     void Update()
     {
         // Refreshed every frame, so changes to item 2 made anywhere else show at once.
-        UIUtility.SetText(loveText, UserItemManager.Instance.GetCount(2).ToString());
+        UIUtility.SetText(loveText, UserItemManager.Instance.GetCount(UserItemManager.loveId).ToString());
     }
 
     public void Show(UserKitchen kitchen = null)
@@ -102,6 +102,6 @@ public class UIRecipeList : MonoBehaviourEx
 
     public void AddLove()
     {
-        UserItemManager.Instance.AddItem(2, 30);
+        UserItemManager.Instance.AddItem(UserItemManager.loveId, 30);
     }
 }

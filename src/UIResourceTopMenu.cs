@@ -78,7 +78,7 @@ public class UIResourceTopMenu : MonoBehaviour {
                 {
                     if (e.count > 0)
                     {
-                        UserItemManager.Instance.AddItem(1, e.count);
+                        UserItemManager.Instance.AddItem(UserItemManager.diamondId, e.count);
                         CitrusEventManager.instance.Raise(new ResourceUpdateEvent());
                     }
                     diamondIcon.GetComponent<Animator>().SetTrigger("bShrink");
@@ -113,7 +113,7 @@ public class UIResourceTopMenu : MonoBehaviour {
 
     private void UpdateText()
     {
-        UIUtility.SetText(diamond, GameUtility.TransformToShorterForm(UserItemManager.Instance.GetCount(1)));
+        UIUtility.SetText(diamond, GameUtility.TransformToShorterForm(UserItemManager.Instance.GetCount(UserItemManager.diamondId)));
         // The sale badge shows while either of the two purchase statuses is still 0.
         onSale.SetActive(UserStatusManager.Instance.GetDavinciPurchase() == 0 || UserStatusManager.Instance.GetHotDealPurchase() == 0);
     }

@@ -49,7 +49,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
         // Fires when the diamond view closes and retries the purchase, only when this popup opened
         // it and lives are still short. If the balance is still short, the result is ignored and
         // nothing else happens.
-        if (bWaitDiamondView && UserItemManager.Instance.GetCount(4) < limit)
+        if (bWaitDiamondView && UserItemManager.Instance.GetCount(UserItemManager.staminaId) < limit)
             TryToPurchase();
         bWaitDiamondView = false;
     }
@@ -77,7 +77,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     public void RequestLife()
     {
-        int count = UserItemManager.Instance.GetCount(4);
+        int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
 
         if (count >= limit)
         {
@@ -99,7 +99,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     public void PurchaseLife()
     {
-        int count = UserItemManager.Instance.GetCount(4);
+        int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
 
         if (count >= limit)
         {
@@ -112,7 +112,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     private void PurchaseLifeWithConfirmation()
     {
-        int count = UserItemManager.Instance.GetCount(4);
+        int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
 
         if (count >= limit)
         {
@@ -132,8 +132,8 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     private bool TryToPurchase()
     {
-        int count = UserItemManager.Instance.GetCount(4);
-        if (UserItemManager.Instance.TryRemoveItem(1, singlePrice))
+        int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
+        if (UserItemManager.Instance.TryRemoveItem(UserItemManager.diamondId, singlePrice))
         {
             // The count is read before paying, and exactly the missing amount is added: limit 5
             // and count 2 add 3.
@@ -162,7 +162,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     public void WatchAd()
     {
-        int count = UserItemManager.Instance.GetCount(4);
+        int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
         if (Singleton<AdsUtility>.Instance.HaveRewarded() == false)
         {
             CitrusEventManager.instance.Raise(new ShowMessageEvent("Internet_Unconnect_Des", null));
@@ -185,7 +185,7 @@ public class UIRestoreLifeView : UIMoveAnimationView
 
     private bool CanWatchAd()
     {
-        int count = UserItemManager.Instance.GetCount(4);
+        int count = UserItemManager.Instance.GetCount(UserItemManager.staminaId);
         int limitCount = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.AdLivesPerDay).Value;
         int intervalMinute = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.AdLivesIntervalMinutes).Value;
 

@@ -49,8 +49,8 @@ public class UIRewardItem : MonoBehaviour
             RewardNumber.text = count.ToString();
 
         // Items 1 and 5 are matched by id; the others are matched by their data Type.
-        bool bIsDiamond = itemId == 1;
-        bool bIsCoin = itemId == 5;
+        bool bIsDiamond = itemId == UserItemManager.diamondId;
+        bool bIsCoin = itemId == UserItemManager.skinCoinId;
         bool bIsItem = false;
         bool bIsChar = false;
         bool bIsCoupon = false;
