@@ -12,7 +12,7 @@ using CitrusFramework;
 public class UILottory : MonoBehaviour
 {
     // Item type of a character skin (UIRewardItem shows type 6 as a character).
-    public const int SkinItemType = 6;
+    public const int SkinItemType = (int)GameItem.Type.MachineSkin;
 
     [SerializeField] Button freeBtn;
     [SerializeField] Button paidBtn;

@@ -47,7 +47,7 @@ public class UIMapReward : UIMoveAnimationView
             if (mapReward.mapReward.Content.Count > 0)
             {
                 var itemData = GameItemManager.Instance.GetItem(mapReward.mapReward.Content[0]);
-                bSkin = (itemData.Type == 6);
+                bSkin = (itemData.Type == (int)GameItem.Type.MachineSkin);
             }
 
             // Exactly one of the two groups is active, so text left over in the hidden group from

@@ -62,9 +62,9 @@ public class UIRewardItem : MonoBehaviour
         {
             gdi = GameItemManager.Instance.GetItem(itemId);
 
-            bIsItem = gdi.Type == 5;
-            bIsChar = gdi.Type == 6;
-            bIsCoupon = gdi.Type == 7;
+            bIsItem = gdi.Type == (int)GameItem.Type.Reward;
+            bIsChar = gdi.Type == (int)GameItem.Type.MachineSkin;
+            bIsCoupon = gdi.Type == (int)GameItem.Type.MachineSkinCoupon;
         }
 
         CharImage.gameObject.SetActive(bIsChar);
