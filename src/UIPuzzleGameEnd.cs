@@ -184,7 +184,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
         }
 
         CheckGoToNext(true);
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
     }
     /// <summary>
     /// The flags change only when the level just played is the highest cleared one and is not the

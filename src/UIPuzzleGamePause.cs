@@ -117,7 +117,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
             UserStatusManager.Instance.SetMusicToggle(0);
             CitrusEventManager.instance.Raise(new MusicVolumeEvent(0, 0.5f));
         }
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
     }
 	public void SoundOn()
     { 
@@ -145,7 +145,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
         {
             UserStatusManager.Instance.SetSoundToggle(0);
         }
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
     }
 	/// <summary>
 	/// Quitting does not leave at once. The confirmation appears from PostClose or HideMask,
@@ -156,7 +156,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
 		Close ();
 		isEarlyQuit = true;
 
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 	}
 	void ShowEarlyQuit()
 	{
@@ -170,7 +170,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
 	{
 		Close ();
 
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 
 		GameMain.Instance.ResetLevel();
 	}

@@ -71,7 +71,7 @@ public class UISkinSelector : MonoBehaviour {
 			// warning message is shown instead.
 			if(!animationGroup.activeInHierarchy) {
 				CitrusEventManager.instance.Raise(new CenterFinishEvent(currentHighlight));
-				GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+				GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 			} else {
 				CitrusEventManager.instance.Raise(new ShowMessageEvent(ally.Warning));
 			}

@@ -19,6 +19,6 @@ public class UIStartBoost : MonoBehaviour {
 	/// </summary>
 	public void OnBoosterSelected()
 	{
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 	}
 }

@@ -151,7 +151,7 @@ public class UITutorialBox : MonoBehaviour {
 
 	public void NextButtonPressed()
 	{
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 	}
 
 	public void OnCompleteShow() {

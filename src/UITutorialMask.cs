@@ -11,7 +11,7 @@ public class UITutorialMask : MonoBehaviourEx {
 	/// </summary>
 	public void OnClickMask()
 	{
-        GameTutorialMain.Instance.CheckIsTutorialBtn(-1);
+        GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.MASK);
     }
 
 	public void ShowMask(bool bShow) 
