@@ -104,13 +104,13 @@ public class GameChallengeMain : MonoBehaviour
 
     public void OnTypeClick(int id)
     {
-        int u = GameChallengeManager.Instance.GetChallenge(id).Unlock;
+        int unlock = GameChallengeManager.Instance.GetChallenge(id).Unlock;
 
         // A type is shown only when the challenge score reaches its Unlock value.
-        if (u <= UserStatusManager.Instance.GetChallengeScore())
+        if (unlock <= UserStatusManager.Instance.GetChallengeScore())
             RefreshTypeDetail(id);
         else
-            UIPopupPanel.Show("Please unlock level " + u + ".");
+            UIPopupPanel.Show("Please unlock level " + unlock + ".");
 
     }
 

@@ -123,14 +123,14 @@ public class UIFriendsView : UIMoveAnimationView
         }
     }
 
-    void RefreshFriendBgs(int idx)
+    void RefreshFriendBgs(int count)
     {
-        RefreshBgs(friendBgGrid, idx);
+        RefreshBgs(friendBgGrid, count);
     }
 
-    void RefreshWorldBgs(int idx)
+    void RefreshWorldBgs(int count)
     {
-        RefreshBgs(worldBgGrid, idx);
+        RefreshBgs(worldBgGrid, count);
     }
 
     void RefreshBgs(Transform grid, int count)
@@ -139,8 +139,8 @@ public class UIFriendsView : UIMoveAnimationView
         // never removed.
         while (( grid.childCount) * 2 < count)
         {
-            GameObject friendObj = Instantiate(bgPrefab);
-            friendObj.transform.SetParent(grid, false);
+            GameObject bgObj = Instantiate(bgPrefab);
+            bgObj.transform.SetParent(grid, false);
         }
     }
 
@@ -158,15 +158,15 @@ public class UIFriendsView : UIMoveAnimationView
 				{
 					GameObject friendObj = Instantiate(friendPrefab);
 					friendObj.transform.SetParent(grid, false);
-					UIFriend friend1 = friendObj.GetComponent<UIFriend>();
-					friend1.SetFriend(target.UDID, friend, target.Score, idx + 1);
+					UIFriend row = friendObj.GetComponent<UIFriend>();
+					row.SetFriend(target.UDID, friend, target.Score, idx + 1);
 				}
 			}
 			else
 			{
 				Transform t = grid.GetChild(idx);
-				UIFriend friend1 = t.GetComponent<UIFriend>();
-				friend1.SetFriend(target.UDID, friend, target.Score, idx + 1);
+				UIFriend row = t.GetComponent<UIFriend>();
+				row.SetFriend(target.UDID, friend, target.Score, idx + 1);
 			}
 		}
     }

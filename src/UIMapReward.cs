@@ -62,23 +62,23 @@ public class UIMapReward : UIMoveAnimationView
 
                 charName.text = ally.Name;
 
-                var allieID = ally.PieceId;
-                var rewardID = mapReward.mapReward.Content;
+                var pieceIds = ally.PieceId;
+                var rewardIds = mapReward.mapReward.Content;
                 var gain = string.Empty;
                 var not_gain = string.Empty;
 
-                for (int p = 0; p < allieID.Count; p++)
+                for (int p = 0; p < pieceIds.Count; p++)
                 {
                     // A piece counts as gained if the player already owns one or if this reward
                     // hands it out, so pieces from this reward already show as gained.
-                    bool bGain = (UserItemManager.Instance.GetCount(allieID[p]) >= 1) || (rewardID.Contains(allieID[p]));
+                    bool bGain = (UserItemManager.Instance.GetCount(pieceIds[p]) >= 1) || (rewardIds.Contains(pieceIds[p]));
                     if (bGain)
                     {
-                        gain += GameItemManager.Instance.GetItem(allieID[p]).Desc + " ";
+                        gain += GameItemManager.Instance.GetItem(pieceIds[p]).Desc + " ";
                     }
                     else
                     {
-                        not_gain += GameItemManager.Instance.GetItem(allieID[p]).Desc + " ";
+                        not_gain += GameItemManager.Instance.GetItem(pieceIds[p]).Desc + " ";
                     }
                 }
 
@@ -88,14 +88,14 @@ public class UIMapReward : UIMoveAnimationView
             }
             else
             {
-                string temp = string.Empty;
+                string itemsText = string.Empty;
                 // Count is indexed alongside Content, so both lists must be the same length or
                 // this loop throws.
                 for (int i = 0; i < mapReward.mapReward.Content.Count; i++)
                 {
-                    temp += GameItemManager.Instance.GetItem(mapReward.mapReward.Content[i]).Desc + " " + "Count:" + mapReward.mapReward.Count[i].ToString() + ";";
+                    itemsText += GameItemManager.Instance.GetItem(mapReward.mapReward.Content[i]).Desc + " " + "Count:" + mapReward.mapReward.Count[i].ToString() + ";";
                 }
-                itemText.text = temp;
+                itemText.text = itemsText;
             }
         }
     }

@@ -41,8 +41,8 @@ public class UIQuest : MonoBehaviour
     /// </summary>
     private void CheckHiddenQuest()
     {
-        var dt = System.DateTime.Now;
-        if (dt.Ticks >= LogicQuest.canShowTicks)
+        var now = System.DateTime.Now;
+        if (now.Ticks >= LogicQuest.canShowTicks)
         {
             hiddenPic.SetActive(false);
             isHiddenQuest = false;
@@ -57,8 +57,8 @@ public class UIQuest : MonoBehaviour
         }
         // Seconds left until unlock, truncated toward zero; after the reveal this goes to zero or
         // negative but only writes into the now-hidden picture.
-        System.TimeSpan dt2 = new System.TimeSpan(LogicQuest.canShowTicks - System.DateTime.Now.Ticks);
+        System.TimeSpan left = new System.TimeSpan(LogicQuest.canShowTicks - System.DateTime.Now.Ticks);
 
-        UIUtility.SetText(hiddenPic.transform, ((int)dt2.TotalSeconds).ToString());
+        UIUtility.SetText(hiddenPic.transform, ((int)left.TotalSeconds).ToString());
     }
 }

@@ -63,10 +63,10 @@ public class UIQuestDetail : MonoBehaviour
         // entries as Source.
         for (int i = 0; i < q.Source.Count; i++)
         {
-            int res = q.Source[i];
+            int itemId = q.Source[i];
             UIItem item = Instantiate(ItemPrefeb);
             item.transform.SetParent(Items.transform, false);
-            item.SetItem(res, q.SourceCount[i], true);
+            item.SetItem(itemId, q.SourceCount[i], true);
         }
     }
 }

@@ -43,9 +43,9 @@ public class UISyncView : UIMoveAnimationView {
 
 		remoteMisc = fullJson.GetField ("Misc");
         
-        Dictionary<string, object> localTemp = Singleton<NetworkHost>.Instance.GetCurrentLocalSave()["UInfo"] as Dictionary<string, object>;
+        Dictionary<string, object> localInfo = Singleton<NetworkHost>.Instance.GetCurrentLocalSave()["UInfo"] as Dictionary<string, object>;
 
-        string localMiscStr = Json.Serialize( localTemp[ "Misc" ] );
+        string localMiscStr = Json.Serialize( localInfo[ "Misc" ] );
 
         localMisc = new JSONObject( localMiscStr, -2 );
 

@@ -20,20 +20,20 @@ public class UISystemNoticeView : MonoBehaviour {
             Destroy(grid.transform.GetChild(i).gameObject);
         }
         
-        System.Collections.Generic.Dictionary<int, GameDataManager.IDataWrapper> dic = GameNoticeManager.Instance.NoticeDic;
+        System.Collections.Generic.Dictionary<int, GameDataManager.IDataWrapper> notices = GameNoticeManager.Instance.NoticeDic;
 
         // Notices are keyed from 1, so slot i shows notice i+1; missing ids are skipped and leave
         // no gap in the grid.
         for (int i = 0; i < MaxCell; i++)
         {
-            if (dic.ContainsKey(i+1))
+            if (notices.ContainsKey(i+1))
             {
-                GameDataNotice data = dic[i+1] as GameDataNotice;
+                GameDataNotice data = notices[i+1] as GameDataNotice;
               
-                GameObject obj = GameObject.Instantiate(cellPrefab);
-                obj.transform.SetParent(grid.transform, false);
+                GameObject cellObj = GameObject.Instantiate(cellPrefab);
+                cellObj.transform.SetParent(grid.transform, false);
 
-                UISystemNoticeCell cell = obj.GetComponent<UISystemNoticeCell>();
+                UISystemNoticeCell cell = cellObj.GetComponent<UISystemNoticeCell>();
                 cell.UpdateInformation(data, i);
             }
         }
