@@ -149,20 +149,20 @@ public class UIMoveAnimationView : MonoBehaviourEx
     {
         Sequence seq = DOTween.Sequence();
         seq.Append(tweener);
-        var tweener2 = gp.DOFade(1f, 0.3f);
+        var fade = gp.DOFade(1f, 0.3f);
         if (CitrusFramework.Singleton<KeplerGlobals>.Instance.defaultUIFadeIn != null)
-            tweener2.SetEase(CitrusFramework.Singleton<KeplerGlobals>.Instance.defaultUIFadeIn);
-        seq.Insert(0f, tweener2);
+            fade.SetEase(CitrusFramework.Singleton<KeplerGlobals>.Instance.defaultUIFadeIn);
+        seq.Insert(0f, fade);
     }
 
     private void AddHideTween(Tweener tweener, CanvasGroup gp)
     {
         Sequence seq = DOTween.Sequence();
         seq.Append(tweener);
-        var tweener2 = gp.DOFade(0f, 0.3f);
+        var fade = gp.DOFade(0f, 0.3f);
         if (CitrusFramework.Singleton<KeplerGlobals>.Instance.defaultUIFadeOut != null)
-            tweener2.SetEase(CitrusFramework.Singleton<KeplerGlobals>.Instance.defaultUIFadeOut);
-        seq.Insert(0f, tweener2);
+            fade.SetEase(CitrusFramework.Singleton<KeplerGlobals>.Instance.defaultUIFadeOut);
+        seq.Insert(0f, fade);
     }
 
     public virtual void PostClose()
@@ -174,8 +174,8 @@ public class UIMoveAnimationView : MonoBehaviourEx
     {
         if (gridRect != null)
         {
-            Vector2 temp = gridRect.anchoredPosition;
-            gridRect.anchoredPosition = new Vector2(temp.x, 0);
+            Vector2 pos = gridRect.anchoredPosition;
+            gridRect.anchoredPosition = new Vector2(pos.x, 0);
         }
     }
 

@@ -63,7 +63,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
     /// starNum must lie between 1 and poppingDuration.Count, because it indexes poppingDuration at
     /// starNum - 1. For example, 3 stars uses poppingDuration[2], and 0 stars would throw.
     /// </summary>
-    public void SetWin(bool w, int score, List<KeyValuePair<GameDataItem, int>> itemList, int starNum, bool bOldScore)
+    public void SetWin(bool bWin, int score, List<KeyValuePair<GameDataItem, int>> itemList, int starNum, bool bOldScore)
     {
         oldScore = bOldScore;
 
@@ -73,8 +73,8 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
 
         int lastLevel = UserStatusManager.Instance.GetLastVisitedLevel();
         levelNum.text = "Level " + lastLevel.ToString();
-        Win.SetActive(w);
-        Next.gameObject.SetActive(w);
+        Win.SetActive(bWin);
+        Next.gameObject.SetActive(bWin);
         finalScore.SetFinalScoreAndDuration(score, poppingDuration[starNum - 1]);
         finalScore.ResetText();
 
@@ -252,7 +252,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
             }
             else
             {
-                var scoreObject = GameObject.Instantiate(userRankPrefab) as GameObject;
+                var scoreObject = GameObject.Instantiate(userRankPrefab);
                 scoreObject.transform.SetParent(rankGrid.transform, false);
                 rankUser = scoreObject.GetComponent<UIRankUser>();
             }

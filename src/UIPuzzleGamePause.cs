@@ -101,12 +101,12 @@ public class UIPuzzleGamePause : UIMoveAnimationView
         // The current state is taken from which button is visible, not from the stored setting.
         SetMusic(!Musics [0].gameObject.activeSelf);
     }
-    void SetMusic(bool b)
+    void SetMusic(bool bOn)
     {
-        Musics[0].gameObject.SetActive(b);
-        Musics[1].gameObject.SetActive(!b);        
+        Musics[0].gameObject.SetActive(bOn);
+        Musics[1].gameObject.SetActive(!bOn);        
 
-        if (b)
+        if (bOn)
         {
             // The toggle is stored as 1 or 0.
             UserStatusManager.Instance.SetMusicToggle(1);
@@ -132,12 +132,12 @@ public class UIPuzzleGamePause : UIMoveAnimationView
         SetSound(!Sounds [0].gameObject.activeSelf);
     }
 
-    void SetSound(bool b)
+    void SetSound(bool bOn)
     {
-        Sounds[0].gameObject.SetActive(b);
-        Sounds[1].gameObject.SetActive(!b);           
+        Sounds[0].gameObject.SetActive(bOn);
+        Sounds[1].gameObject.SetActive(!bOn);           
 
-        if (b)
+        if (bOn)
         {
             UserStatusManager.Instance.SetSoundToggle(1);
         }

@@ -86,9 +86,9 @@ public class UIPuzzleHub : MonoBehaviour
             GameMain.Instance.pauselView.Close();
     }
 
-    public void ShowBottomView(bool b)
+    public void ShowBottomView(bool bShow)
     {
-        puzzleBottom.SetActive(b);
+        puzzleBottom.SetActive(bShow);
     }
 
     public void BottomHideFinish()

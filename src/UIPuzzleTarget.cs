@@ -17,7 +17,7 @@ public class UIPuzzleTarget : MonoBehaviour {
 		// The force is applied 10 units below the pivot along local up, so the push both drives
 		// the target forward and tips it.
 		Vector3 force = transform.forward * 1000f;
-		Vector3 tmp = transform.position - 10f * transform.up;
-		this.GetComponent<Rigidbody>().AddForceAtPosition(force, tmp,ForceMode.Acceleration);
+		Vector3 point = transform.position - 10f * transform.up;
+		this.GetComponent<Rigidbody>().AddForceAtPosition(force, point,ForceMode.Acceleration);
 	}
 }
