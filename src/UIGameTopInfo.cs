@@ -32,15 +32,15 @@ public class UIGameTopInfo : MonoBehaviour {
         public string InfoText;
         public Sprite Icon;
         public string TitleText;
-        public UITopInfoEvent(bool e,
-            Type t = Type.None,
+        public UITopInfoEvent(bool enabling,
+            Type type = Type.None,
             string text = null,
             Sprite icon = null,
 			string title = null
         )
         {
-            InfoType = t;
-            Enabling = e;
+            InfoType = type;
+            Enabling = enabling;
             InfoText = text;
             Icon = icon;
 			TitleText = title;
