@@ -63,18 +63,18 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
     /// starNum must lie between 1 and poppingDuration.Count, because it indexes poppingDuration at
     /// starNum - 1. For example, 3 stars uses poppingDuration[2], and 0 stars would throw.
     /// </summary>
-    public void SetWin(bool w, int score, List<KeyValuePair<GameDataItem, int>> itemList, int starNum, bool bOldScore)
+    public void SetWin(bool bWin, int score, List<KeyValuePair<GameDataItem, int>> itemList, int starNum, bool bOldScore)
     {
         oldScore = bOldScore;
 
         Singleton<BIUtility>.Instance.CompleteGame(score, starNum, GameLevelManager.Instance.HaveUseSkin, bOldScore);
 
-        earning.text = "+" + GameValueManager.Instance.GetValue(50).Value;
+        earning.text = "+" + GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.WinEarning).Value;
 
         int lastLevel = UserStatusManager.Instance.GetLastVisitedLevel();
         levelNum.text = "Level " + lastLevel.ToString();
-        Win.SetActive(w);
-        Next.gameObject.SetActive(w);
+        Win.SetActive(bWin);
+        Next.gameObject.SetActive(bWin);
         finalScore.SetFinalScoreAndDuration(score, poppingDuration[starNum - 1]);
         finalScore.ResetText();
 
@@ -184,7 +184,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
         }
 
         CheckGoToNext(true);
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
     }
     /// <summary>
     /// The flags change only when the level just played is the highest cleared one and is not the
@@ -212,8 +212,8 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
     {
         bShowShare = false;
         int lastLevel = UserStatusManager.Instance.GetLastVisitedLevel();
-        int startShareLevel = GameValueManager.Instance.GetValue(61).Value;
-        int offsetShareLevel = GameValueManager.Instance.GetValue(62).Value;
+        int startShareLevel = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.ShareStartLevel).Value;
+        int offsetShareLevel = GameValueManager.Instance.GetValue((int)GameValueManager.ValueID.SharePeriod).Value;
         bool haveFriendRecord = Singleton<RankUtility>.Instance.GetDefeatedFriendScore() != null;
         if (haveFriendRecord || (!oldScore && lastLevel == UserStatusManager.Instance.GetClearedLevel() && lastLevel >= startShareLevel && ((lastLevel - startShareLevel) % offsetShareLevel == 0)))
         {
@@ -252,7 +252,7 @@ public class UIPuzzleGameEnd : UIMoveAnimationView
             }
             else
             {
-                var scoreObject = GameObject.Instantiate(userRankPrefab) as GameObject;
+                var scoreObject = GameObject.Instantiate(userRankPrefab);
                 scoreObject.transform.SetParent(rankGrid.transform, false);
                 rankUser = scoreObject.GetComponent<UIRankUser>();
             }

@@ -101,12 +101,12 @@ public class UIPuzzleGamePause : UIMoveAnimationView
         // The current state is taken from which button is visible, not from the stored setting.
         SetMusic(!Musics [0].gameObject.activeSelf);
     }
-    void SetMusic(bool b)
+    void SetMusic(bool bOn)
     {
-        Musics[0].gameObject.SetActive(b);
-        Musics[1].gameObject.SetActive(!b);        
+        Musics[0].gameObject.SetActive(bOn);
+        Musics[1].gameObject.SetActive(!bOn);        
 
-        if (b)
+        if (bOn)
         {
             // The toggle is stored as 1 or 0.
             UserStatusManager.Instance.SetMusicToggle(1);
@@ -117,7 +117,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
             UserStatusManager.Instance.SetMusicToggle(0);
             CitrusEventManager.instance.Raise(new MusicVolumeEvent(0, 0.5f));
         }
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
     }
 	public void SoundOn()
     { 
@@ -132,12 +132,12 @@ public class UIPuzzleGamePause : UIMoveAnimationView
         SetSound(!Sounds [0].gameObject.activeSelf);
     }
 
-    void SetSound(bool b)
+    void SetSound(bool bOn)
     {
-        Sounds[0].gameObject.SetActive(b);
-        Sounds[1].gameObject.SetActive(!b);           
+        Sounds[0].gameObject.SetActive(bOn);
+        Sounds[1].gameObject.SetActive(!bOn);           
 
-        if (b)
+        if (bOn)
         {
             UserStatusManager.Instance.SetSoundToggle(1);
         }
@@ -145,7 +145,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
         {
             UserStatusManager.Instance.SetSoundToggle(0);
         }
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
     }
 	/// <summary>
 	/// Quitting does not leave at once. The confirmation appears from PostClose or HideMask,
@@ -156,7 +156,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
 		Close ();
 		isEarlyQuit = true;
 
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 	}
 	void ShowEarlyQuit()
 	{
@@ -170,7 +170,7 @@ public class UIPuzzleGamePause : UIMoveAnimationView
 	{
 		Close ();
 
-		GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+		GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 
 		GameMain.Instance.ResetLevel();
 	}
