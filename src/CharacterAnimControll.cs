@@ -221,7 +221,7 @@ public class CharacterAnimControll : MonoBehaviour
                 CastSkill1();
 
                 //do have tutorial, send to control button.
-                GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+                GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
 
                 CitrusEventManager.instance.Raise(new UIGameTopInfo.UITopInfoEvent(true, TopUiInfo, SkillInfoText, Icon, SkillTitleText));
             }

@@ -37,7 +37,7 @@ public class GameLevel : MonoBehaviourEx {
 
 	public	void OnClick () 
     {
-        GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+        GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
         // Opens a level only if it is cleared or is the next one, and only while the screen is not
         // locked.
         if(Id <= UserStatusManager.Instance.GetClearedLevel() + 1 && !GameMenuMain.Instance.bLockScreen)
@@ -120,7 +120,7 @@ public class GameLevel : MonoBehaviourEx {
     {
         if (GameMenuMain.Instance.bLockScreen)
             return;
-        GameTutorialMain.Instance.CheckIsTutorialBtn(1);
+        GameTutorialMain.Instance.CheckIsTutorialBtn(GameTutorialMain.ButtonFunctionType.NEXT);
         // Only the first reward entry decides whether the reward view or a message is shown.
         if (rewardData != null && rewardData.mapReward.Content.Count > 0)
         {

@@ -2035,7 +2035,7 @@ public class GameMain : UnitySceneWithCommonPopups
             return;
 
 		pauselView.Show();
-		GameTutorialMain.Instance.CheckIsTutorialBtn( 1 );
+		GameTutorialMain.Instance.CheckIsTutorialBtn( GameTutorialMain.ButtonFunctionType.NEXT );
 	}
 
 	public void ShowShareWithId( int id )
